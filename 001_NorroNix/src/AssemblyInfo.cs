@@ -1,0 +1,3 @@
+using PropertyChanged;
+
+[assembly: AddINotifyPropertyChangedInterface]

@@ -1,0 +1,46 @@
+using NorroNix.Domain.Messaging;
+using NorroNix.Domain.Messaging.Messages;
+using System.Timers;
+
+namespace NorroNix.Services;
+
+public class PauseTimerService : IPauseTimerService
+{
+    private readonly IMessageBus _messageBus;
+    private System.Timers.Timer _timer = new();
+
+    public PauseTimerService(IMessageBus messageBus)
+    {
+        _messageBus = messageBus;
+    }
+
+    public bool IsEnabled()
+    {
+        return _timer.Enabled;
+    }
+
+    public Task Start(int pauseSeconds)
+    {
+        // Each Start builds a new timer without stopping the previous one, so an earlier timer
+        // keeps its own Elapsed subscription. Example: 90 seconds gives an Interval of 90000 ms.
+        _timer = new System.Timers.Timer { Interval = pauseSeconds * 1000 };
+        _timer.Elapsed += TimerOnElapsed;
+        _timer.Start();
+
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// AutoReset stays at its default of true, so the resume message repeats every interval until
+    /// Stop is called.
+    /// </summary>
+    private async void TimerOnElapsed(object sender, ElapsedEventArgs e)
+    {
+        await _messageBus.PublishAsync(new ResumeVpnConnectionMessage());
+    }
+
+    public void Stop()
+    {
+        _timer.Stop();
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace NorroNix.Views.DraneTor;
+
+public partial class ConfirmationDialog : Window
+{
+    /// <summary>
+    /// Loads the XAML layout; the dialog has no logic of its own here.
+    /// </summary>
+    public ConfirmationDialog() {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+
+namespace NorroNix.WindowsProcessor;
+
+/// <summary>
+/// Keeps a single running copy and forwards a launch link to it.
+/// </summary>
+public class ApplicationProxy
+{
+    /// <summary>
+    /// Returns true only for the first instance. A second launch whose first argument is not an
+    /// absolute URI returns false and forwards nothing.
+    /// </summary>
+    public bool CreateOrInvoke(string[] args)
+    {
+        // Kept in a static field so the named mutex stays owned while the process runs.
+        _mutex = new Mutex(true, "NorroNix", out var createdNew);
+
+        if (createdNew || 
+            args.Length == 0 || 
+            !Uri.TryCreate(args[0], UriKind.Absolute, out _))
+        {
+            return createdNew;
+        }
+
+        var proc = Process.GetCurrentProcess();
+        var processName = "MainView";
+        // Matches the running copy by its process name, or by "MainView", and skips the current
+        // process.
+        var processToInvoke = Process.GetProcesses().FirstOrDefault(
+                x => (x.ProcessName == processName || x.ProcessName == proc.ProcessName) && x.Id != proc.Id);
+        WinApi.SendMessage(processToInvoke.MainWindowHandle, string.Join(' ', args));
+        return false;
+    }
+
+    private static Mutex? _mutex;
+}

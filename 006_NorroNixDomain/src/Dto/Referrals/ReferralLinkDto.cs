@@ -1,0 +1,10 @@
+namespace NorroNix.Domain.Dto.Referrals
+{
+    /// <summary>
+    /// Holds the shareable referral short link.
+    /// </summary>
+    public class ReferralLinkDto
+    {
+        public string ShortLink { get; set; }
+    }
+}

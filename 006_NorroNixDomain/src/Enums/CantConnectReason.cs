@@ -1,0 +1,31 @@
+namespace NorroNix.Domain.Enums
+{
+    /// <summary>
+    /// Reasons a VPN connection attempt fails.
+    /// </summary>
+    public enum CantConnectReason
+    {
+        NoUserInformation,
+
+        NoServerInformation,
+
+        NoConnectionEstablished,
+
+        Ras,
+
+        OtherVpnConnected,
+        
+        Unknown,
+
+        RootCertificateMissing,
+        
+        LostConnectionWithServer,
+
+        FailedToCreateWireGuardTunnel,
+        
+        /// <summary>
+        /// Initial ping failure is reported apart from a failed connection.
+        /// </summary>
+        InitialPingFailed,
+    }
+}

@@ -1,0 +1,12 @@
+namespace NorroNix.Domain.Enums
+{
+    /// <summary>
+    /// Kind of feedback sent.
+    /// </summary>
+    public enum FeedbackType
+    {
+        Comment,
+
+        Improvement
+    }
+}

@@ -1,0 +1,14 @@
+namespace NorroNix.Domain.Enums
+{
+    /// <summary>
+    /// Account tier; Unknown is the default.
+    /// </summary>
+    public enum UserGroupType
+    {
+        Unknown,
+
+        Free,
+
+        Premium
+    }
+}

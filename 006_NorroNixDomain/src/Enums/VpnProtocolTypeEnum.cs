@@ -1,0 +1,23 @@
+using System.ComponentModel;
+using NorroNix.Domain.Enums.Converters;
+
+namespace NorroNix.Domain.Enums
+{
+    /// <summary>
+    /// Display names come from Description attributes and are not localised.
+    /// </summary>
+    [TypeConverter(typeof(EnumDescriptionTypeConverter))]
+    public enum VpnProtocolTypeEnum
+    {
+        /// <summary>
+        /// Auto has no description, so its enum name is shown.
+        /// </summary>
+        Auto,
+
+        [Description("WireGuard®")]
+        WireGuard,
+
+        [Description("IPSec/IKEv2")]
+        IKEv2
+    }
+}

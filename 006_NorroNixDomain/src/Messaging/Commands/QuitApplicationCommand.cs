@@ -1,0 +1,8 @@
+namespace NorroNix.Domain.Messaging.Commands;
+
+/// <summary>
+/// Payload-free; no exit code or reason travels with it.
+/// </summary>
+public class QuitApplicationCommand : ICommand
+{
+}

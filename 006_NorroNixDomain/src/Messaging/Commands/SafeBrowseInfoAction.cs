@@ -1,0 +1,11 @@
+using NorroNix.Domain.Messaging.Commands;
+using NorroNix.Domain.Messaging;
+
+namespace NorroNix.Domain.Messaging.Commands;
+
+/// <summary>
+/// Marker command with no data; its type alone carries the meaning.
+/// </summary>
+public class SafeBrowseInfoAction : ICommand
+{
+}

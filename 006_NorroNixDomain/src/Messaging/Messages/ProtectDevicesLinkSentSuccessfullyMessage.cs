@@ -1,0 +1,11 @@
+using NorroNix.Domain.Messaging.Base;
+
+namespace NorroNix.Domain.Messaging.Messages
+{
+    /// <summary>
+    /// Carries no data; receivers learn only that the message was sent.
+    /// </summary>
+    public class ProtectDevicesLinkSentSuccessfullyMessage : IMessage
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace NorroNix.Domain.Messaging.Messages;
+
+/// <summary>
+/// Payload-free; subscribers key off the message type alone.
+/// </summary>
+public class UserLoggedOut : IMessage
+{
+}

@@ -1,0 +1,10 @@
+namespace NorroNix.Domain.Services
+{
+    /// <summary>
+    /// Opens a URL in the browser.
+    /// </summary>
+    public interface IBrowserService
+    {
+        void OpenBrowser(string url);
+    }
+}

@@ -1,0 +1,48 @@
+using NorroNix.Domain.Persistence;
+using NorroNix.Domain.Services;
+using NorroNix.Persistence.Dto;
+
+namespace NorroNix.Persistence;
+
+internal class OneTimeActionService : IOneTimeActionService
+{
+    private readonly IRepository<OneTimeAction> _repository;
+
+    public OneTimeActionService(IRepository<OneTimeAction> repository)
+    {
+        _repository = repository;
+    }
+
+    public async Task<bool> GetIsActionCompletedAsync(string actionName)
+    {
+        var consent = await _repository.GetAsync();
+
+        // An action counts as completed simply when a row with its name exists.
+        return consent?.Any(s => s.Name == actionName) ?? false;
+    }
+
+    public async Task RemoveActionAsync(string actionName)
+    {
+        var consent = await _repository.GetAsync();
+        var action = consent?.FirstOrDefault(s => s.Name == actionName);
+
+        if (action is not null)
+        {
+            await _repository.RemoveAsync(action);
+        }
+    }
+
+    /// <summary>
+    /// Always inserts, so calling this twice for the same name leaves duplicate rows;
+    /// RemoveActionAsync removes only the first one.
+    /// </summary>
+    public async Task SetActionCompletedAsync(string actionName)
+    {
+        var action = new OneTimeAction
+        {
+            Name = actionName
+        };
+
+        await _repository.CreateAsync(action);
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace NorroNix.Worker.WireGuard.Enums;
+
+/// <summary>
+/// Service SID types; Restricted is 3, which includes the Unrestricted bit.
+/// </summary>
+[Flags]
+public enum ServiceSidType
+{
+    None = 0,
+    Unrestricted = 1,
+    Restricted = 3
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace NorroNix.Worker.WireGuard.Enums;
+
+/// <summary>
+/// Start types for CreateService; only one value applies at a time.
+/// </summary>
+[Flags]
+internal enum ServiceStartType
+{
+    Boot = 0,
+    System = 1,
+    Auto = 2,
+    Demand = 3,
+    Disabled = 4
+}

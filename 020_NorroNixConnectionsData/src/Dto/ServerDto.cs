@@ -1,0 +1,17 @@
+namespace NorroNix.Connections.Data.Dto;
+
+/// <summary>
+/// Description: Server response state.
+/// Id - Unique server id of the server.
+/// Location id - Id of server's location.
+/// Active - Is server active or not? True: Active False: Temporary/Permanently disabled.
+/// </summary>
+internal class ServerDto
+{
+    /// <summary>
+    /// ServerDto is kept in this file even though the file name differs.
+    /// </summary>
+    public int Id { get; set; }
+    public int LocationId { get; set; }
+    public bool Active { get; set; }
+}
