@@ -98,7 +98,7 @@ namespace NorroNix.Connections.Electra
                 if (!result && !_token.IsCancellationRequested)
                 {
                     await _messageBus.PublishAsync(
-                        new CantConnectVpn(CantConnectReason.FailedToEnableWireguard)
+                        new CantConnectVpn(CantConnectReason.FailedToCreateWireGuardTunnel)
                         {
                             ProtocolName = NorroNixElectra,
                             ServerName = connectionInfo.ServerName
@@ -139,7 +139,7 @@ namespace NorroNix.Connections.Electra
                 if (!_token.IsCancellationRequested)
                 {
                     await _messageBus.PublishAsync(
-                        new CantConnectVpn(CantConnectReason.ConnectionCheckFailed, connectionInfo.ServerIp)
+                        new CantConnectVpn(CantConnectReason.InitialPingFailed, connectionInfo.ServerIp)
                         {
                             ProtocolName = NorroNixElectra,
                             ServerName = connectionInfo.ServerName
@@ -306,7 +306,7 @@ namespace NorroNix.Connections.Electra
             var vpnProfile = _vpnProfileService.GetVpnProfile();
             switch (vpnProfile)
             {
-                case VpnProfile.Standard:
+                case VpnProfile.Ip:
                     return connectionInfoServerIp;
                 case VpnProfile.SafeBrowsePlusBlock:
                     return SafeBrowsePlusBlock;
@@ -343,7 +343,7 @@ namespace NorroNix.Connections.Electra
                 _logger.LogInformation("Lost connection with server.");
                 await DisconnectAsync();
 
-                await _messageBus.PublishAsync(new CantConnectVpn(CantConnectReason.NoConnectionWithServer, serverIp)
+                await _messageBus.PublishAsync(new CantConnectVpn(CantConnectReason.LostConnectionWithServer, serverIp)
                 {
                     ProtocolName = NorroNixElectra,
                     ServerName = serverName

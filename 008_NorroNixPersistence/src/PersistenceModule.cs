@@ -46,4 +46,14 @@ public static class PersistenceModule
 
         return services;
     }
+
+    /// <summary>
+    /// Creates the database and its tables when they do not exist yet; the program calls this once
+    /// at start.
+    /// </summary>
+    public static void CreateDatabaseSchema(this IServiceProvider serviceProvider)
+    {
+        using var context = serviceProvider.GetRequiredService<NorroNixDbContext>();
+        context.Database.EnsureCreated();
+    }
 }

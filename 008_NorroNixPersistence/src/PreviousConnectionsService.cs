@@ -39,9 +39,8 @@ internal class PreviousConnectionsService : IPreviousConnectionsService
     {
         var connections = await _previousConnectionRepository.GetAsync();
 
-        // A null list means no history, so null is returned; an empty non-null list makes Max
-        // throw.
-        if (connections is null)
+        // A null or empty list means no history, so null is returned.
+        if (connections is null || connections.Count == 0)
         {
             return null;
         }

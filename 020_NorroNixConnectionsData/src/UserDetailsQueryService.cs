@@ -201,19 +201,19 @@ internal class UserDetailsQueryService : IUserDetailsQueryService
     }
 
     /// <summary>
-    /// Preference order: active VpnPlus, active VpnBasic, any VpnPlus, then the first service of
+    /// Preference order: active Premium, active Free, any Premium, then the first service of
     /// any kind, expired or not.
     /// </summary>
     private Service? GetActiveService(UserResponse? userDetails)
     {
         return userDetails?.Services?
                    .FirstOrDefault(s =>
-                       s.Code.UserGroupTypeFromCode() == UserGroupType.VpnPlus && s.Expires > _dateTimeProvider.UtcNow())
+                       s.Code.UserGroupTypeFromCode() == UserGroupType.Premium && s.Expires > _dateTimeProvider.UtcNow())
                ?? userDetails?.Services?.FirstOrDefault(s =>
-                   s.Code.UserGroupTypeFromCode() == UserGroupType.VpnBasic &&
+                   s.Code.UserGroupTypeFromCode() == UserGroupType.Free &&
                    s.Expires > _dateTimeProvider.UtcNow())
                ?? userDetails?.Services?.FirstOrDefault(s =>
-                   s.Code.UserGroupTypeFromCode() == UserGroupType.VpnPlus)
+                   s.Code.UserGroupTypeFromCode() == UserGroupType.Premium)
                ?? userDetails?.Services?.FirstOrDefault();
     }
 

@@ -674,7 +674,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
             PrimaryButtonContent = Resources.Properties.Resources.Connect,
             SecondaryButtonCallback = async () => await CancelConnectionAsync(false),
             SecondaryButtonContent = Resources.Properties.Resources.Cancel,
-            ChoiceToRememberType = ChoiceToRememberType.UnableToConnectThroughUryl
+            ChoiceToRememberType = ChoiceToRememberType.NonRfcIpRangeDetected
         });
     }
 

@@ -461,7 +461,7 @@ namespace NorroNix.ViewModels
                     Action onSuccess = null;
                     // RAS error 87 has its own troubleshooting link. The link opens only if the
                     // user picks the primary "Troubleshoot" button.
-                    if (message is { Reason: CantConnectReason.RasDial, ErrorCode: 87 })
+                    if (message is { Reason: CantConnectReason.Ras, ErrorCode: 87 })
                     {
                         dialog.PrimaryButtonContent = Resources.Properties.Resources.Troubleshoot;
                         dialog.SecondaryButtonContent = Resources.Properties.Resources.Close;
@@ -494,7 +494,7 @@ namespace NorroNix.ViewModels
                 }
                 case CantConnectReason.Cancelled:
                     break;
-                case CantConnectReason.PingFailure:
+                case CantConnectReason.LostConnectionWithServer:
                     _ = Task.Run(() =>
                         _analyticsService.RecordEvent(new AnalyticsEvent("vpn_disconnect",
                             new KeyValuePair<string, string>("PingFailed", message.Message))));
@@ -1148,10 +1148,10 @@ namespace NorroNix.ViewModels
         {
             return message.Reason switch
             {
-                CantConnectReason.NoUserInfo => $"{Resources.Properties.Resources.CantConnectVpn} {Resources.Properties.Resources.CantRetrieveUserInfo} {Resources.Properties.Resources.ContactSupportOrTryAgain}",
-                CantConnectReason.WireGuardServiceRun => Resources.Properties.Resources.FailedToCreateWireGuardTunnel + " " + Resources.Properties.Resources.CheckNorroNixWorker,
-                CantConnectReason.NoServerInfo => $"{Resources.Properties.Resources.CantConnectVpn} {Resources.Properties.Resources.CantRetrieveServerInfo} {Resources.Properties.Resources.ContactSupportOrTryAgain}",
-                CantConnectReason.RasDial => $"{Resources.Properties.Resources.CantConnectVpn} ({Resources.Properties.Resources.RasError}:{message.ErrorCode}. \"{message.Message}\") {Resources.Properties.Resources.ContactSupportOrTryAgain}",
+                CantConnectReason.NoUserInformation => $"{Resources.Properties.Resources.CantConnectVpn} {Resources.Properties.Resources.CantRetrieveUserInfo} {Resources.Properties.Resources.ContactSupportOrTryAgain}",
+                CantConnectReason.FailedToCreateWireGuardTunnel => Resources.Properties.Resources.FailedToCreateWireGuardTunnel + " " + Resources.Properties.Resources.CheckNorroNixWorker,
+                CantConnectReason.NoServerInformation => $"{Resources.Properties.Resources.CantConnectVpn} {Resources.Properties.Resources.CantRetrieveServerInfo} {Resources.Properties.Resources.ContactSupportOrTryAgain}",
+                CantConnectReason.Ras => $"{Resources.Properties.Resources.CantConnectVpn} ({Resources.Properties.Resources.RasError}:{message.ErrorCode}. \"{message.Message}\") {Resources.Properties.Resources.ContactSupportOrTryAgain}",
                 CantConnectReason.UnableToCreateKs => $"{Resources.Properties.Resources.CantConnectVpn}. {Resources.Properties.Resources.ContactSupportOrTryAgain} {Resources.Properties.Resources.ErrorDescription}: \"{message.Message}\".",
                 _ => Resources.Properties.Resources.CantConnectVpn + ". " + Resources.Properties.Resources.ContactSupportOrTryAgain,
             };

@@ -195,7 +195,7 @@ namespace NorroNix.ViewModels
             // The choice is stored only when the box is ticked and a type other than None was set.
             // The command carries just the type, not DialogResult, so close, primary and secondary
             // all store the same thing.
-            if (DontShowThisMessageAgainChecked && ChoiceToRememberType != ChoiceToRememberType.None)
+            if (DontShowThisMessageAgainChecked && ChoiceToRememberType != ChoiceToRememberType.Unknown)
                 _messageBus.HandleAsync(new RememberDialogShownUserChoiceCommand(ChoiceToRememberType));
         }
 

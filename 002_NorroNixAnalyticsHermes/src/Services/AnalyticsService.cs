@@ -223,7 +223,7 @@ namespace NorroNix.Analytics.Hermes.Services
                 return _installId;
             }
 
-            var customInstallId = await _customDataService.GetAsync<string>(CustomDataName.CachedInstallationId);
+            var customInstallId = await _customDataService.GetAsync<string>(CustomDataName.InstallationId);
 
             if (string.IsNullOrEmpty(customInstallId))
             {

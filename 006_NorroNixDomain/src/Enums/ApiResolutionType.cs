@@ -14,10 +14,10 @@ namespace NorroNix.Domain.Enums
         /// <summary>
         /// Resource keys must exist in Resources, otherwise the description cannot be found.
         /// </summary>
-        [LocalizedDescription("AutomaticResolution", typeof(Resources))]
+        [LocalizedDescription("AutomaticResolution", typeof(Resources.Properties.Resources))]
         Automatic,
         
-        [LocalizedDescription("ManualResolution", typeof(Resources))]
+        [LocalizedDescription("ManualResolution", typeof(Resources.Properties.Resources))]
         Manual
     }
 }

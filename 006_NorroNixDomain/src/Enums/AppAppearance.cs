@@ -14,13 +14,13 @@ namespace NorroNix.Domain.Enums
         /// <summary>
         /// The member is System, but its resource key is FollowSystem.
         /// </summary>
-        [LocalizedDescription("FollowSystem", typeof(Resources))]
+        [LocalizedDescription("FollowSystem", typeof(Resources.Properties.Resources))]
         System,
 
-        [LocalizedDescription("LightMode", typeof(Resources))]
+        [LocalizedDescription("LightMode", typeof(Resources.Properties.Resources))]
         LightMode,
 
-        [LocalizedDescription("DarkMode", typeof(Resources))]
+        [LocalizedDescription("DarkMode", typeof(Resources.Properties.Resources))]
         DarkMode
     }
 }

@@ -17,6 +17,25 @@ namespace NorroNix.Domain.Enums
 
         Breach,
         
-        Bndw
+        Bndw,
+
+        /// <summary>
+        /// The member name, lower case, is the host's first label, so new_api keeps its underscore.
+        /// </summary>
+        New_API,
+
+        Api,
+
+        Service1,
+
+        AtlasApi,
+
+        AtlasApiV2,
+
+        V4Api,
+
+        AtlasBackend,
+
+        Traps
     }
 }

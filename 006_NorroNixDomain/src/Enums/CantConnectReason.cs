@@ -27,5 +27,26 @@ namespace NorroNix.Domain.Enums
         /// Initial ping failure is reported apart from a failed connection.
         /// </summary>
         InitialPingFailed,
+
+        FailedToCreateWireGuardConfiguration,
+
+        MissingIp,
+
+        MissingCredential,
+
+        ConnectError,
+
+        /// <summary>
+        /// The user cancelled the other-VPN prompt; no dialog follows.
+        /// </summary>
+        TunnelDiverged,
+
+        KillSwitch,
+
+        Cancelled,
+
+        UnableToCreateKs,
+
+        ServersListIsEmpty,
     }
 }

@@ -11,28 +11,28 @@ namespace NorroNix.Domain.Enums
     [TypeConverter(typeof(EnumDescriptionTypeConverter))]
     public enum CustomConnectionServerGroup
     {
-        [LocalizedDescription("FastestLocation", typeof(Resources))]
+        [LocalizedDescription("FastestLocation", typeof(Resources.Properties.Resources))]
         Fastest,
 
-        [LocalizedDescription("NearestLocation", typeof(Resources))]
+        [LocalizedDescription("NearestLocation", typeof(Resources.Properties.Resources))]
         Nearest,
 
-        [LocalizedDescription("All", typeof(Resources))]
+        [LocalizedDescription("All", typeof(Resources.Properties.Resources))]
         All,
 
         /// <summary>
         /// Streaming is shown under the resource key "Video".
         /// </summary>
-        [LocalizedDescription("Video", typeof(Resources))]
+        [LocalizedDescription("Video", typeof(Resources.Properties.Resources))]
         Streaming,
 
-        [LocalizedDescription("SafeSwap", typeof(Resources))]
+        [LocalizedDescription("SafeSwap", typeof(Resources.Properties.Resources))]
         SafeSwap,
 
         /// <summary>
         /// Resource key contains a plus sign and must match exactly.
         /// </summary>
-        [LocalizedDescription("MultiHop+", typeof(Resources))]
+        [LocalizedDescription("MultiHop+", typeof(Resources.Properties.Resources))]
         MultiHop
     }
 }

@@ -14,43 +14,43 @@ namespace NorroNix.Domain.Enums
         /// <summary>
         /// Every key begins with "Local" followed by the language name.
         /// </summary>
-        [LocalizedDescription("LocalChineseSimplified", typeof(Resources))]
+        [LocalizedDescription("LocalChineseSimplified", typeof(Resources.Properties.Resources))]
         ChineseSimplified,
 
-        [LocalizedDescription("LocalChineseTraditional", typeof(Resources))]
+        [LocalizedDescription("LocalChineseTraditional", typeof(Resources.Properties.Resources))]
         ChineseTraditional,
 
         /// <summary>
         /// English is not first, so default(Languages) gives ChineseSimplified.
         /// </summary>
-        [LocalizedDescription("LocalEnglish", typeof(Resources))]
+        [LocalizedDescription("LocalEnglish", typeof(Resources.Properties.Resources))]
         English,
 
-        [LocalizedDescription("LocalFrench", typeof(Resources))]
+        [LocalizedDescription("LocalFrench", typeof(Resources.Properties.Resources))]
         French,
 
-        [LocalizedDescription("LocalGerman", typeof(Resources))]
+        [LocalizedDescription("LocalGerman", typeof(Resources.Properties.Resources))]
         German,
 
-        [LocalizedDescription("LocalJapanese", typeof(Resources))]
+        [LocalizedDescription("LocalJapanese", typeof(Resources.Properties.Resources))]
         Japanese,
 
-        [LocalizedDescription("LocalKorean", typeof(Resources))]
+        [LocalizedDescription("LocalKorean", typeof(Resources.Properties.Resources))]
         Korean,
 
-        [LocalizedDescription("LocalPolish", typeof(Resources))]
+        [LocalizedDescription("LocalPolish", typeof(Resources.Properties.Resources))]
         Polish,
 
-        [LocalizedDescription("LocalPortuguese", typeof(Resources))]
+        [LocalizedDescription("LocalPortuguese", typeof(Resources.Properties.Resources))]
         Portuguese,
 
-        [LocalizedDescription("LocalRussian", typeof(Resources))]
+        [LocalizedDescription("LocalRussian", typeof(Resources.Properties.Resources))]
         Russian,
 
         /// <summary>
         /// Adding a language also needs a matching resource key.
         /// </summary>
-        [LocalizedDescription("LocalSpanish", typeof(Resources))]
+        [LocalizedDescription("LocalSpanish", typeof(Resources.Properties.Resources))]
         Spanish,
     }
 }

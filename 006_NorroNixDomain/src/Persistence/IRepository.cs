@@ -22,7 +22,7 @@ namespace NorroNix.Domain.Persistence
         /// <summary>
         /// The token can cancel a long read.
         /// </summary>
-        Task<IList<T>> GetAsync(CancellationToken token);
+        Task<IList<T>> GetAsync(CancellationToken token = default);
 
         Task RemoveAsync(T entity);
 

@@ -22,8 +22,8 @@ internal static class GroupCodeToTypeConverter
             "streaming" => GroupType.Streaming,
             "standard" => GroupType.Standard,
             "safeswap" => GroupType.SafeSwap,
-            "multihop" => GroupType.Multihop,
-            "10gbps" => GroupType.TenGbps,
+            "multihop" => GroupType.MultiHop,
+            "10gbps" => GroupType.TenGbPs,
             _ => GroupType.Unknown
         };
     }

@@ -15,7 +15,7 @@ internal static class TypeToGroupCodeConverter
             GroupType.Streaming => "streaming",
             GroupType.Standard => "standard",
             GroupType.SafeSwap => "safeswap",
-            GroupType.Multihop => "multihop",
+            GroupType.MultiHop => "multihop",
             _ => string.Empty
         };
     }

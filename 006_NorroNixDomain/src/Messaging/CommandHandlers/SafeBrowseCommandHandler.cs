@@ -91,6 +91,6 @@ public class SafeBrowseCommandHandler : ICommandHandler<GetTrackersCommand>,
     /// </summary>
     private bool IsSafeBrowseCheckingAvailable()
     {
-        return _settingsService.VpnProtocolType != VpnProtocolTypeEnum.IKEv2 && _settingsService.IsSafeBrowseEnabled;
+        return _settingsService.VpnProtocolType != VpnProtocolTypeEnum.IKEv2 && _settingsService.IsAtlasShieldEnabled;
     }
 }

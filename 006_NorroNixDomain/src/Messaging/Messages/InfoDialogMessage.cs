@@ -27,7 +27,7 @@ namespace NorroNix.Domain.Messaging.Messages
         /// <summary>
         /// Explicitly defaults to None, while every other property starts at its type's default.
         /// </summary>
-        public ChoiceToRememberType ChoiceToRememberType { get; set; } = ChoiceToRememberType.None;
+        public ChoiceToRememberType ChoiceToRememberType { get; set; } = ChoiceToRememberType.Unknown;
 
         public bool DontShowThisMessageAgainChecked { get; set; }
     }

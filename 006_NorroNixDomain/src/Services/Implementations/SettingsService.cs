@@ -124,7 +124,7 @@ internal class SettingsService : ISettingsService
         // elsewhere is still seen here.
         var themeConfiguration = _customDataService.GetAsync<AppAppearance>(CustomDataName.ApplicationAppearance).GetAwaiter().GetResult();
 
-        if (themeConfiguration != AppAppearance.SystemDefault)
+        if (themeConfiguration != AppAppearance.System)
         {
             return themeConfiguration == AppAppearance.DarkMode;
         }

@@ -7,7 +7,7 @@ using Timer = System.Timers.Timer;
 
 namespace NorroNix.Domain.Services.Implementations;
 
-internal class SafeBrowseTrackerChecker : ISafeBrowseTrackerChecker
+internal class AtlasShieldTrackerChecker : IAtlasShieldTrackerChecker, ISafeBrowseTrackerChecker
 {
     private readonly IMessageBus _messageBus;
     /// <summary>
@@ -16,13 +16,15 @@ internal class SafeBrowseTrackerChecker : ISafeBrowseTrackerChecker
     private readonly int _interval = 120_000;
     private Timer _timer = null;
 
-    public SafeBrowseTrackerChecker(IMessageBus messageBus)
+    public AtlasShieldTrackerChecker(IMessageBus messageBus)
     {
         _messageBus = messageBus;
     }
 
     public void StartChecking()
     {
+        // A running timer is stopped first, so a second start does not leave it firing.
+        StopChecking();
         // AutoReset makes the timer keep firing each interval until it is stopped, not just once.
         _timer = new(_interval) { AutoReset = true };
         _timer.Elapsed += TimerOnElapsed;
@@ -38,6 +40,7 @@ internal class SafeBrowseTrackerChecker : ISafeBrowseTrackerChecker
 
         _timer.Stop();
         _timer.Dispose();
+        _timer = null;
     }
 
     /// <summary>

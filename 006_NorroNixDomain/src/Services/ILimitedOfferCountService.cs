@@ -1,0 +1,9 @@
+namespace NorroNix.Domain.Services
+{
+    /// <summary>
+    /// How many limited offers are left; nothing reads it yet.
+    /// </summary>
+    public interface ILimitedOfferCountService
+    {
+    }
+}

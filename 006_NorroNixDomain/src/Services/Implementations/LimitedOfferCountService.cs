@@ -1,0 +1,8 @@
+namespace NorroNix.Domain.Services.Implementations;
+
+/// <summary>
+/// Registered for the limited offers, which nothing counts yet.
+/// </summary>
+internal class LimitedOfferCountService : ILimitedOfferCountService
+{
+}
