@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using NorroNix.Domain.Messaging.Messages;
 using NorroNix.UpgradeService.Services;
 using NorroNix.Domain.Dto;
-using NorroNix.Domain.Exceptions;
 using NorroNix.Domain.Extensions;
 using NorroNix.Domain.Services;
 using Microsoft.Extensions.Logging;

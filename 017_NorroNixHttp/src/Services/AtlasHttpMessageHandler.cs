@@ -126,7 +126,7 @@ namespace NorroNix.Http.Services
         {
             // The custom host is used only when the resolution type is Custom and a host name is
             // set; otherwise the default domain is used.
-            if (_settingsService.ApiResolutionType != ApiResolutionType.Custom || string.IsNullOrEmpty(_settingsService.ApiResolutionHostname))
+            if (_settingsService.ApiResolutionType != ApiResolutionType.Manual || string.IsNullOrEmpty(_settingsService.ApiResolutionHostname))
             {
                 return DomainName.NorroNix.GetName();
             }

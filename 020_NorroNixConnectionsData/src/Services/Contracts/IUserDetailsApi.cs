@@ -8,5 +8,5 @@ internal interface IUserDetailsApi
     /// <summary>
     /// The response is set only when the Result succeeds.
     /// </summary>
-    Task<(Result, UserResponse?)> GetUserDetailsAsync(CancellationToken token);
+    Task<(Result result, UserResponse? userDetails)> GetUserDetailsAsync(CancellationToken token);
 }

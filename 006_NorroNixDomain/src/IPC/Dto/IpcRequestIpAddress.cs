@@ -1,0 +1,13 @@
+namespace NorroNix.IPC.Dto;
+
+/// <summary>
+/// The addresses the kill switch lets through: the VPN server, the tunnel interface and its host.
+/// </summary>
+public class IpcRequestIpAddress
+{
+    public string HostAddress { get; set; }
+
+    public string NetworkInterfaceName { get; set; }
+
+    public string ServerIp { get; set; }
+}
