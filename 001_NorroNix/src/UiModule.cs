@@ -16,6 +16,7 @@ using NorroNix.Views.DraneTor;
 using NorroNix.Views.DataBreach;
 using NorroNix.Views.QuickConnectPopup;
 using NorroNix.Views.Settings;
+using NorroNix.WindowsProcessor;
 using Microsoft.Extensions.DependencyInjection;
 using MvvmDialogs;
 using Notifications.Wpf.Core;

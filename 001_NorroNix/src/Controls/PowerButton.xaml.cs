@@ -1,4 +1,5 @@
-using NorroNix.Domain.Enums;
+// The home view models' MainButtonState is this enum.
+using PowerButtonState = NorroNix.Enums.ButtonState;
 using LottieSharp;
 using System;
 using System.IO;
@@ -53,7 +54,7 @@ namespace NorroNix.Controls
         {
             // Each state pair picks a segment of one animation: 42–148 is the connecting spinner,
             // 190–240 the disconnect, and the resume into the connected end runs to frame 190.
-            if (oldValue == PowerButtonState.Disconnected && newValue == PowerButtonState.Connecting)
+            if (oldValue == PowerButtonState.Disconnected && newValue == PowerButtonState.Spinning)
             {
                 // Loop the spinner until the connection settles; a repeat count of -1 repeats it
                 // indefinitely.
@@ -63,7 +64,7 @@ namespace NorroNix.Controls
                 LottieAnimationView.PlayAnimation();
             }
 
-            else if (oldValue == PowerButtonState.Connecting && newValue == PowerButtonState.Connected)
+            else if (oldValue == PowerButtonState.Spinning && newValue == PowerButtonState.Connected)
                 ResumeAnimationToConnected();
 
             else if (oldValue == PowerButtonState.Connected && newValue == PowerButtonState.Disconnected)
@@ -75,7 +76,7 @@ namespace NorroNix.Controls
 
             // This is a separate if, not an else branch, so Connected to Connecting first plays
             // the disconnect segment and then switches to the spinner.
-            if (oldValue == PowerButtonState.Connected && newValue == PowerButtonState.Connecting)
+            if (oldValue == PowerButtonState.Connected && newValue == PowerButtonState.Spinning)
             {
                 LottieAnimationView.RepeatCount = 0;
                 LottieAnimationView.SetMinAndMaxFrame(190, 240);
@@ -83,7 +84,7 @@ namespace NorroNix.Controls
                 LottieAnimationView.PlayAnimation();
             }
 
-            else if (oldValue == PowerButtonState.Connecting && newValue == PowerButtonState.Disconnected)
+            else if (oldValue == PowerButtonState.Spinning && newValue == PowerButtonState.Disconnected)
             {
                 LottieAnimationView.PauseAnimation();
                 LottieAnimationView.PerformanceTracker.FrameRendered -= PerformanceTrackerConnecting;

@@ -1,4 +1,5 @@
 using System.Timers;
+using Timer = System.Timers.Timer;
 using NorroNix.Dto;
 using NorroNix.Enums;
 using NorroNix.Extensions;

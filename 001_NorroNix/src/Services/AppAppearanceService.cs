@@ -41,9 +41,9 @@ public class AppAppearanceService : IAppAppearanceService
         Application.Current.Resources.MergedDictionaries.Remove(isDarkMode ? _lightModeResource.Value : _darkModeResource.Value);
     }
 
-    public void SetApplicationAppearance(AppAppearance appAppearance)
+    public async void SetApplicationAppearance(AppAppearance appAppearance)
     {
-        _settingsService.SetApplicationAppearance(appAppearance);
+        await _settingsService.SetApplicationAppearance(appAppearance);
         // The setting is stored first because ApplyTheme reads it back.
         ApplyTheme();
     }

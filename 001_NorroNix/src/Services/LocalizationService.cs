@@ -2,6 +2,7 @@ using NorroNix.Domain.Enums;
 using NorroNix.Domain.Extensions;
 using NorroNix.Domain.Services;
 using System.Globalization;
+using NorroNix.Extensions;
 
 namespace NorroNix.Services;
 
@@ -53,8 +54,8 @@ public class LocalizationService : ILocalizationService
         // Only an exact culture name matches, so "en-GB" or "pt-BR" falls back to English.
         return cultureInfo.Name switch
         {
-            ("zh-CN") => Languages.Chinese_Simplyfied,
-            ("zh-TW") => Languages.Chinese_Traditional,
+            ("zh-CN") => Languages.ChineseSimplified,
+            ("zh-TW") => Languages.ChineseTraditional,
             ("en-US") => Languages.English,
             ("pl-PL") => Languages.Polish,
             ("ru-RU") => Languages.Russian,

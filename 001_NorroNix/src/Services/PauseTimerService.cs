@@ -21,8 +21,9 @@ public class PauseTimerService : IPauseTimerService
 
     public Task Start(int pauseSeconds)
     {
-        // Each Start builds a new timer without stopping the previous one, so an earlier timer
-        // keeps its own Elapsed subscription. Example: 90 seconds gives an Interval of 90000 ms.
+        // The previous timer is stopped so it cannot resume early. Example: 90 seconds gives an
+        // Interval of 90000 ms.
+        _timer.Stop();
         _timer = new System.Timers.Timer { Interval = pauseSeconds * 1000 };
         _timer.Elapsed += TimerOnElapsed;
         _timer.Start();

@@ -251,7 +251,7 @@ namespace NorroNix.ViewModels
             var grouplist = servers.Where(s =>
                     s.Continent == continent &&
                     (s.Type == GroupType.Free ||
-                    s.Type == GroupType.MultiExit ||
+                    s.Type == GroupType.SafeSwap ||
                     s.Type == GroupType.Premium))
                 .OrderBy(s => s.Type)
                 .ThenBy(s => s.CountryName)
@@ -271,7 +271,7 @@ namespace NorroNix.ViewModels
 
             var multiexitServerNames = grouplist
                 .SelectMany(s => s
-                .Where(b => b.Type == GroupType.MultiExit)
+                .Where(b => b.Type == GroupType.SafeSwap)
                 .Select(d => new { d.Id, d.CityName }));
 
             // This collects the ids of multi-exit servers in a city that also has a free server.
@@ -321,7 +321,7 @@ namespace NorroNix.ViewModels
 
             AllServersSearchResult = new ObservableCollection<ServerItemDto>(
                 searchResult.Where(
-                   s => s.GroupType == GroupType.Free || s.GroupType == GroupType.MultiExit || s.GroupType == GroupType.Premium)
+                   s => s.GroupType == GroupType.Free || s.GroupType == GroupType.SafeSwap || s.GroupType == GroupType.Premium)
                    .OrderBy(s => s.IsPremium));
 
             StreamingServersSearchResult = new ObservableCollection<ServerItemDto>(
@@ -348,7 +348,7 @@ namespace NorroNix.ViewModels
 
             AllServersQuickSearchResult = new ObservableCollection<ServerItemDto>(
                 searchResult.Where(
-                   s => s.GroupType == GroupType.Free || s.GroupType == GroupType.MultiExit || s.GroupType == GroupType.Premium)
+                   s => s.GroupType == GroupType.Free || s.GroupType == GroupType.SafeSwap || s.GroupType == GroupType.Premium)
                     .OrderBy(s => s.IsPremium));
 
             StreamingServersQuickSearchResult = new ObservableCollection<ServerItemDto>(
@@ -381,7 +381,7 @@ namespace NorroNix.ViewModels
             var freeServerNames = servers.Where(s => s.Type == GroupType.Free)
                 .Select(s => new { s.Id, s.CityName });
 
-            var multiexitServerNames = servers.Where(s => s.Type == GroupType.MultiExit)
+            var multiexitServerNames = servers.Where(s => s.Type == GroupType.SafeSwap)
                 .Select(s => new { s.Id, s.CityName });
 
             var result = multiexitServerNames

@@ -22,7 +22,6 @@ using NorroNix.Resources.Properties;
 using NorroNix.Services;
 using NorroNix.ViewModels.Base;
 using NorroNix.ViewModels.Contracts;
-using NorroNix.ViewModels.Dependencies.Commands;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Extensions.Logging;
 
@@ -133,8 +132,8 @@ public abstract class HomeViewModelBase : ViewModelBase,
         ConnectBestServer = new RelayCommand(() =>
         {
             Task.Run(ConnectDisconnectVpnAsync);
-            // NotSet makes the later connected-server lookup match by id alone.
-            _selectedServerGroupType = GroupType.NotSet;
+            // Unknown makes the later connected-server lookup match by id alone.
+            _selectedServerGroupType = GroupType.Unknown;
         });
         PauseConnectionCommand = new RelayCommand(async void () => await PauseCurrentConnection());
         ResumeConnectionCommand = new RelayCommand(async void () => await ResumeCurrentConnection());
@@ -615,7 +614,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
     public async Task HandleAsync(BestConnectionInfoReceivedMessage message)
     {
-        await SetActiveServerAsync(message.ServerId, GroupType.NotSet, ButtonState.Spinning);
+        await SetActiveServerAsync(message.ServerId, GroupType.Unknown, ButtonState.Spinning);
     }
 
     public async Task HandleAsync(NetworkStatusChangedMessage message)
@@ -852,9 +851,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
             return;
         }
 
-        // The same id can appear under several group types, so the type narrows the match. NotSet
+        // The same id can appear under several group types, so the type narrows the match. Unknown
         // takes the first entry with that id.
-        ActiveServer = ToServerItemDto(serverType == GroupType.NotSet
+        ActiveServer = ToServerItemDto(serverType == GroupType.Unknown
             ? Servers.FirstOrDefault(s => s.Id == serverId)
             : Servers.FirstOrDefault(s => s.Id == serverId && s.Type == serverType));
 
@@ -1040,29 +1039,29 @@ public abstract class HomeViewModelBase : ViewModelBase,
         return server.Type switch
         {
             GroupType.Standard => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
-            GroupType.Gaming => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
+            GroupType.Free => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
             GroupType.Streaming => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
-            GroupType.P2P => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
-            GroupType.Privacy => server.CountryName,
-            GroupType.Continent => server.Continent,
-            GroupType.TenGbps => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
+            GroupType.Premium => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
+            GroupType.SafeSwap => server.CountryName,
+            GroupType.MultiHop => server.Continent,
+            GroupType.TenGbPs => server.CountryIsoCode.ToUpper() + " - " + server.CityName,
             _ => server.Name
         };
     }
 
     private static string SetServerCityName(Server server)
     {
-        return server.Type == GroupType.Continent ? server.Continent : server.CityName;
+        return server.Type == GroupType.MultiHop ? server.Continent : server.CityName;
     }
 
     private static string SetServerCountryIsoCode(Server server)
     {
-        return server.Type == GroupType.Continent ? server.Continent : server.CountryIsoCode;
+        return server.Type == GroupType.MultiHop ? server.Continent : server.CountryIsoCode;
     }
 
     private static string SetServerCountryName(Server server)
     {
-        return server.Type == GroupType.Continent ? server.Continent : server.CountryName;
+        return server.Type == GroupType.MultiHop ? server.Continent : server.CountryName;
     }
 
     private async Task CancelConnectionAsync(bool disconnectVpn = true)
@@ -1108,7 +1107,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
     private void CloseBanner()
     {
         _analyticsService.RecordEvent(new AnalyticsEvent("banner_close"));
-        ActiveBanner = DiscountBanner.NotSet;
+        ActiveBanner = DiscountBanner.None;
     }
 
     private async Task CloseFeedbackLabel()
@@ -1152,10 +1151,10 @@ public abstract class HomeViewModelBase : ViewModelBase,
     {
         // The stored quick-connect server is used only for paying users whose quick-connect group
         // is neither Premium nor Streaming. Everyone else gets the plain connect.
-        if (_settingsService.QuickConnectServerGroupType is not (CustomConnectionServerGroup.Premium or CustomConnectionServerGroup.Streaming) 
+        if (_settingsService.QuickConnectServerGroupType is not (CustomConnectionServerGroup.Fastest or CustomConnectionServerGroup.Streaming) 
             && await IsUserPremium())
         {
-            var quickConnectServerGroupType = await _settingsService.GetCustomServer(CustomConnectionServerType.QuickConnection);
+            var quickConnectServerGroupType = await _settingsService.GetCustomServer(CustomConnectionServerType.QuickConnect);
             // An id of 0 falls through to the plain connect below.
             if (quickConnectServerGroupType?.Id != 0)
             {
@@ -1166,7 +1165,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
                     return;
                 }
 
-                _selectedServerGroupType = quickConnectServerGroupType?.Type ?? GroupType.NotSet;
+                _selectedServerGroupType = quickConnectServerGroupType?.Type ?? GroupType.Unknown;
                 
                 _logger.LogInformation($"Connecting to custom server in location: {quickConnectServerGroupType?.Name}-{quickConnectServerGroupType?.LocationId}-{quickConnectServerGroupType?.Type}");
                 
@@ -1332,11 +1331,10 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
             switch (selectedServerItem.GroupType)
             {
-                // Privacy maps to the SafeSwap dialog and Continent to the MultiHop dialog.
-                case GroupType.Privacy:
+                case GroupType.SafeSwap:
                     await ShowSafeSwapInformationDialog();
                     return;
-                case GroupType.Continent:
+                case GroupType.MultiHop:
                     await ShowMultiHopInformationDialog();
                     return;
                 case GroupType.Streaming:
@@ -1371,14 +1369,14 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
     private bool IsServerTenGbps(Server server)
     {
-        return Servers.Any(s => s.Id == server.Id && s.Type == GroupType.TenGbps);
+        return Servers.Any(s => s.Id == server.Id && s.Type == GroupType.TenGbPs);
     }
 
     private async Task<bool> IsUserPremium()
     {
         var details = await _userDetailsQueryService.GetUserDetailsAsync();
 
-        return details.GroupType == UserGroupType.PayingUser;
+        return details.GroupType == UserGroupType.Premium;
     }
 
     private async Task<bool> IsUserServicesExpired()
@@ -1618,7 +1616,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
                     CountryIsoCode = "af",
                     ConnectionState = ButtonState.Disconnected,
                     ServerCountryCodeName = "Server",
-                    GroupType = GroupType.Gaming,
+                    GroupType = GroupType.Free,
                     IsPaused = false,
                     IsPremium = true,
                     IsTenGbps = true
@@ -1635,7 +1633,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
             ConfirmationButtonContent = Resources.Properties.Resources.ConnectToFastest,
             CancelButtonContent = Resources.Properties.Resources.Close,
             Description = Resources.Properties.Resources.ServerUnderMaintenanceDescription,
-            DialogImage = ConfirmationDialogImage.ServerMaintenance,
+            DialogImage = ConfirmationDialogImage.ServerUnderMaintenance,
             PrimaryButtonCallback =  async () => await ConnectVpn(),
             DoNotShowBusyState = true
         });
@@ -1649,7 +1647,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
             ConfirmationButtonContent = Resources.Properties.Resources.ConnectToFastest,
             CancelButtonContent = Resources.Properties.Resources.Close,
             Description = Resources.Properties.Resources.ServerUnderMaintenanceDescription,
-            DialogImage = ConfirmationDialogImage.ServerMaintenance,
+            DialogImage = ConfirmationDialogImage.ServerUnderMaintenance,
             PrimaryButtonCallback = async () => await ConnectVpn(),
             DoNotShowBusyState = true
         });
@@ -1662,7 +1660,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
             DialogTitle = Resources.Properties.Resources.ServerUnderMaintenanceHeading,
             ConfirmationButtonContent = Resources.Properties.Resources.GotIt,
             Description = Resources.Properties.Resources.ServerUnderMaintenanceDescription,
-            DialogImage = ConfirmationDialogImage.ServerMaintenance
+            DialogImage = ConfirmationDialogImage.ServerUnderMaintenance
         });
     }
 
@@ -1683,7 +1681,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
     private async Task UpdatePreviousConnectionServer(int serverId, GroupType selectedServerGroupType)
     {
-        var server = selectedServerGroupType == GroupType.NotSet
+        var server = selectedServerGroupType == GroupType.Unknown
             ? Servers.FirstOrDefault(s => s.Id == serverId)
             : Servers.FirstOrDefault(s => s.Id == serverId && s.Type == selectedServerGroupType);
 
@@ -1739,7 +1737,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
             return true;
         }
 
-        return details.GroupType != UserGroupType.PayingUser && selectedServer.IsPremium;
+        return details.GroupType != UserGroupType.Premium && selectedServer.IsPremium;
     }
 
     private async Task VerifyServerChanges(IList<Server> servers, IList<CountryItemDto> countryList, ICollection groupedCountries)

@@ -291,25 +291,25 @@ namespace NorroNix.ViewModels
 
             await _dispatcher.InvokeAsync(() =>
             {
-                // Any send that starts from Login or LinkVerify lands on LinkVerify; sends from
+                // Any send that starts from Login or Verify lands on Verify; sends from
                 // any other step, such as code resends, land on CodeVerify. This runs on the
                 // dispatcher because CurrentStep is bound to the view.
                 CurrentStep = CurrentStep == CurrentLoginStep.Login ||
-                              CurrentStep == CurrentLoginStep.LinkVerify
-                    ? CurrentLoginStep.LinkVerify
+                              CurrentStep == CurrentLoginStep.Verify
+                    ? CurrentLoginStep.Verify
                     : CurrentLoginStep.CodeVerify;
             }, DispatcherPriority.Background);
 
             // GetMessageText reads CurrentStep, so it must run after the dispatcher update above
             // has finished. Otherwise the notice would describe the step before the send.
-            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Dialog)
+            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.DialogWindowArea)
                 {Message = GetMessageText(), IsSuccess = true});
         }
 
         public async Task HandleAsync(EmailSendingFailed message)
         {
             await _busyStateService.ResetBusyStateAsync();
-            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Dialog)
+            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.DialogWindowArea)
             {
                 Message = SetNotificationMessage(message),
                 IsSuccess = false
@@ -322,7 +322,7 @@ namespace NorroNix.ViewModels
             // The analytics call runs on the thread pool and is not awaited, so recording it never
             // delays the notice.
             _ = Task.Run(() => _analyticsService.RecordEvent(new AnalyticsEvent("sign_in_failed")));
-            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Dialog)
+            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.DialogWindowArea)
             {
                 Message = Resources.Properties.Resources.FailedToSignIn,
                 IsSuccess = false

@@ -503,7 +503,7 @@ namespace NorroNix.ViewModels
                     {
                         // The publish inside this callback is not awaited, so the handler goes on
                         // before the notification has finished.
-                        _messageBus.PublishAsync(new ShowNotificationMessage
+                        _messageBus.PublishAsync(new ShowNotificationMessage(Domain.Enums.NotificationArea.WindowArea)
                         {
                             Message = Resources.Properties.Resources.LostConnectionWithServer,
                             IsSuccess = false
@@ -515,7 +515,7 @@ namespace NorroNix.ViewModels
 
         public async Task HandleAsync(SignInSuccess message)
         {
-            await _messageBus.PublishAsync(new ShowNotificationMessage
+            await _messageBus.PublishAsync(new ShowNotificationMessage(Domain.Enums.NotificationArea.WindowArea)
             {
                 Message = Resources.Properties.Resources.NotificationUserSignedIn,
                 IsSuccess = true
@@ -1017,7 +1017,7 @@ namespace NorroNix.ViewModels
         {
             switch (message.Status)
             {
-                case VpnStatus.NotConnected:
+                case VpnStatus.Disconnected:
                     await _messageBus.PublishAsync(new ShowTaskBarNotificationMessage
                     {
                         Title = Resources.Properties.Resources.ToastVpnDisonnectedTitle,
@@ -1214,10 +1214,7 @@ namespace NorroNix.ViewModels
                 return false;
             }
 
-            // GroupType and UserGroupType are different enum types. Enum.GetName on a value from
-            // another enum type may throw or yield null, so this log line depends on the two enums
-            // staying compatible.
-            var loggedUserType = Enum.GetName(typeof(GroupType), user.GroupType);
+            var loggedUserType = Enum.GetName(typeof(UserGroupType), user.GroupType);
             _logger.LogInformation($"{loggedUserType} User:{user.Guid}.");
 
             // The same premium/free split as in HandleAsync(UserDetailsChanged), kept here for

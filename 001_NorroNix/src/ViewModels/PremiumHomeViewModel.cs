@@ -116,7 +116,7 @@ namespace NorroNix.ViewModels
             // OrderBy is stable, so DistinctBy keeps the first server for each location, taken in
             // country-name order.
             await SetMultiExitServersList(servers
-                .Where(s => s.Type is GroupType.MultiExit)
+                .Where(s => s.Type is GroupType.SafeSwap)
                 .OrderBy(s => s.CountryName)
                 .DistinctBy(s => s.LocationId)
                 .ToList());
@@ -179,7 +179,7 @@ namespace NorroNix.ViewModels
                 DialogTitle = Resources.Properties.Resources.MultiHopServers,
                 ConfirmationButtonContent = Resources.Properties.Resources.GotIt,
                 Description = Resources.Properties.Resources.MultiHopDescription,
-                DialogImage = ConfirmationDialogImage.MultiHopInformation
+                DialogImage = ConfirmationDialogImage.MultiHop
             });
         }
 
@@ -190,7 +190,7 @@ namespace NorroNix.ViewModels
                 DialogTitle = Resources.Properties.Resources.UnlockSafeSwapServers,
                 ConfirmationButtonContent = Resources.Properties.Resources.GotIt,
                 Description = Resources.Properties.Resources.UnlockSafeSwapServersDescription,
-                DialogImage = ConfirmationDialogImage.SsInformation
+                DialogImage = ConfirmationDialogImage.SafeSwap
             });
         }
         
@@ -205,7 +205,7 @@ namespace NorroNix.ViewModels
         {
             return servers
                     .Where(s => s.Continent == continent &&
-                                s.Type is GroupType.City or GroupType.Other)
+                                s.Type is GroupType.Premium)
                     .OrderBy(s => s.Type)
                     .ThenBy(s => s.CountryName)
                     .GroupBy(u => u.CountryName)
@@ -219,7 +219,7 @@ namespace NorroNix.ViewModels
             // City and Other entries are sorted by descending enum value, so for a shared
             // LocationId the entry with the higher GroupType value is the one kept.
             AllServersQuickSearchResult = new ObservableCollection<ServerItemDto>(searchResult
-                .Where(s => s.GroupType is GroupType.City or GroupType.Other)
+                .Where(s => s.GroupType is GroupType.Premium)
                 .OrderByDescending(s => s.GroupType)
                 .DistinctBy(s => s.LocationId));
             // Each of these collections holds a single type, so only DistinctBy changes its
@@ -229,7 +229,7 @@ namespace NorroNix.ViewModels
                 .OrderByDescending(s => s.GroupType)
                 .DistinctBy(s => s.LocationId));
             SafeSwapServersQuickSearchResult = new ObservableCollection<ServerItemDto>(searchResult
-                .Where(s => s.GroupType is GroupType.MultiExit)
+                .Where(s => s.GroupType is GroupType.SafeSwap)
                 .OrderByDescending(s => s.GroupType)
                 .DistinctBy(s => s.LocationId));
             MultiHopServersQuickSearchResult = new ObservableCollection<ServerItemDto>(searchResult
@@ -241,7 +241,7 @@ namespace NorroNix.ViewModels
         private void SetPremiumServerSearchResult(List<ServerItemDto> searchResult)
         {
             AllServersSearchResult = new ObservableCollection<ServerItemDto>(searchResult
-                .Where(s => s.GroupType is GroupType.City or GroupType.Other)
+                .Where(s => s.GroupType is GroupType.Premium)
                 .OrderByDescending(s => s.GroupType)
                 .DistinctBy(s => s.LocationId));
             StreamingServersSearchResult = new ObservableCollection<ServerItemDto>(searchResult
@@ -249,7 +249,7 @@ namespace NorroNix.ViewModels
                 .OrderByDescending(s => s.GroupType)
                 .DistinctBy(s => s.LocationId));
             SafeSwapServersSearchResult = new ObservableCollection<ServerItemDto>(searchResult
-                .Where(s => s.GroupType is GroupType.MultiExit)
+                .Where(s => s.GroupType is GroupType.SafeSwap)
                 .OrderByDescending(s => s.GroupType)
                 .DistinctBy(s => s.LocationId));
             MultiHopServersSearchResult = new ObservableCollection<ServerItemDto>(searchResult

@@ -7,14 +7,8 @@ using NorroNix.Connections.Data;
 using NorroNix.Domain.Messaging;
 using NorroNix.Domain.Messaging.Commands;
 using NorroNix.Domain.Services;
-using NorroNix.Domain.Value;
 using NorroNix.Enums;
 using NorroNix.Extensions;
-using NorroNix.Helpers;
-using NorroNix.Http.Endpoints;
-using NorroNix.Models;
-using NorroNix.Persistence.Service;
-using NorroNix.Persistence.StorageModels;
 using NorroNix.Properties;
 using NorroNix.Shield;
 using NorroNix.WindowsProcessor;
@@ -69,6 +63,15 @@ namespace NorroNix.Views
 		private void AtlasTaskBarIcon_OnTrayMouseDoubleClick(object sender, RoutedEventArgs e)
 		{
 			ShowWindowStateNormal();
+		}
+
+		/// <summary>
+		/// A click on the tray icon opens the quick-connect popup; the binding passes it to
+		/// IsQuickConnectPopupOpen.
+		/// </summary>
+		private void AtlasTaskBarIcon_OnTrayLeftMouseUp(object sender, RoutedEventArgs e)
+		{
+			QuickConnectPopup.IsOpen = true;
 		}
 
 		#region Regular window movement

@@ -123,7 +123,7 @@ namespace NorroNix.WindowsProcessor
                         // after one reply and a dead one takes about 6 seconds.
                         for (int i = 0; i < 3; i++)
                         {
-                            if (await _pingService.SendPingAsync(ip, 2000) == Domain.Dto.PingResult.Success)
+                            if (await _pingService.SendPingAsync(ip, 2000) == System.Net.NetworkInformation.IPStatus.Success)
                             {
                                 return;
                             }

@@ -23,6 +23,27 @@ namespace NorroNix.Domain.Enums
 
         ReferralViewModel,
 
-        AtlasShieldViewModel
+        AtlasShieldViewModel,
+
+        // Names the screens send for the values above.
+        Assistant,
+
+        AssistantView,
+
+        AssistantMainViewModel,
+
+        SettingsView,
+
+        ShieldViewModel,
+
+        ProtectMyDevicesInfoViewModel,
+
+        ReferralView,
+
+        DataBreachDetails,
+
+        DataBreachInfo,
+
+        Home
     }
 }

@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using NorroNix.ViewModels.Contracts;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace NorroNix.Views.QuickConnectPopup;
 
@@ -8,5 +10,6 @@ public partial class QuickConnectLoginView : UserControl
     {
         // Loads the quick-connect login layout from XAML before use.
         InitializeComponent();
+        DataContext = App.ServiceProvider.GetRequiredService<ITrayLoginViewModel>();
     }
 }

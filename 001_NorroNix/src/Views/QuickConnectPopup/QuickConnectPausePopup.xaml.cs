@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using NorroNix.ViewModels.Contracts;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace NorroNix.Views.QuickConnectPopup;
 
@@ -8,5 +10,6 @@ public partial class QuickConnectPausePopup : UserControl
     {
         // Loads the pause popup layout from XAML before use.
         InitializeComponent();
+        DataContext = App.ServiceProvider.GetRequiredService<IQuickConnectPauseToggleViewModel>();
     }
 }

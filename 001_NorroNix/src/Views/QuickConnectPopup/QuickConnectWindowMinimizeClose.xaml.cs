@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using NorroNix.ViewModels.Contracts;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace NorroNix.Views.QuickConnectPopup;
 
@@ -8,5 +10,6 @@ public partial class QuickConnectWindowMinimizeClose : UserControl
     {
         // Loads the minimize and close controls layout from XAML.
         InitializeComponent();
+        DataContext = App.ServiceProvider.GetRequiredService<IQuickConnectWindowMinimizeCloseViewModel>();
     }
 }

@@ -1,3 +1,0 @@
-using PropertyChanged;
-
-[assembly: AddINotifyPropertyChangedInterface]
