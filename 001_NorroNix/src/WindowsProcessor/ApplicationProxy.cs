@@ -32,7 +32,22 @@ public class ApplicationProxy
         // process.
         var processToInvoke = Process.GetProcesses().FirstOrDefault(
                 x => (x.ProcessName == processName || x.ProcessName == proc.ProcessName) && x.Id != proc.Id);
-        WinApi.SendMessage(processToInvoke.MainWindowHandle, string.Join(' ', args));
+        // MainWindowHandle is 0 while the window is hidden in the tray; the running copy's window is
+        // then found by its title, visible or not.
+        var handle = processToInvoke.MainWindowHandle;
+        var windowProcessId = processToInvoke.Id;
+        while (handle == 0 || windowProcessId != processToInvoke.Id)
+        {
+            handle = WinApi.FindWindowEx(0, handle, null, WinApi.AppName);
+            if (handle == 0)
+            {
+                break;
+            }
+
+            WinApi.GetWindowThreadProcessId(handle, out windowProcessId);
+        }
+
+        WinApi.SendMessage(handle, string.Join(' ', args));
         return false;
     }
 

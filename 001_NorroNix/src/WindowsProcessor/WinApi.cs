@@ -44,6 +44,12 @@ public static class WinApi
     [DllImport("user32.dll")]
     public static extern bool SetForegroundWindow(nint hWnd);
 
+    [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+    public static extern nint FindWindowEx(nint parent, nint childAfter, string? className, string windowName);
+
+    [DllImport("user32.dll")]
+    public static extern uint GetWindowThreadProcessId(nint hWnd, out int processId);
+
     [DllImport("User32.dll")]
     private static extern int SendMessage(nint hWnd, int Msg, nint wParam, ref COPYDATASTRUCT lParam);
     [DllImport("Powrprof.dll", SetLastError = true)]
