@@ -29,8 +29,7 @@ internal class MessageBus : IMessageBus
 
         if (commandHandler == null)
         {
-            // The message shows the literal letter T, not the actual command type name.
-            throw new InvalidOperationException("Can't handle command of type \"T\", no command handlers registered.");
+            throw new InvalidOperationException($"Can't handle command of type \"{typeof(T).Name}\", no command handlers registered.");
         }
 
         return commandHandler.HandleAsync(command);
@@ -47,11 +46,17 @@ internal class MessageBus : IMessageBus
                 return;
             }
 
-            // Walks the list by index while it stays live, so subscriptions made during a publish
-            // can be seen by the same loop.
-            for (var i = 0; i < messageHandlers.Count; i++)
+            // Walks a copy taken under the list's lock, so a handler that unsubscribes during the
+            // publish does not make the next one be skipped.
+            object[] handlers;
+            lock (messageHandlers)
             {
-                await ((IMessageHandler<T>)messageHandlers[i]).HandleAsync(message);
+                handlers = messageHandlers.ToArray();
+            }
+
+            foreach (var handler in handlers)
+            {
+                await ((IMessageHandler<T>)handler).HandleAsync(message);
             }
         }
         catch (Exception e)
@@ -65,13 +70,16 @@ internal class MessageBus : IMessageBus
         IList<object> messageHandlers;
 
         // Loops because another thread may add or remove the entry between TryAdd and TryGetValue.
-        // The inner List itself is not synchronised.
+        // The inner List is locked while it changes.
         while (!_registeredMessageHandlers.TryGetValue(typeof(T), out messageHandlers))
         {
             _registeredMessageHandlers.TryAdd(typeof(T), new List<object>());
         }
 
-        messageHandlers.Add(messageHandler);
+        lock (messageHandlers)
+        {
+            messageHandlers.Add(messageHandler);
+        }
     }
 
     public void Unsubscribe<T>(IMessageHandler<T> messageHandler) where T : IMessage
@@ -82,8 +90,11 @@ internal class MessageBus : IMessageBus
         }
 
         // Matches by reference; removing a handler that is not subscribed removes nothing.
-        var handler = messageHandlers.FirstOrDefault(h => h == messageHandler);
-        messageHandlers.Remove(handler);
+        lock (messageHandlers)
+        {
+            var handler = messageHandlers.FirstOrDefault(h => h == messageHandler);
+            messageHandlers.Remove(handler);
+        }
 
         // An emptied list is dropped so that publishing to that type returns early.
         if (messageHandlers.Count == 0)
