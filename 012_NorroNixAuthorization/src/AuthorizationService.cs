@@ -136,10 +136,8 @@ internal class AuthorizationService : IAuthorizationService
             return Result.Failure("Failed to verify code");
         }
 
-        // Throws if the confirmation returns no token, unlike the verify and upgrade steps, which
-        // report a failure result.
         var authenticationToken = await GetAuthenticationToken(tokenResults.Token);
-        return await UpgradeJwtAsync(authenticationToken);
+        return authenticationToken is null ? Result.Failure("Failed to receive authentication token.") : await UpgradeJwtAsync(authenticationToken);
     }
 
     private async Task CreateAccountDetails(string token)
@@ -157,7 +155,7 @@ internal class AuthorizationService : IAuthorizationService
 
         if (string.IsNullOrWhiteSpace(confirmation?.Token))
         {
-            throw new ArgumentException("Failed to receive authentication token.");
+            return null;
         }
 
         return confirmation.Token;

@@ -1,7 +1,7 @@
 namespace NorroNix.Authorization.Dto;
 
 /// <summary>
-/// Reply from the confirm call. A blank Token makes the service throw.
+/// Reply from the confirm call. A blank Token counts as failure.
 /// </summary>
 internal class VerificationCodeResult
 {

@@ -31,9 +31,11 @@ namespace NorroNix.Domain.Messaging.CommandHandlers
                 return;
             }
 
-            // The upgrade is sent even when the query has no token parameter, in which case Jwt is
-            // null.
-            await _messageBus.HandleAsync(new UpgradeJwt { Jwt = GetJwtTokenFromUriString(uri) });
+            var token = GetJwtTokenFromUriString(uri);
+            if (!string.IsNullOrEmpty(token))
+            {
+                await _messageBus.HandleAsync(new UpgradeJwt { Jwt = token });
+            }
         }
 
         private string GetJwtTokenFromUriString(Uri uri)
