@@ -193,6 +193,11 @@ public sealed partial class BackendStandIn
                 return Err(409, "Email is already monitored.");
             }
 
+            if (!a.Premium && a.Watched.Count > 0)
+            {
+                return Err(403, "The free plan monitors one email.");
+            }
+
             a.Watched.Add((++_ids, Norm(email)));
             return Ok(new { email_id = _ids });
         }));
@@ -333,9 +338,8 @@ public sealed partial class BackendStandIn
         return Ok(new { token });
     }
 
-    /// <summary>The breach scanner is a paid service: a free account is refused.</summary>
-    private IResult Scanner(HttpContext c, Func<Account, IResult> action) =>
-        Auth(c) is not { } a ? Unauthorized() : a.Premium ? action(a) : Err(403, "The breach scanner is not in this plan.");
+    /// <summary>The breach scanner serves every signed-in account; a free one watches one email (the client hides the details).</summary>
+    private IResult Scanner(HttpContext c, Func<Account, IResult> action) => Auth(c) is not { } a ? Unauthorized() : action(a);
 
     private static long Usage(Account a, long add)
     {

@@ -10,6 +10,7 @@ using NorroNix.Domain.Services;
 using NorroNix.Http;
 using NorroNix.NetworkAdapter;
 using NorroNix.Persistence;
+using NorroNix.Promotions;
 using NorroNix.Shield;
 using NorroNix.UpgradeService;
 
@@ -34,6 +35,7 @@ internal static class TestApp
             .AddAnalytics()
             .AddAtlasHttpMessageHandler()
             .AddBreachesModule()
+            .AddPromotionsModule()
             .AddUpgradeServiceModule()
             .AddNetworkAdapterModule()
             .AddShield();

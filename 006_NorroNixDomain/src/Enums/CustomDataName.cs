@@ -56,6 +56,8 @@ namespace NorroNix.Domain.Enums
 
         LocalNetworkAccess,
 
-        InstallationDate
+        InstallationDate,
+
+        TrackerStatsUrl
     }
 }

@@ -34,6 +34,11 @@ namespace NorroNix.Domain.Services
 
         bool IsTaskBarNotificationsEnabled { get; }
 
+        /// <summary>
+        /// The in-tunnel tracker statistics address.
+        /// </summary>
+        string TrackerStatsUrl { get; }
+
         Languages Language { get; }
 
         CustomConnectionServerGroup QuickConnectServerGroupType { get; }
@@ -71,6 +76,8 @@ namespace NorroNix.Domain.Services
         void SetStartOnLaunchEnabled(bool value);
 
         Task SetTaskBarNotificationsEnabled(bool value);
+
+        Task SetTrackerStatsUrl(string value);
 
         Task SetVpnProtocolType(VpnProtocolTypeEnum protocolType);
 

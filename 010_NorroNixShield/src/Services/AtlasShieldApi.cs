@@ -2,6 +2,7 @@ using System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using NorroNix.Domain.Services;
 using NorroNix.Shield.Dto;
 using NorroNix.Shield.Services.Contracts;
 using Microsoft.Extensions.Logging;
@@ -9,15 +10,15 @@ namespace NorroNix.Shield.Services;
 
 internal class AtlasShieldApi : IAtlasShieldApi
 {
-    private const string SafeBrowseUrl = "http://10.25.0.100/v1/trackers/stats";
-
     private readonly HttpClient _httpClient;
     private readonly ILogger<AtlasShieldApi> _logger;
+    private readonly ISettingsService _settingsService;
 
-    public AtlasShieldApi(IHttpClientFactory httpClientFactory, ILogger<AtlasShieldApi> logger)
+    public AtlasShieldApi(IHttpClientFactory httpClientFactory, ILogger<AtlasShieldApi> logger, ISettingsService settingsService)
     {
         _httpClient = httpClientFactory.CreateClient("default");
         _logger = logger;
+        _settingsService = settingsService;
     }
     
     public async Task<TrackersInfo?> GetTrackersAsync(CancellationToken cancellationToken)
@@ -29,9 +30,9 @@ internal class AtlasShieldApi : IAtlasShieldApi
 
         try
         {
-            // The address is a fixed private IP reached inside the tunnel, so the call only
-            // succeeds while the tunnel is up.
-            var response = await _httpClient.GetAsync(SafeBrowseUrl, cancellationToken);
+            // The address is a setting whose default is a fixed private IP reached inside the
+            // tunnel, so the call then only succeeds while the tunnel is up.
+            var response = await _httpClient.GetAsync(_settingsService.TrackerStatsUrl, cancellationToken);
 
             var content = await response.Content.ReadAsStringAsync(cancellationToken);
 

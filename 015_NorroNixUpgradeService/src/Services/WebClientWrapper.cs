@@ -7,14 +7,14 @@ namespace NorroNix.UpgradeService.Services {
   /// between requests.
   /// </summary>
   public class WebClientWrapper : IWebClient {
-    public Task DownloadAsync(string fileUrl, string filePath) {
+    public async Task DownloadAsync(string fileUrl, string filePath) {
       using WebClient webClient = new WebClient();
-      return webClient.DownloadFileTaskAsync(fileUrl, filePath);
+      await webClient.DownloadFileTaskAsync(fileUrl, filePath);
     }
 
-    public Task<string> GetJsonAsync(string jsonFileUrl) {
+    public async Task<string> GetJsonAsync(string jsonFileUrl) {
       using WebClient webClient = new WebClient();
-      return webClient.DownloadStringTaskAsync(jsonFileUrl);
+      return await webClient.DownloadStringTaskAsync(jsonFileUrl);
     }
   }
 }

@@ -38,10 +38,8 @@ namespace NorroNix.Breaches.Services
             {
                 // The token fetch cannot be cancelled by the caller.
                 var token = await _authorizationService.GetTokenAsync(CancellationToken.None);
-                // A missing token returns null rather than a Result, so callers must check for
-                // null before reading the outcome.
                 if (string.IsNullOrWhiteSpace(token))
-                    return null;
+                    return Result.Failure("Not signed in.");
 
                 var request = new AtlasHttpRequest(AtlasWebService.Traps, HttpMethod.Delete, EndPoints.CreateDeleteEmailEndpoint(emailId))
                 {
@@ -109,7 +107,7 @@ namespace NorroNix.Breaches.Services
             {
                 var token = await _authorizationService.GetTokenAsync(CancellationToken.None);
                 if (string.IsNullOrWhiteSpace(token))
-                    return null;
+                    return Result.Failure("Not signed in.");
 
                 var request = new AtlasHttpRequest(AtlasWebService.Traps, HttpMethod.Put, EndPoints.CreateResolveEmailEndpoint(breachId))
                 {
@@ -138,13 +136,13 @@ namespace NorroNix.Breaches.Services
         {
             try
             {
-                // An empty or blank address returns null without contacting the server.
+                // An empty or blank address fails without contacting the server.
                 if(string.IsNullOrWhiteSpace(email)) 
-                    return null;
+                    return Result.Failure("Email is empty.");
 
                 string token = await _authorizationService.GetTokenAsync(CancellationToken.None);
                 if (string.IsNullOrWhiteSpace(token))
-                    return null;
+                    return Result.Failure("Not signed in.");
 
                 string jsonPayload = JsonConvert.SerializeObject(new { email }, JsonSerializerSettingsProvider.SnakeCaseSerializer);
                 var request = new AtlasHttpRequest(AtlasWebService.Traps, HttpMethod.Post, EndPoints.EmailEndPoint)

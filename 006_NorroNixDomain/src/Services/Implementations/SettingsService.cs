@@ -14,6 +14,8 @@ namespace NorroNix.Domain.Services.Implementations;
 /// </summary>
 internal class SettingsService : ISettingsService 
 {
+    private const string DefaultTrackerStatsUrl = "http://10.25.0.100/v1/trackers/stats";
+
     private const string DeviceIdPath = @"SOFTWARE\Microsoft\SQMClient";
     private const string DeviceIdValueName = "MachineId";
 
@@ -58,6 +60,7 @@ internal class SettingsService : ISettingsService
         ApplicationAppearance = _customDataService.GetAsync<AppAppearance>(CustomDataName.ApplicationAppearance).GetAwaiter().GetResult(); ;
         ApiResolutionType = _customDataService.GetAsync<ApiResolutionType>(CustomDataName.ApiResolution).GetAwaiter().GetResult(); ;
         ApiResolutionHostname = _customDataService.GetAsync<string>(CustomDataName.ApiResolutionHostname).GetAwaiter().GetResult();
+        TrackerStatsUrl = _customDataService.GetAsync<string>(CustomDataName.TrackerStatsUrl).GetAwaiter().GetResult() ?? DefaultTrackerStatsUrl;
         // Must come after the kill switch is loaded, because the result depends on
         // IsKillSwitchEnabled.
         IsLocalNetworkAccessEnabled = GetLocalNetworkAccessSetting();
@@ -90,6 +93,8 @@ internal class SettingsService : ISettingsService
     public bool IsStartOnLaunchEnabled { get; private set; }
 
     public bool IsTaskBarNotificationsEnabled { get; private set; }
+
+    public string TrackerStatsUrl { get; private set; }
 
     public Languages Language { get; private set; }
 
@@ -239,6 +244,12 @@ internal class SettingsService : ISettingsService
     {
         await _customDataService.SaveAsync(CustomDataName.IsTaskBarNotificationsEnabled, value);
         IsTaskBarNotificationsEnabled = value;
+    }
+
+    public async Task SetTrackerStatsUrl(string value)
+    {
+        await _customDataService.SaveAsync(CustomDataName.TrackerStatsUrl, value);
+        TrackerStatsUrl = value;
     }
 
     public async Task SetVpnProtocolType(VpnProtocolTypeEnum protocolType)
