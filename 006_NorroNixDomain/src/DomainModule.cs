@@ -7,6 +7,7 @@ using NorroNix.Domain.Messaging.Commands.Referrals;
 using NorroNix.Domain.Services;
 using NorroNix.Domain.Services.Implementations;
 using NorroNix.Domain.WinTrust;
+using NorroNix.IPC.Client;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace NorroNix.Domain;
@@ -114,6 +115,8 @@ public static class DomainModule
         services.AddTransient<IVpnProfileService, VpnProfileService>();
         services.AddTransient<IDeviceProtectionService, DeviceProtectionService>();
         services.AddTransient<IVerificationService, VerificationService>();
+        services.AddTransient<IKillSwitchService, KillSwitchService>();
+        services.AddPipeClient();
         // Singletons here, like the browser, data cap and remote configuration services, keep any
         // transient dependency they take in the constructor for the whole app lifetime. Changing
         // one of those dependencies to scoped would fail scope validation when that is enabled.

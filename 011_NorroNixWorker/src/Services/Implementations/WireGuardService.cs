@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using System.ServiceProcess;
 using System.Text;
 using NorroNix.IPC.Dto;
-using NorroNix.IPC.WinTrust;
+using NorroNix.Domain.WinTrust;
 using NorroNix.Worker.Extensions;
 using NorroNix.Worker.WireGuard;
 using Microsoft.Extensions.Logging;
@@ -30,11 +30,15 @@ internal class WireGuardService : IWireGuardService
     private readonly IVerificationService _verificationService;
     private string? _configurationFile;
 
-    public WireGuardService(ILogger<WireGuardService> logger, IVerificationService verificationService)
+    public WireGuardService(ILogger<WireGuardService> logger, IVerificationService verificationService, Win32 win32)
     {
         _logger = logger;
         _verificationService = verificationService;
+        Win32 = win32;
     }
+
+    // Named after its type, so Win32.X reaches both the calls and the nested types.
+    private Win32 Win32 { get; }
 
     /// <summary>
     /// Returns false when the settings fail validation or no signed client process is found; Win32
@@ -70,6 +74,7 @@ internal class WireGuardService : IWireGuardService
             var binaryPathName = CreatePathAndArgs(configFile, serviceName);
             if (string.IsNullOrEmpty(binaryPathName))
             {
+                DeleteConfigurationFile();
                 return false;
             }
 
@@ -171,9 +176,12 @@ internal class WireGuardService : IWireGuardService
                     attempts++;
                 }
 
-                // Any process still running under the captured id is killed after the wait.
-                var process = Process.GetProcessById(pid);
-                process.Kill();
+                // Any process still running under the captured id is killed after the wait; 0 means
+                // the service had no process.
+                if (pid != 0 && Process.GetProcesses().FirstOrDefault(p => p.Id == pid) is { } process)
+                {
+                    process.Kill();
+                }
 #pragma warning restore S2583; // Conditionally executed code should be reachable, stop logic inside loop
             }
             finally
@@ -215,7 +223,7 @@ internal class WireGuardService : IWireGuardService
     /// Returns 0 when no installed service has this name; the WMI query is only built after that
     /// check.
     /// </summary>
-    private static int GetActiveServiceProcessId(string serviceName)
+    protected virtual int GetActiveServiceProcessId(string serviceName)
     {
         var services = ServiceController.GetServices();
         if (services.All(sr => sr.ServiceName != serviceName))

@@ -1,5 +1,7 @@
-namespace NorroNix.Worker.WireGuard.Enums;
+namespace NorroNix.Worker.WireGuard;
 
+internal partial class Win32
+{
 /// <summary>
 /// Information levels passed to ChangeServiceConfig2.
 /// </summary>
@@ -7,4 +9,5 @@ internal enum ServiceConfigType
 {
     Description = 1,
     SidInfo = 5
+}
 }

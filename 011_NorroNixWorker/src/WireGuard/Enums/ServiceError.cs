@@ -1,7 +1,9 @@
 using System;
 
-namespace NorroNix.Worker.WireGuard.Enums;
+namespace NorroNix.Worker.WireGuard;
 
+internal partial class Win32
+{
 /// <summary>
 /// Error-control levels for CreateService; these values are exclusive rather than combinable bits.
 /// </summary>
@@ -12,4 +14,5 @@ internal enum ServiceError
     Normal = 1,
     Severe = 2,
     Critical = 3
+}
 }

@@ -1,7 +1,9 @@
 using System;
 
-namespace NorroNix.Worker.WireGuard.Enums;
+namespace NorroNix.Worker.WireGuard;
 
+internal partial class Win32
+{
 /// <summary>
 /// Service SID types; Restricted is 3, which includes the Unrestricted bit.
 /// </summary>
@@ -11,4 +13,5 @@ public enum ServiceSidType
     None = 0,
     Unrestricted = 1,
     Restricted = 3
+}
 }

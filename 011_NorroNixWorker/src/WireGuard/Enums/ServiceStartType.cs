@@ -1,7 +1,9 @@
 using System;
 
-namespace NorroNix.Worker.WireGuard.Enums;
+namespace NorroNix.Worker.WireGuard;
 
+internal partial class Win32
+{
 /// <summary>
 /// Start types for CreateService; only one value applies at a time.
 /// </summary>
@@ -13,4 +15,5 @@ internal enum ServiceStartType
     Auto = 2,
     Demand = 3,
     Disabled = 4
+}
 }

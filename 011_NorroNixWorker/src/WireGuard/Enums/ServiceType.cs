@@ -1,7 +1,9 @@
 using System;
 
-namespace NorroNix.Worker.WireGuard.Enums;
+namespace NorroNix.Worker.WireGuard;
 
+internal partial class Win32
+{
 /// <summary>
 /// Service type bits for CreateService; InteractiveProcess is combined with a Win32 type.
 /// </summary>
@@ -13,4 +15,5 @@ public enum ServiceType
     Win32OwnProcess = 16,
     Win32ShareProcess = 32,
     InteractiveProcess = 256
+}
 }

@@ -1,8 +1,10 @@
 using System.Runtime.InteropServices;
 #pragma warning disable S3898;
 
-namespace NorroNix.Worker.WireGuard.Structures;
+namespace NorroNix.Worker.WireGuard;
 
+internal partial class Win32
+{
 /// <summary>
 /// The size is fixed at 8192 bytes regardless of the single string field it holds.
 /// </summary>
@@ -10,4 +12,5 @@ namespace NorroNix.Worker.WireGuard.Structures;
 internal struct ServiceDescription
 {
     public string lpDescription;
+}
 }

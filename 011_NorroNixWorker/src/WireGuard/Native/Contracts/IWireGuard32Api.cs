@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using NorroNix.Worker.WireGuard.Enums;
+using static NorroNix.Worker.WireGuard.Win32;
 using NorroNix.Worker.WireGuard.Structures;
 
 namespace NorroNix.Worker.WireGuard.Native.Contracts;
