@@ -52,7 +52,7 @@ internal class ConnectionsDecorator : IVpnConnectionManager
             return _settingsService.VpnProtocolType switch
             {
                 VpnProtocolTypeEnum.IKEv2 => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))!.CheckForActiveConnection(),
-                VpnProtocolTypeEnum.Electra => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))!.CheckForActiveConnection(),
+                VpnProtocolTypeEnum.Auto or VpnProtocolTypeEnum.WireGuard => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))!.CheckForActiveConnection(),
                 VpnProtocolTypeEnum.L2TP => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))!.CheckForActiveConnection(),
                 _ => throw new NotImplementedException(),
             };
@@ -91,7 +91,8 @@ internal class ConnectionsDecorator : IVpnConnectionManager
                     }
                     break;
 
-                case VpnProtocolTypeEnum.Electra:
+                case VpnProtocolTypeEnum.Auto:
+                case VpnProtocolTypeEnum.WireGuard:
                     var electraConnMan = connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager));
                     if (electraConnMan != null)
                     {
@@ -138,7 +139,8 @@ internal class ConnectionsDecorator : IVpnConnectionManager
                     }
                     break;
 
-                case VpnProtocolTypeEnum.Electra:
+                case VpnProtocolTypeEnum.Auto:
+                case VpnProtocolTypeEnum.WireGuard:
                     var electraConnMan = connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager));
                     if (electraConnMan != null)
                     {
@@ -178,7 +180,7 @@ internal class ConnectionsDecorator : IVpnConnectionManager
             return _settingsService.VpnProtocolType switch
             {
                 VpnProtocolTypeEnum.IKEv2 => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))?.GetConnectedInterfaceName(),
-                VpnProtocolTypeEnum.Electra => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))?.GetConnectedInterfaceName(),
+                VpnProtocolTypeEnum.Auto or VpnProtocolTypeEnum.WireGuard => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))?.GetConnectedInterfaceName(),
                 VpnProtocolTypeEnum.L2TP => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))?.GetConnectedInterfaceName(),
                 _ => throw new NotImplementedException(),
             };
@@ -206,7 +208,7 @@ internal class ConnectionsDecorator : IVpnConnectionManager
             return _settingsService.VpnProtocolType switch
             {
                 VpnProtocolTypeEnum.IKEv2 => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))?.GetConnectedServerIp(),
-                VpnProtocolTypeEnum.Electra => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))?.GetConnectedServerIp(),
+                VpnProtocolTypeEnum.Auto or VpnProtocolTypeEnum.WireGuard => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))?.GetConnectedServerIp(),
                 VpnProtocolTypeEnum.L2TP => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))?.GetConnectedServerIp(),
                 _ => throw new NotImplementedException(),
             };
@@ -234,7 +236,7 @@ internal class ConnectionsDecorator : IVpnConnectionManager
             return _settingsService.VpnProtocolType switch
             {
                 VpnProtocolTypeEnum.IKEv2 => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))?.GetHostAddress(),
-                VpnProtocolTypeEnum.Electra => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))?.GetHostAddress(),
+                VpnProtocolTypeEnum.Auto or VpnProtocolTypeEnum.WireGuard => connManagerList.FirstOrDefault(s => s.GetType() == typeof(ElectraConnectionManager))?.GetHostAddress(),
                 VpnProtocolTypeEnum.L2TP => connManagerList.FirstOrDefault(s => s.GetType() == typeof(IKEv2ConnectionManager))?.GetHostAddress(),
                 _ => throw new NotImplementedException(),
             };

@@ -76,6 +76,8 @@ namespace NorroNix.Connections.Electra
                 return;
             }
 
+            try
+            {
             var configuration = await CreateWireGuardConfiguration(connectionInfo, _token);
             if (configuration == null)
             {
@@ -91,8 +93,6 @@ namespace NorroNix.Connections.Electra
                     });
                 return;
             }
-            try
-            {
                 var result = await _wireGuardService.Add(configuration, _token);
 
                 if (!result && !_token.IsCancellationRequested)
@@ -121,10 +121,10 @@ namespace NorroNix.Connections.Electra
 
                 if (await IsConnectionAlive(_token))
                 {
-                    await _messageBus.PublishAsync(new VpnConnectedMessage(NorroNixElectra, connectionInfo));
                     // Set only after the liveness check passes; until then
                     // CheckForActiveConnection reports no connection.
                     _connectedServerIp = connectionInfo.ServerIp;
+                    await _messageBus.PublishAsync(new VpnConnectedMessage(NorroNixElectra, connectionInfo));
 
                     StartListeningEndpoint(Interval);
 
@@ -149,9 +149,14 @@ namespace NorroNix.Connections.Electra
             catch (Exception ex)
             {
                 // Any exception while connecting tears down whatever part of the tunnel was
-                // created, but publishes no failure message.
+                // created and reports the failure.
                 _logger.LogInformation("Failed to connect to WireGuard: " + ex.Message);
                 await DisconnectAsync();
+                await _messageBus.PublishAsync(new CantConnectVpn(CantConnectReason.ConnectError, ex.Message)
+                {
+                    ProtocolName = NorroNixElectra,
+                    ServerName = connectionInfo?.ServerName
+                });
             }
         }
 
@@ -159,11 +164,6 @@ namespace NorroNix.Connections.Electra
         {
             try
             {
-                // When the connect token is already cancelled, this returns without removing the
-                // tunnel or unregistering, so cleanup on a cancelled connect depends on earlier
-                // steps.
-                if (_token.IsCancellationRequested) return;
-
                 _connectionTimer?.Stop();
 
                 if (_connectionInfo == null)

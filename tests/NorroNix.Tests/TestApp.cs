@@ -2,6 +2,7 @@ using Microsoft.Extensions.DependencyInjection;
 using NorroNix.Analytics;
 using NorroNix.Authorization;
 using NorroNix.Breaches;
+using NorroNix.Connections;
 using NorroNix.Connections.Data;
 using NorroNix.Domain;
 using NorroNix.Domain.Messaging;
@@ -37,8 +38,9 @@ internal static class TestApp
             .AddUpgradeServiceModule()
             .AddNetworkAdapterModule()
             .AddShield();
-        // The backend stand-in brings ASP.NET Core's AddAuthorization into scope as well.
+        // The backend stand-in brings ASP.NET Core's AddAuthorization and AddConnections into scope as well.
         AuthorizationModule.AddAuthorization(services);
+        ConnectionsModule.AddConnections(services);
         services.AddSingleton<IRegistryService, MemoryRegistry>();
         replace?.Invoke(services);
 

@@ -18,6 +18,11 @@ namespace NorroNix.Domain.Enums
         WireGuard,
 
         [Description("IPSec/IKEv2")]
-        IKEv2
+        IKEv2,
+
+        /// <summary>
+        /// Connects through the IKEv2 manager; there is no L2TP code of its own.
+        /// </summary>
+        L2TP
     }
 }

@@ -1,0 +1,11 @@
+namespace NorroNix.Connections.IKEv2.Ras.EventArgs;
+
+public class RasConnectionEventArgs : System.EventArgs
+{
+	public RasConnectionEventArgs(RasConnectionDto connectionInformation)
+	{
+		ConnectionInformation = connectionInformation;
+	}
+
+	public RasConnectionDto ConnectionInformation { get; }
+}

@@ -1,0 +1,6 @@
+namespace NorroNix.Connections.IKEv2.Ras.Services.Contracts;
+
+public interface IRasEnumConnections
+{
+	IEnumerable<RasConnectionDto> EnumerateConnections();
+}
