@@ -107,12 +107,14 @@ public class ConnectionTests
             return new IpcResponse { IsSuccess = true };
         };
         var connected = c.App.Record<VpnConnectedMessage>();
+        var disconnected = c.App.Record<VpnDisconnectedMessage>();
 
         await c.Connect();
 
         Assert.Equal(IpcRequestType.RemoveWireGuardConfiguration, c.Worker.Requests[^1].Type);
         Assert.Empty(c.Registrations());
         Assert.Empty(connected.Messages);
+        Assert.Single(disconnected.Messages);
         Assert.False(c.Manager.CheckForActiveConnection());
     }
 
