@@ -29,14 +29,12 @@ public class AccountTests
 
     /// <summary>
     /// The app over the data folder, as after a process start (the user details' static copy is cleared).
-    /// Sign-out and expiry disconnect the VPN: the connection manager and kill switch are test-only until
-    /// the connections part (issue 5) is in TestApp.
     /// </summary>
     private static ServiceProvider App(string folder = null)
     {
         typeof(DataModule).Assembly.GetType("NorroNix.Connections.Data.UserDetailsQueryService")!
             .GetField("_userDetails", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
-        return TestApp.Create(s => s.AddSingleton<IVpnConnectionManager, NoVpn>().AddSingleton<IKillSwitchService, NoVpn>(), folder);
+        return TestApp.Create(dataFolder: folder);
     }
 
     private async Task SignIn(IServiceProvider app, string email)
@@ -249,22 +247,4 @@ public class AccountTests
 
     private static Task<HttpResponseMessage> UserResponse(IServiceProvider app, string jwt) =>
         app.Get<IAtlasHttpMessageHandler>().SendAsync(new AtlasHttpRequest(AtlasWebService.Service1, HttpMethod.Get, "/v3/user") { Bearer = jwt });
-
-    /// <summary>
-    /// No tunnel and no kill switch (test-only, until issue 5 brings the connection manager).
-    /// </summary>
-    private class NoVpn : IVpnConnectionManager, IKillSwitchService
-    {
-        public bool CheckForActiveConnection() => false;
-        public Task ConnectAsync(ConnectionInfo connectionInfo, CancellationToken token) => Task.CompletedTask;
-        public Task DisconnectAsync() => Task.CompletedTask;
-        public string GetConnectedInterfaceName() => "";
-        public string GetConnectedServerIp() => "";
-        public string GetHostAddress() => "";
-        public Task AddServerIp(string serverIp) => Task.CompletedTask;
-        public Task ChangeServerIpAsync(string serverIp, string networkInterfaceName, string hostAddress) => Task.CompletedTask;
-        public Task DisableKillSwitchAsync() => Task.CompletedTask;
-        public Task EnableKillSwitchAsync(string serverIp, string networkInterfaceName, string hostAddress) => Task.CompletedTask;
-        public Task<bool> IsKillSwitchActive() => Task.FromResult(false);
-    }
 }

@@ -254,9 +254,6 @@ public class ConnectionTests
                 {
                     s.AddSingleton<IRasApi32>(vpn.Ras);
                 }
-
-                // The kill switch client belongs to the worker's issue; this one keeps it off.
-                s.AddSingleton<IKillSwitchService, NoKillSwitch>();
             });
             await vpn.App.Get<ISettingsService>().SetVpnProtocolType(protocol);
             await vpn.App.Get<IAuthorizationService>().UpgradeJwtAsync(backend.IssueJwt(vpn._email));
@@ -428,15 +425,6 @@ public class ConnectionTests
     private class PowerShell(List<string> commands) : IPowerShellService
     {
         public void Execute(string command) => commands.Add(command);
-    }
-
-    private class NoKillSwitch : IKillSwitchService
-    {
-        public Task AddServerIp(string serverIp) => Task.CompletedTask;
-        public Task ChangeServerIpAsync(string serverIp, string networkInterfaceName, string hostAddress) => Task.CompletedTask;
-        public Task DisableKillSwitchAsync() => Task.CompletedTask;
-        public Task EnableKillSwitchAsync(string serverIp, string networkInterfaceName, string hostAddress) => Task.CompletedTask;
-        public Task<bool> IsKillSwitchActive() => Task.FromResult(false);
     }
 
     private class Adapters(NetworkInterface[] adapters) : INetworkInterface

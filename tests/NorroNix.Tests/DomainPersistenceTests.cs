@@ -14,6 +14,87 @@ namespace NorroNix.Tests;
 public class DomainPersistenceTests
 {
     [Fact]
+    public async Task Settings_are_read_back_by_a_new_settings_service()
+    {
+        var folder = TestApp.NewDataFolder();
+        using (var app = TestApp.Create(dataFolder: folder))
+        {
+            var settings = app.Get<ISettingsService>();
+            await settings.SetIsKillSwitchEnabled(true);
+            await settings.SetVpnProtocolType(VpnProtocolTypeEnum.IKEv2);
+            await settings.SetLanguage(Languages.German);
+            await settings.SetApplicationAppearance(AppAppearance.DarkMode);
+            await settings.SetApiResolutionType(ApiResolutionType.Manual);
+            await settings.SetApiResolutionHostname("example.test");
+        }
+
+        using var restarted = TestApp.Create(dataFolder: folder);
+        var read = restarted.Get<ISettingsService>();
+        Assert.True(read.IsKillSwitchEnabled);
+        Assert.Equal(VpnProtocolTypeEnum.IKEv2, read.VpnProtocolType);
+        Assert.Equal(Languages.German, read.Language);
+        Assert.True(read.IsDarkModeEnabled());
+        Assert.Equal(ApiResolutionType.Manual, read.ApiResolutionType);
+        Assert.Equal("example.test", read.ApiResolutionHostname);
+    }
+
+    [Fact]
+    public async Task Remembered_dialog_choice_is_stored_where_the_connection_handler_reads_it()
+    {
+        using var app = TestApp.Create();
+
+        await app.Bus().HandleAsync(new RememberDialogShownUserChoiceCommand(ChoiceToRememberType.NonRfcIpRangeDetected));
+
+        Assert.Equal(ChoiceToRememberType.NonRfcIpRangeDetected,
+            await app.Get<ICustomDataService>().GetAsync<ChoiceToRememberType>(CustomDataName.UserChoiceRemembered));
+    }
+
+    [Fact]
+    public async Task Feedback_label_shows_after_a_disconnect_until_the_user_closes_it()
+    {
+        using var app = TestApp.Create();
+        var entered = app.Record<FeedbackEnteredMessage>();
+
+        await app.Bus().HandleAsync(new ToggleFeedbackLabelCommand(true));
+        await app.Bus().HandleAsync(new ToggleFeedbackLabelCommand(false));
+        await app.Bus().HandleAsync(new ToggleFeedbackLabelCommand(true));
+
+        Assert.Equal(new[] { true, false, false }, entered.Messages.Select(m => m.ShowFeedbackTooltip));
+    }
+
+    [Fact]
+    public async Task Quit_reports_whether_the_vpn_is_up()
+    {
+        using var app = TestApp.Create();
+        var quit = app.Record<QuitAppMessage>();
+
+        await app.Bus().HandleAsync(new QuitApplicationCommand());
+
+        Assert.False((await quit.First()).IsVpnConnected);
+    }
+
+    [Fact]
+    public async Task First_run_records_the_installation_and_the_hint_stays_until_the_first_connection()
+    {
+        var folder = TestApp.NewDataFolder();
+        using var app = TestApp.Create(dataFolder: folder);
+        var hint = app.Record<FirstConnectMessage>();
+
+        await app.Bus().HandleAsync(new FirstTimeActionCommand());
+        var installationId = await app.Get<ICustomDataService>().GetAsync<string>(CustomDataName.InstallationId);
+        await app.Bus().HandleAsync(new FirstConnectionActionCommand());
+
+        using var restarted = TestApp.Create(dataFolder: folder);
+        var restartedHint = restarted.Record<FirstConnectMessage>();
+        await restarted.Bus().HandleAsync(new FirstTimeActionCommand());
+
+        Assert.Equal(new[] { true, false }, hint.Messages.Select(m => m.ShowMessage));
+        Assert.False((await restartedHint.First()).ShowMessage);
+        Assert.Equal(installationId, await restarted.Get<ICustomDataService>().GetAsync<string>(CustomDataName.InstallationId));
+        Assert.Equal(1, await restarted.Get<IConnectionCounterService>().GetConnectionsCountAsync());
+    }
+
+    [Fact]
     public async Task Feedback_consents_are_set_and_read_back()
     {
         using var app = TestApp.Create();
