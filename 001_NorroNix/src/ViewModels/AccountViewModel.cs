@@ -238,7 +238,7 @@ public class AccountViewModel : ViewModelBase, IAccountViewModel,
         // Clipboard access must run on the UI (STA) thread.
         Clipboard.SetText(UserId);
         // Not awaited, so the copy finishes without waiting for the notification.
-        _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea) {
+        _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Account) {
             Message = Resources.NotificationUserIdCopied,
             IsSuccess = true
         });
