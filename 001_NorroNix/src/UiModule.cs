@@ -12,7 +12,7 @@ using NorroNix.ViewModels.Controls;
 using NorroNix.ViewModels.DataBreach;
 using NorroNix.ViewModels.Referral;
 using NorroNix.Views;
-using NorroNix.Views.DraneTor;
+using NorroNix.Views.AtlasShield;
 using NorroNix.Views.DataBreach;
 using NorroNix.Views.QuickConnectPopup;
 using NorroNix.Views.Settings;

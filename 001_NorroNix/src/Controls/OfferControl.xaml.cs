@@ -1,4 +1,5 @@
 using NorroNix.Domain.Enums;
+using NorroNix.Domain.Dto;
 using NorroNix.Dto;
 using NorroNix.Enums;
 using System.Windows;
@@ -85,7 +86,7 @@ namespace NorroNix.Controls
         public static readonly DependencyProperty OfferProperty =
                     DependencyProperty.Register(
                         nameof(Offer),
-                        typeof(PremiumOffer),
+                        typeof(PremiumOfferDto),
                         typeof(OfferControl));
 
         #endregion Dependency Properties
@@ -132,9 +133,9 @@ namespace NorroNix.Controls
             set => SetValue(IsSelectedProperty, value);
         }
 
-        public PremiumOffer Offer
+        public PremiumOfferDto Offer
         {
-            get => (PremiumOffer)GetValue(OfferProperty);
+            get => (PremiumOfferDto)GetValue(OfferProperty);
             set => SetValue(OfferProperty, value);
         }
     }

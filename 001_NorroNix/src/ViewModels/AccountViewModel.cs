@@ -12,7 +12,6 @@ using NorroNix.Navigation;
 using NorroNix.Resources.Properties;
 using NorroNix.ViewModels.Base;
 using NorroNix.ViewModels.Contracts;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using MvvmDialogs;
 
@@ -239,7 +238,7 @@ public class AccountViewModel : ViewModelBase, IAccountViewModel,
         Clipboard.SetText(UserId);
         // Not awaited, so the copy finishes without waiting for the notification.
         _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Account) {
-            Message = Resources.NotificationUserIdCopied,
+            Message = Resources.Properties.Resources.NotificationUserIdCopied,
             IsSuccess = true
         });
     }
@@ -266,16 +265,16 @@ public class AccountViewModel : ViewModelBase, IAccountViewModel,
             UserId = userDetails.Guid;
             IsSignedIn = true;
             UserEmail = userDetails.Email;
-            IsPremium = userDetails.GroupType == UserGroupType.TrialUserGroup;
+            IsPremium = userDetails.GroupType == UserGroupType.Premium;
             ExpireDate = userDetails.ExpireDate;
             return true;
         }
 
-        if (userDetails.GroupType == UserGroupType.TrialUserGroup) {
+        if (userDetails.GroupType == UserGroupType.Premium) {
             UserId = userDetails.Guid;
             IsSignedIn = false;
             UserEmail = userDetails?.Email;
-            IsPremium = userDetails.GroupType == UserGroupType.TrialUserGroup;
+            IsPremium = userDetails.GroupType == UserGroupType.Premium;
             ExpireDate = userDetails.ExpireDate;
             return true;
         }
@@ -290,14 +289,15 @@ public class AccountViewModel : ViewModelBase, IAccountViewModel,
         return true;
     }
 
-    private Task ShowRedeemCodeDialog() {
+    private async Task ShowRedeemCodeDialog() {
         // Analytics runs on the thread pool, so the dialog opens without waiting for it.
         _ = Task.Run(async () =>
             await _analyticsService.RecordEvent(new AnalyticsEvent("settings_redeem_code")));
         var dialog = _viewModelLocator.GetViewModel<IRedeemCodeDialogViewModel>();
+        // Initialize gives DialogResult the start value that Back and a redeemed code toggle.
+        await dialog.Initialize();
         // Passing this view model lets MvvmDialogs find the owner window.
         _dialogService.ShowDialog(this, dialog);
-        return Task.CompletedTask;
     }
 
     private void SignOut() {

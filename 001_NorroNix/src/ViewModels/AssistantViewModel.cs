@@ -1,5 +1,4 @@
 using NorroNix.Domain.Dto;
-using NorroNix.Domain.Dto.Backend;
 using NorroNix.Domain.Dto.Breaches;
 using NorroNix.Domain.Enums;
 using NorroNix.Domain.Messaging.Messages;
@@ -307,17 +306,17 @@ namespace NorroNix.ViewModels
 
         private async Task GoToAtlasShieldView()
         {
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.ShieldViewModel));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AtlasShieldViewModel));
         }
 
         private async Task GoToDataBreachMonitorView()
         {
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachViewModel));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachEmailListViewModel));
         }
 
         private async Task GoToProtectMyDevicesMonitorInfoView()
         {
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.ProtectMyDevicesInfoViewModel));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.ProtectMyDevicesViewModel));
         }
     }
 }

@@ -265,7 +265,7 @@ namespace NorroNix.ViewModels
                     Description = Resources.MessageWillBeLost,
                     ConfirmationButtonContent = Resources.Close,
                     CancelButtonContent = Resources.Resume,
-                    DialogImage = ConfirmationDialogImage.RedAlert,
+                    DialogImage = ConfirmationDialogImage.FeedbackMessageRemove,
                     PrimaryButtonCallback = () => Task.Run(() =>
                     {
                         // The text is cleared before the step changes, so the earlier screen is
@@ -300,7 +300,7 @@ namespace NorroNix.ViewModels
                 {
                     Title = Resources.StartChatWithSupport,
                     Description = Resources.StartChatWithSupportUpgradeDescription,
-                    DialogImage = PremiumDialogImage.Support,
+                    DialogImage = PremiumDialogImage.FeedbackSupportChat,
                     Url = "https://provider.example/get?utm_campaign=windows&utm_term=live_chat",
                 });
 
@@ -333,13 +333,13 @@ namespace NorroNix.ViewModels
             if (IsInputEmpty || IsCharactersExceeded)
                 return;
 
-            // The type depends on which screen the user picked. Every step other than
-            // SuggestImprovement, including ReportProblem and Initial, falls through to General.
+            // The type depends on which screen the user picked; Initial falls through to Comment.
             var feedbackType = CurrentStep switch
             {
-                FeedbackStep.LeaveComment => FeedbackType.General,
+                FeedbackStep.LeaveComment => FeedbackType.Comment,
                 FeedbackStep.SuggestImprovement => FeedbackType.Improvement,
-                _ => FeedbackType.General,
+                FeedbackStep.ReportProblem => FeedbackType.Problem,
+                _ => FeedbackType.Comment,
             };
 
             // Both consent values are taken from the properties as they are at send time. Those

@@ -131,7 +131,7 @@ public class OutOfDataDialogViewModel : ViewModelBase, IOutOfDataDialogViewModel
     {
         _analyticsService.RecordEvent(new AnalyticsEvent("datacap_referral_open"));
 
-        _messageBus.PublishAsync(new ViewModelMessage(Domain.Enums.ViewModelEnum.ReferralView));
+        _messageBus.PublishAsync(new ViewModelMessage(Domain.Enums.ViewModelEnum.ReferralViewModel));
 
         DialogResult = DialogResult switch
         {

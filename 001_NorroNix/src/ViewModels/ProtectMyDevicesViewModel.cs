@@ -96,22 +96,22 @@ public class ProtectMyDevicesViewModel : ViewModelBase,
     public async Task HandleAsync(ProtectDevicesLinkSentSuccessfullyMessage message)
     {
         await _busyStateService.ResetBusyStateAsync();
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantMainViewModel));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantViewModel));
         // A null Email concatenates as empty, so the message then holds only the resource text.
-        await _messageBus.PublishAsync(new ShowNotificationMessage
+        await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea)
         {
             IsSuccess = true,
-            Message = Resources.ProtectMyDevicesLinkSent + Email
+            Message = Resources.Properties.Resources.ProtectMyDevicesLinkSent + Email
         });
     }
 
     public async Task HandleAsync(ProtectDevicesLinkSendingFailedMessage message)
     {
         await _busyStateService.ResetBusyStateAsync();
-        await _messageBus.PublishAsync(new ShowNotificationMessage
+        await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea)
         {
             IsSuccess = false,
-            Message = Resources.ProtectMyDevicesLinkError
+            Message = Resources.Properties.Resources.ProtectMyDevicesLinkError
         });
     }
 
@@ -154,7 +154,7 @@ public class ProtectMyDevicesViewModel : ViewModelBase,
 
     private async Task GoBackToAssistant()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantMainViewModel));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantViewModel));
     }
 
     private async Task SendLink()

@@ -4,13 +4,14 @@ using NorroNix.Domain.Messaging;
 using NorroNix.Domain.Messaging.Commands;
 using NorroNix.Domain.Messaging.Messages;
 using NorroNix.Domain.Services;
-using NorroNix.Resources.Properties;
 using NorroNix.ViewModels.Contracts;
-using GalaSoft.MvvmLight;
+using NorroNix.ViewModels.Base;
 using GalaSoft.MvvmLight.Command;
 
 namespace NorroNix.ViewModels
 {
+    using NorroNix.Resources.Properties;
+
     public class RetryWithKillSwitchViewModel : ViewModelBase, IRetryWithKillSwitchViewModel
     {
         private readonly IKillSwitchService _killSwitchService;
@@ -48,7 +49,7 @@ namespace NorroNix.ViewModels
                 PrimaryButtonContent = Resources.No,
                 SecondaryButtonContent = Resources.Yes,
                 InvertedButtons = true,
-                Callback = async () =>
+                PrimaryButtonCallback = async () =>
                 {
                     // Order matters: the kill switch is disabled first, then the retry runs, then
                     // the previous connection is requested again.
@@ -56,8 +57,8 @@ namespace NorroNix.ViewModels
                     // RetryCommand is assigned from outside; if it was never set this throws and
                     // the reconnect below is skipped.
                     RetryCommand.Execute(null);
-                    await _messageBus.HandleAsync<ReconnectPreviousConnection>(
-                        new ReconnectPreviousConnection());
+                    await _messageBus.HandleAsync<ReconnectVpnCommand>(
+                        new ReconnectVpnCommand());
                 }
             };
 

@@ -5,13 +5,8 @@ using System.Windows.Interop;
 using NorroNix.Domain.Messaging;
 using NorroNix.Domain.Messaging.Commands;
 using NorroNix.Domain.Services;
-using NorroNix.Domain.Value;
 using NorroNix.Enums;
 using NorroNix.Extensions;
-using NorroNix.Helpers;
-using NorroNix.Http.Endpoints;
-using NorroNix.Persistence.Service;
-using NorroNix.Persistence.StorageModels;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace NorroNix.Views;

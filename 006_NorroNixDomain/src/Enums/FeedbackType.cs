@@ -7,6 +7,11 @@ namespace NorroNix.Domain.Enums
     {
         Comment,
 
-        Improvement
+        Improvement,
+
+        /// <summary>
+        /// A problem report or a question.
+        /// </summary>
+        Problem
     }
 }

@@ -12,7 +12,6 @@ using NorroNix.Services;
 using NorroNix.ViewModels.Base;
 using NorroNix.ViewModels.Contracts;
 using NorroNix.ViewModels.Contracts.AtlasShield;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using MvvmDialogs;
 using System.Collections.ObjectModel;
@@ -415,7 +414,7 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
 
     private async Task ChangeProtocol()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsView));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsViewModel));
 
         await _messageBus.PublishAsync(new NavigateToProtocolsMessage());
 
@@ -475,7 +474,7 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
 
     private async Task GoBackToAssistantView()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantView));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantViewModel));
     }
 
     private void GoToInfoView()
@@ -497,7 +496,7 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
 
     private async Task OpenSettingsView()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsView));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsViewModel));
         await _messageBus.PublishAsync(new NavigateToSettingsSecurityTabMessage());
     }
 
@@ -517,7 +516,7 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
         dialog.ConfirmationButtonContent = Resources.Properties.Resources.DeleteData;
         dialog.CancelButtonContent = Resources.Properties.Resources.Cancel;
         dialog.Description = Resources.Properties.Resources.ClearTrackersDescription;
-        dialog.DialogImage = ConfirmationDialogImage.Trackers;
+        dialog.DialogImage = ConfirmationDialogImage.TidyingUp;
 
         return dialog;
     }
@@ -560,7 +559,7 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
             CancelButtonContent = Resources.Properties.Resources.StopBlocking,
             InvertedButtons = true,
             Description = Resources.Properties.Resources.AtlasShieldBlockingDisableConfirmationDescription,
-            DialogImage = ConfirmationDialogImage.BlockingOff,
+            DialogImage = ConfirmationDialogImage.ShieldDisableBlockingConfirmation,
             PrimaryButtonCallback = async () =>
             {
                 _ = Task.Run(() => _analyticsService.RecordEvent(new AnalyticsEvent("shield_off")));

@@ -2,6 +2,7 @@ using NorroNix.Domain.Messaging;
 using NorroNix.Domain.Messaging.Messages;
 using NorroNix.Enums;
 using GalaSoft.MvvmLight;
+using NorroNix.ViewModels.Base;
 using MvvmDialogs;
 using System.Windows;
 using System.Windows.Input;

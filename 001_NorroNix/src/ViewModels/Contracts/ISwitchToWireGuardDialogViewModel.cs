@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight;
+using NorroNix.ViewModels.Base;
 using MvvmDialogs;
 using System.Windows.Input;
 

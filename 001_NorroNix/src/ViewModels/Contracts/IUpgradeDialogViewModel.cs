@@ -1,3 +1,4 @@
+using NorroNix.Domain.Dto;
 using NorroNix.Domain.Enums;
 using NorroNix.Domain.Messaging;
 using NorroNix.Domain.Messaging.Messages;
@@ -21,12 +22,12 @@ namespace NorroNix.ViewModels.Contracts
         IMessageHandler<UserDetailsChanged>
     {
         ICommand BackCommand { get; }
-        PremiumOffer BestOffer { get; set; }
+        PremiumOfferDto BestOffer { get; set; }
         /// <summary>
         /// Selects which variant of the upgrade dialog is shown.
         /// </summary>
         UpgradeDialogType DialogType { get; set; }
-        PremiumOffer MonthlyOffer { get; set; }
+        PremiumOfferDto MonthlyOffer { get; set; }
         SelectedOffer SelectedOffer { get; set; }
         ICommand SelectOfferCommand { get; }
         SpecialDeal SpecialDeal { get; set; }
@@ -40,6 +41,6 @@ namespace NorroNix.ViewModels.Contracts
         /// Upgrades with the default offer, without an explicit SelectOfferCommand choice.
         /// </summary>
         ICommand UpgradeDefaultCommand { get; }
-        PremiumOffer YearlyOffer { get; set; }
+        PremiumOfferDto YearlyOffer { get; set; }
     }
 }

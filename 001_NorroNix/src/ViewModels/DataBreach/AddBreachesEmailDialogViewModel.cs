@@ -134,6 +134,7 @@ public class AddBreachesEmailDialogViewModel : ViewModelBase, IAddBreachesEmailD
         // The breach list is refreshed before the dialog result changes, so the list request is
         // issued while the dialog is still open.
         await _messageBus.HandleAsync<GetBreachesCommand>(new GetBreachesCommand());
+        await _busyStateService.ResetBusyStateAsync();
 
         // Analytics runs on a thread-pool task and is not awaited, so recording it never delays
         // closing and its errors are not observed.

@@ -218,7 +218,8 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
             !EmailExists)
         {
             await _messageBus.HandleAsync(new DataBreachInfoAction());
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachInfo));
+            // The info screen is a dialog; it opens once this page is shown.
+            _ = _dispatcher.InvokeAsync(OpenInfoDialog);
             return true;
         }
 
@@ -228,6 +229,8 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
     private Task AddEmailDialog()
     {
         var dialog = _viewModelLocator.GetViewModel<IAddBreachesEmailDialogViewModel>();
+        // Initialize gives DialogResult the start value that adding or closing toggles.
+        dialog.Initialize();
 
         ShowMessageDialog(dialog);
 
@@ -263,7 +266,7 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
 
     private async Task GoBackToAssistant()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.Assistant));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantViewModel));
     }
 
     private void OpenInfoDialog()
@@ -273,7 +276,7 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
 
     private async Task OpenBreachesDialog(BreachEmailDto breachEmailDto)
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachDetails));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachViewModel));
         // FirstOrDefault yields null when no breach entry matches the address, and the message
         // then carries null.
         await _messageBus.PublishAsync(
@@ -301,7 +304,7 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
         dialog.Description = Resources.Properties.Resources.DataBreachAdvanceInfoPremiumDescription;
         dialog.AnalyticsEvent = "DataBreachRemoveEmail Advanced Info";
         dialog.Url = "https://vendor.example/get?utm_campaign=windows&utm_term=data_monitor";
-        dialog.DialogImage = PremiumDialogImage.DataBreach_Advanced_Info;
+        dialog.DialogImage = PremiumDialogImage.DataBreachAdvancedInfo;
 
         // Called after an await, so the dialog is marshalled through the dispatcher for the UI
         // thread.
@@ -315,7 +318,7 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
         dialog.AnalyticsEvent = "DataBreachRemoveEmail Add Email";
         dialog.Url = "https://vendor.example/get?utm_campaign=windows&utm_term=data_monitor";
         dialog.Title = Resources.Properties.Resources.WantToAddMoreEmails;
-        dialog.DialogImage = PremiumDialogImage.DataBreach_Add_email;
+        dialog.DialogImage = PremiumDialogImage.DataBreach;
 
         await _dispatcher.InvokeAsync(() => { ShowMessageDialog(dialog); });
     }

@@ -372,7 +372,7 @@ public class DataBreachViewModel : ViewModelBase, IDataBreachViewModel,
     public async Task HandleAsync(EmailRemovedMessage message)
     {
         await _messageBus.HandleAsync(new GetBreachesCommand());
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.Home));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachEmailListViewModel));
         await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Default) { IsSuccess = true, Message = Resources.Properties.Resources.EmailRemoved });
         await _busyStateService.ResetBusyStateAsync();
     }
@@ -445,7 +445,7 @@ public class DataBreachViewModel : ViewModelBase, IDataBreachViewModel,
         // Cancel pending list fills, go home, then ask for fresh breaches so the home view shows
         // up-to-date data.
         _cts.Cancel();
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.Home));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachEmailListViewModel));
         await _messageBus.HandleAsync(new GetBreachesCommand());
     }
 
@@ -474,7 +474,7 @@ public class DataBreachViewModel : ViewModelBase, IDataBreachViewModel,
         viewModel.Description = Resources.Properties.Resources.DataBreachAdvanceInfoPremiumDescription;
         viewModel.AnalyticsEvent = "DataBreachRemoveEmail Advanced Info";
         viewModel.Url = "https://vpn.example/get?utm_campaign=windows&utm_term=data_monitor";
-        viewModel.DialogImage = PremiumDialogImage.Lock;
+        viewModel.DialogImage = PremiumDialogImage.DataBreachAdvancedInfo;
         await ShowDialog(viewModel);
     }
 
@@ -549,7 +549,7 @@ public class DataBreachViewModel : ViewModelBase, IDataBreachViewModel,
         viewModel.Description = Resources.Properties.Resources.RemoveEmailDescription;
         viewModel.ConfirmationButtonContent = Resources.Properties.Resources.Remove;
         viewModel.CancelButtonContent = Resources.Properties.Resources.Cancel;
-        viewModel.DialogImage = ConfirmationDialogImage.Remove;
+        viewModel.DialogImage = ConfirmationDialogImage.DataBreachRemoveEmail;
         
         return viewModel;
     }

@@ -19,6 +19,7 @@ using NorroNix.Extensions;
 using NorroNix.Navigation;
 using NorroNix.Services;
 using NorroNix.ViewModels.Contracts;
+using NorroNix.ViewModels.Contracts.AtlasShield;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using MvvmDialogs;
@@ -26,7 +27,7 @@ using Strings = NorroNix.Resources.Properties.Resources;
 
 namespace NorroNix.ViewModels.SafeBrowse;
 
-public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessageHandler<UserDetailsChanged>,
+public class SafeBrowseViewModel : ViewModelBase, IMessageHandler<UserDetailsChanged>,
     IMessageHandler<TrackersReceivedMessage>, IMessageHandler<TrackersClearedMessage>
 {
     private ObservableCollection<TrackerItemDto> _allTrackersList = new();
@@ -100,8 +101,8 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         OpenTrackersDialogCommand =
             new RelayCommand<TrackerItemDto>(param => { Task.Run(() => OpenTrackersDialog(param)); });
 
-        IsBlockingEnabled = _settingsService.IsSafeBrowseBlockingEnabled;
-        IsSafeBrowseEnabled = _settingsService.IsSafeBrowseEnabled;
+        IsBlockingEnabled = _settingsService.IsAtlasShieldBlockingEnabled;
+        IsSafeBrowseEnabled = _settingsService.IsAtlasShieldEnabled;
 
         // Subscriptions are made last, after the commands and initial state exist, so a handler
         // never runs against a half-built object.
@@ -317,7 +318,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         if (message.UserDetails.GroupType == UserGroupType.Free)
         {
             IsBlockingEnabled = false;
-            await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+            await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
         }
     }
 
@@ -325,7 +326,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
     {
         // Blocking state is re-read from settings on every batch, so a change saved elsewhere (for
         // example the free-user reset) shows here before the list is built.
-        IsBlockingEnabled = _settingsService.IsSafeBrowseBlockingEnabled;
+        IsBlockingEnabled = _settingsService.IsAtlasShieldBlockingEnabled;
         IsTrackersExist = message.Trackers.Count > 0;
         // Non-short-circuit AND; both sides are plain bools, so the result matches && here. A
         // blocked entry is ignored while blocking is off in settings.
@@ -339,10 +340,10 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         // Only one group is listed: blocked trackers when any exist and blocking is on, otherwise
         // the detected ones. Both counts above are taken from the full list first, so they still
         // cover the group that is not shown.
-        message.Trackers = IsBlockedTrackersExists
+        var trackers = IsBlockedTrackersExists
             ? message.Trackers.Where(s => s.IsBlocked).ToList()
             : message.Trackers.Where(s => s.IsBlocked == false).ToList();
-        await UpdateAllTrackersList(message.Trackers);
+        await UpdateAllTrackersList(trackers);
     }
 
     public Task HandleAsync(TrackersClearedMessage message)
@@ -396,7 +397,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
             if (userDetails.GroupType != UserGroupType.Premium)
             {
                 IsBlockingEnabled = false;
-                await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+                await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
                 await ShowDialog(ShowPremiumDialog());
                 return;
             }
@@ -408,7 +409,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         {
             if (await ShowDialog(ShowReconnectConfirmationDialog()))
             {
-                await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+                await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
                 await ReconnectVpn();
             }
             else
@@ -423,7 +424,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
             // reconnected; otherwise the toggle is put back on.
             if (!await ShowDialog(ShowConfirmationDialog()))
             {
-                await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+                await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
                 await ReconnectVpn();
             }
             else
@@ -435,8 +436,8 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         // Reached on every path that passes the premium check, including after the dialogs above,
         // so the final toggle state is always persisted. Changing blocking also forces safe browse
         // on.
-        await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
-        await _settingsService.SetIsSafeBrowseEnabled(true);
+        await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
+        await _settingsService.SetIsAtlasShieldEnabled(true);
         IsSafeBrowseEnabled = true;
     }
 
@@ -494,7 +495,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         }
         else
         {
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.TrialHomeViewModel));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.FreeHomeViewModel));
         }
 
         IsTrackersCleared = false;
@@ -502,7 +503,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
 
     private async Task GoToInfoView()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.InfoViewModel));
+        await ShowDialog(_viewModelLocator.GetViewModel<IAtlasShieldInfoViewModel>());
         IsTrackersCleared = false;
     }
 
@@ -561,13 +562,13 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         // blocking setting is left as it is.
         if (IsSafeBrowseEnabled)
         {
-            await _settingsService.SetIsSafeBrowseEnabled(false);
+            await _settingsService.SetIsAtlasShieldEnabled(false);
             IsBlockingEnabled = false;
             IsSafeBrowseEnabled = false;
         }
         else
         {
-            await _settingsService.SetIsSafeBrowseEnabled(true);
+            await _settingsService.SetIsAtlasShieldEnabled(true);
             IsSafeBrowseEnabled = true;
         }
     }
@@ -592,7 +593,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         viewModel.ConfirmationButtonContent = Strings.DeleteData;
         viewModel.CancelButtonContent = Strings.Cancel;
         viewModel.Description = Strings.ClearTrackersDescription;
-        viewModel.DialogImage = ConfirmationDialogImage.ClearResults;
+        viewModel.DialogImage = ConfirmationDialogImage.TidyingUp;
         return viewModel;
     }
 
@@ -602,8 +603,8 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         viewModel.Title = Strings.JustMakingSure;
         viewModel.ConfirmationButtonContent = Strings.StayProtected;
         viewModel.CancelButtonContent = Strings.DisableCapital;
-        viewModel.Description = Strings.SafeBrowseConfirmationDescription;
-        viewModel.DialogImage = ConfirmationDialogImage.TaskBarCompact;
+        viewModel.Description = Strings.AtlasShieldBlockingDisableConfirmationDescription;
+        viewModel.DialogImage = ConfirmationDialogImage.ShieldDisableBlockingConfirmation;
         return viewModel;
     }
 
@@ -642,10 +643,10 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
     {
         var viewModel = _viewModelLocator.GetViewModel<IPremiumContentDialogViewModel>();
         viewModel.Url = "https://vpn-provider.example/get?utm_campaign=windows&utm_term=tracker_blocker";
-        viewModel.Description = Strings.SafeBrowseToTheRescueDescription;
+        viewModel.Description = Strings.PremiumContentAheadDescription;
         viewModel.AnalyticsEvent = "SafeBrowse";
-        viewModel.Title = Strings.SafeBrowseToTheRescue;
-        viewModel.DialogImage = PremiumDialogImage.SafeSearch;
+        viewModel.Title = Strings.StayProtected;
+        viewModel.DialogImage = PremiumDialogImage.SafeBrowse;
 
         return viewModel;
     }
@@ -654,10 +655,10 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
     {
         var viewModel = _viewModelLocator.GetViewModel<IConfirmationDialogViewModel>();
         viewModel.Title = Strings.AlmostThere;
-        viewModel.Description = Strings.EnableSafeBrowse;
+        viewModel.Description = Strings.EnableAtlasShieldByReconnectingVPN;
         viewModel.ConfirmationButtonContent = Strings.Reconnect;
         viewModel.CancelButtonContent = Strings.Cancel;
-        viewModel.DialogImage = ConfirmationDialogImage.BlockTraffic;
+        viewModel.DialogImage = ConfirmationDialogImage.Reconnect;
 
         return viewModel;
     }
@@ -667,7 +668,7 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         var viewModel = _viewModelLocator.GetViewModel<IConfirmationDialogViewModel>();
         viewModel.Title = Strings.SwitchToWireGuard;
         viewModel.Description = Strings.SwitchToWireGuardDescription;
-        viewModel.DialogImage = ConfirmationDialogImage.EmptyDialog;
+        viewModel.DialogImage = ConfirmationDialogImage.Reconnect;
         viewModel.ConfirmationButtonContent = Strings.SwitchToWireGuardLowercase;
         viewModel.CancelButtonContent = Strings.NotNow;
 
@@ -708,14 +709,14 @@ public class SafeBrowseViewModel : ViewModelBase, ISafeBrowseViewModel, IMessage
         // A confirmed dialog opens the protocol screen. Both choices are recorded in analytics.
         if (await ShowDialog(ShowSwitchToWireGuardViewModel()))
         {
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.ProtocolsPremiumViewModel));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsViewModel));
             await _messageBus.PublishAsync(new NavigateToProtocolsMessage());
-            await _analyticsService.RecordEventAsync(
+            await _analyticsService.RecordEvent(
                 new AnalyticsEvent("switchtowireguard_view_proceed"));
         }
         else
         {
-            await _analyticsService.RecordEventAsync(new AnalyticsEvent("switchtowireguard_view_back"));
+            await _analyticsService.RecordEvent(new AnalyticsEvent("switchtowireguard_view_back"));
         }
     }
 }

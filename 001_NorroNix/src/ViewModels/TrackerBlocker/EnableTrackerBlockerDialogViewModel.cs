@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using System.Windows.Input;
 using NorroNix.ViewModels.Contracts;
-using GalaSoft.MvvmLight;
+using NorroNix.ViewModels.Base;
 using GalaSoft.MvvmLight.Command;
 using MvvmDialogs;
 

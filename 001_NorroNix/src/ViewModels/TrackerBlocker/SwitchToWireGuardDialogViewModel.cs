@@ -8,7 +8,7 @@ using NorroNix.Domain.Messaging;
 using NorroNix.Domain.Messaging.Messages;
 using NorroNix.Domain.Services;
 using NorroNix.ViewModels.Contracts;
-using GalaSoft.MvvmLight;
+using NorroNix.ViewModels.Base;
 using GalaSoft.MvvmLight.Command;
 using MvvmDialogs;
 
@@ -50,7 +50,7 @@ namespace NorroNix.ViewModels.TrackerBlocker
             // The dialog result is set before the analytics await, so the dialog closes even if
             // recording the event fails.
             DialogResult = false;
-            await _analyticsService.RecordEventAsync(new AnalyticsEvent("switchtowireguard_view_back", Array.Empty<KeyValuePair<string, string>>()));
+            await _analyticsService.RecordEvent(new AnalyticsEvent("switchtowireguard_view_back", Array.Empty<KeyValuePair<string, string>>()));
         }
 
         private async Task GoToSettings()
@@ -60,8 +60,8 @@ namespace NorroNix.ViewModels.TrackerBlocker
             DialogResult = false;
             // Settings navigation is published before the event is recorded, so an analytics
             // failure cannot block it.
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.Settings));
-            await _analyticsService.RecordEventAsync(new AnalyticsEvent("switchtowireguard_view_proceed", Array.Empty<KeyValuePair<string, string>>()));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsViewModel));
+            await _analyticsService.RecordEvent(new AnalyticsEvent("switchtowireguard_view_proceed", Array.Empty<KeyValuePair<string, string>>()));
         }
     }
 }

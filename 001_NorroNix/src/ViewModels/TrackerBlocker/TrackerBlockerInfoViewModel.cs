@@ -13,7 +13,7 @@ namespace NorroNix.ViewModels.TrackerBlocker;
 /// Static info page. Both commands only publish navigation messages, and the view holds no state of
 /// its own.
 /// </summary>
-public class TrackerBlockerInfoViewModel : ViewModelBase, ITrackerBlockerInfoViewModel
+public class TrackerBlockerInfoViewModel : ViewModelBase
 {
     private readonly IMessageBus _messageBus;
 
@@ -39,11 +39,11 @@ public class TrackerBlockerInfoViewModel : ViewModelBase, ITrackerBlockerInfoVie
     /// </summary>
     private async Task GoBackToAssistant()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantView));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantViewModel));
     }
 
     private async Task GoToTrackerBlocker()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.TrackerBlockerView));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AtlasShieldViewModel));
     }
 }

@@ -11,6 +11,7 @@ using NorroNix.Dispatcher;
 using NorroNix.Navigation;
 using NorroNix.Services;
 using NorroNix.ViewModels.Contracts;
+using NorroNix.ViewModels.Contracts.AtlasShield;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using MvvmDialogs;
@@ -26,10 +27,10 @@ using System.Windows.Threading;
 namespace NorroNix.ViewModels.TrackerBlocker;
 
 /// <summary>
-/// Screen that lists trackers from ITrackerBlockerService and toggles blocking. It also listens for
+/// Screen that lists trackers from IAtlasShieldService and toggles blocking. It also listens for
 /// UserDetailsChanged so that a downgrade to Free turns blocking off.
 /// </summary>
-public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, IMessageHandler<UserDetailsChanged>
+public class TrackerBlockerViewModel : ViewModelBase, IMessageHandler<UserDetailsChanged>
 {
     private readonly IAnalyticsService _analyticsService;
     private readonly IBusyStateService _busyStateService;
@@ -38,7 +39,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
     private readonly IDispatcher _dispatcher;
     private readonly IMessageBus _messageBus;
     private readonly ISettingsService _settingsService;
-    private readonly ITrackerBlockerService _trackerBlockerService;
+    private readonly IAtlasShieldService _trackerBlockerService;
     private readonly IUserDetailsQueryService _userDetailsQueryService;
     private readonly IViewModelLocator _viewModelLocator;
     private readonly IVpnConnectionManager _vpnConnectionManager;
@@ -71,7 +72,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
         IVpnConnectionManager vpnConnectionManager,
         ISettingsService settingsService,
         IDispatcher dispatcher,
-        ITrackerBlockerService trackerBlockerService,
+        IAtlasShieldService trackerBlockerService,
         IBusyStateService busyStateService,
         IDateTimeProvider dateTimeProvider,
         IAnalyticsService analyticsService)
@@ -103,7 +104,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
 
         // Seeds the toggle from the stored setting. LoadTrackersAsync reads it again on every
         // load.
-        IsBlockingEnabled = _settingsService.IsTrackerBlockingEnabled;
+        IsBlockingEnabled = _settingsService.IsAtlasShieldBlockingEnabled;
 
         messageBus.Subscribe<UserDetailsChanged>(this);
     }
@@ -190,7 +191,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
         if (message.UserDetails.GroupType == UserGroupType.Free)
         {
             IsBlockingEnabled = false;
-            await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+            await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
         }
     }
 
@@ -223,7 +224,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
             if (userDetails.GroupType != UserGroupType.Premium)
             {
                 IsBlockingEnabled = false;
-                await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+                await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
                 await ShowDialog(ShowPremiumDialog());
                 return;
             }
@@ -237,7 +238,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
 
             if (dialogResult)
             {
-                await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+                await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
                 await ReconnectVpn();
             }
             else
@@ -255,7 +256,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
 
             if (!dialogResult)
             {
-                await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+                await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
                 await ReconnectVpn();
             }
             else
@@ -265,7 +266,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
         }
 
         // Runs on every path, so reverted values from the branches above are stored too.
-        await _settingsService.SetIsTrackersBlockingEnabled(IsBlockingEnabled);
+        await _settingsService.SetIsAtlasShieldBlockingEnabled(IsBlockingEnabled);
     }
 
     /// <summary>
@@ -273,7 +274,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
     /// </summary>
     private async Task ClearTrackerBlockerData()
     {
-        await _trackerBlockerService.ClearTrackerBlockerDataAsync();
+        await _trackerBlockerService.ClearDataAsync();
         ClearTrackersBinding();
         CloseTrackerBlockerOptions();
     }
@@ -294,7 +295,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
 
     private async Task GoBackToAssistantView()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantView));
+        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.AssistantViewModel));
     }
 
     /// <summary>
@@ -305,17 +306,17 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
         var userDetails = await _userDetailsQueryService.GetUserDetailsAsync(CancellationToken.None);
         if (userDetails.GroupType == UserGroupType.Premium)
         {
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.MainView));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.PremiumHomeViewModel));
         }
         else
         {
-            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DashboardView));
+            await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.FreeHomeViewModel));
         }
     }
 
     private async Task GoToInfoView()
     {
-        await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.TrackerBlockerInfoView));
+        await ShowDialog(_viewModelLocator.GetViewModel<IAtlasShieldInfoViewModel>());
     }
 
     /// <summary>
@@ -329,12 +330,12 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
             var confirmation = await ShowDialog(ShowSwitchToWireGuardViewModel());
             if (confirmation)
             {
-                await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsView));
-                await _analyticsService.RecordEventAsync(new AnalyticsEvent("switchtowireguard_view_proceed"));
+                await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.SettingsViewModel));
+                await _analyticsService.RecordEvent(new AnalyticsEvent("switchtowireguard_view_proceed"));
             }
             else
             {
-                await _analyticsService.RecordEventAsync(new AnalyticsEvent("switchtowireguard_view_back"));
+                await _analyticsService.RecordEvent(new AnalyticsEvent("switchtowireguard_view_back"));
             }
 
             return;
@@ -347,7 +348,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
             return;
         }
 
-        IsBlockingEnabled = _settingsService.IsTrackerBlockingEnabled;
+        IsBlockingEnabled = _settingsService.IsAtlasShieldBlockingEnabled;
         IsTrackersExist = trackerList.Count > 0;
         // Blocked entries are listed only when blocking is on and at least one exists. Otherwise
         // only detected ones are shown.
@@ -389,7 +390,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
     private async Task ReconnectVpn()
     {
         await _busyStateService.SetBusyStateAsync();
-        var reconnectCommand = new ReconnectPreviousConnection();
+        var reconnectCommand = new ReconnectVpnCommand();
         await _messageBus.HandleAsync(reconnectCommand);
         await _busyStateService.ResetBusyStateAsync();
     }
@@ -415,7 +416,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
         confirmationDialog.ConfirmationButtonContent = Resources.Properties.Resources.StayProtected;
         confirmationDialog.CancelButtonContent = Resources.Properties.Resources.DisableCapital;
         confirmationDialog.Description = Resources.Properties.Resources.TrackerBlockerConfirmationDescription;
-        confirmationDialog.DialogImage = ConfirmationDialogImage.ApplicationLogo;
+        confirmationDialog.DialogImage = ConfirmationDialogImage.ShieldDisableBlockingConfirmation;
         return confirmationDialog;
     }
 
@@ -467,7 +468,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
         confirmationDialog.Description = Resources.Properties.Resources.EnableTrackerBlocker;
         confirmationDialog.ConfirmationButtonContent = Resources.Properties.Resources.Reconnect;
         confirmationDialog.CancelButtonContent = Resources.Properties.Resources.Cancel;
-        confirmationDialog.DialogImage = ConfirmationDialogImage.RedAlertLogo;
+        confirmationDialog.DialogImage = ConfirmationDialogImage.Reconnect;
         return confirmationDialog;
     }
 
@@ -476,7 +477,7 @@ public class TrackerBlockerViewModel : ViewModelBase, ITrackerBlockerViewModel, 
         var confirmationDialog = _viewModelLocator.GetViewModel<IConfirmationDialogViewModel>();
         confirmationDialog.Title = Resources.Properties.Resources.SwitchToWireGuard;
         confirmationDialog.Description = Resources.Properties.Resources.SwitchToWireGuardDescription;
-        confirmationDialog.DialogImage = ConfirmationDialogImage.WireguardIcon;
+        confirmationDialog.DialogImage = ConfirmationDialogImage.Reconnect;
         confirmationDialog.ConfirmationButtonContent = Resources.Properties.Resources.SwitchToWireGuardLowercase;
         confirmationDialog.CancelButtonContent = Resources.Properties.Resources.NotNow;
 

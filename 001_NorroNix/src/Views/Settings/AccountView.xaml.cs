@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using NorroNix.Controls;
-using NorroNix.Libraries.MVVM;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace NorroNix.Views.Settings;

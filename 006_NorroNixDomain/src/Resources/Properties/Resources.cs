@@ -105,6 +105,7 @@ namespace NorroNix.Resources.Properties
         public static string MultiHopServers => ResourceManager.GetString(nameof(MultiHopServers), Culture);
         public static string NearestLocation => ResourceManager.GetString(nameof(NearestLocation), Culture);
         public static string NewerVersionIsAvailable => ResourceManager.GetString(nameof(NewerVersionIsAvailable), Culture);
+        public static string NewestVersionInstalled => ResourceManager.GetString(nameof(NewestVersionInstalled), Culture);
         public static string NewVersionAvailableWarningMessage => ResourceManager.GetString(nameof(NewVersionAvailableWarningMessage), Culture);
         public static string No => ResourceManager.GetString(nameof(No), Culture);
         public static string NorroNixRunningInTheBackground => ResourceManager.GetString(nameof(NorroNixRunningInTheBackground), Culture);

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace NorroNix.Views.DraneTor;
+namespace NorroNix.Views.AtlasShield;
 
 public partial class PremiumContentDialog : Window
 {

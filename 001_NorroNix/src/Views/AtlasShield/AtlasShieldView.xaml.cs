@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace NorroNix.Views.DraneTor;
+namespace NorroNix.Views.AtlasShield;
 
 /// <summary>
 ///     Interaction logic for AtlasShieldView.xaml

@@ -1,10 +1,10 @@
 using System.Windows;
 
-namespace NorroNix.Views.DraneTor;
+namespace NorroNix.Views.AtlasShield;
 
-public partial class DraneTorInfo : Window
+public partial class AtlasShieldInfo : Window
 {
-    public DraneTorInfo()
+    public AtlasShieldInfo()
     {
         // Loads the info window layout from XAML before showing.
         InitializeComponent();
