@@ -237,7 +237,7 @@ public class AccountViewModel : ViewModelBase, IAccountViewModel,
         // Clipboard access must run on the UI (STA) thread.
         Clipboard.SetText(UserId);
         // Not awaited, so the copy finishes without waiting for the notification.
-        _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Account) {
+        _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea) {
             Message = Resources.Properties.Resources.NotificationUserIdCopied,
             IsSuccess = true
         });

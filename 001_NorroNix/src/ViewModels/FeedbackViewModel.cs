@@ -211,7 +211,7 @@ namespace NorroNix.ViewModels
         {
             // A failed send only shows a notification. The typed text and the submitted state are
             // left untouched, so the user can retry.
-            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.ConnectionInfo)
+            await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea)
             {
                 IsSuccess = false,
                 Message = Resources.FailedToSendFeedbackMessage,

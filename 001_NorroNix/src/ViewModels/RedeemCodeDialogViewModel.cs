@@ -140,7 +140,7 @@ public class RedeemCodeDialogViewModel : ViewModelBase, IRedeemCodeDialogViewMod
         // long as it was set; the assignment runs through the dispatcher because bus handlers may
         // arrive off the UI thread.
         await _dispatcher.InvokeAsync(() => DialogResult = !DialogResult, DispatcherPriority.Normal);
-        await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Global) { Message = Resources.Properties.Resources.NotificationRedeemCodeSuccess, IsSuccess = true });
+        await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea) { Message = Resources.Properties.Resources.NotificationRedeemCodeSuccess, IsSuccess = true });
     }
 
     public override async Task<bool> Initialize()

@@ -46,6 +46,7 @@ public class SettingsViewModel : ViewModelBase, ISettingsViewModel
     private ServerItemDto _selectedQuickConnectServer;
     private CustomConnectionServerGroup _selectedQuickConnectServerGroup;
     private string _hostname;
+    private VpnProtocolTypeEnum _protocolTypeEnum;
 
     public SettingsViewModel(IMessageBus messageBus, ISettingsService settingsService,
         IConsentSettingsService consentSettingsService, ILocalizationService localizationService,
@@ -165,7 +166,15 @@ public class SettingsViewModel : ViewModelBase, ISettingsViewModel
     public ICommand OpenAssistantCommand { get; }
     public ICommand OpenKillSwitchDescriptionCommand { get; }
     public ICommand OpenWireGuardInfoCommand { get; }
-    public VpnProtocolTypeEnum ProtocolTypeEnum { get; set; }
+    public VpnProtocolTypeEnum ProtocolTypeEnum
+    {
+        get => _protocolTypeEnum;
+        set
+        {
+            if (Set(ref _protocolTypeEnum, value)) ChangeVpnProtocolTypeCommand.Execute(null);
+        }
+    }
+
     public ICommand QuickConnectGroupSelectionChangedCommand { get; }
     public ICommand QuickConnectServersSelectionChangedCommand { get; }
     public IList<ServerItemDto> QuickConnectServers { get; set; }
@@ -310,7 +319,7 @@ public class SettingsViewModel : ViewModelBase, ISettingsViewModel
         IsTaskBarNotificationsEnabled = _settingsService.IsTaskBarNotificationsEnabled;
         IsAtlasShieldEnabled = _settingsService.IsAtlasShieldEnabled;
         IsAtlasShieldBlockingEnabled = _settingsService.IsAtlasShieldBlockingEnabled;
-        ProtocolTypeEnum = _settingsService.VpnProtocolType;
+        _protocolTypeEnum = _settingsService.VpnProtocolType;
         IsAnalyticsApprovalGiven = await _consentSettingsService.GetAnalyticsConsentGivenAsync();
         IsVpnConnected = _vpnConnectionManager.CheckForActiveConnection();
         IsUserServiceExpired = await _userDetailsQueryService.IsUserServiceExpired();

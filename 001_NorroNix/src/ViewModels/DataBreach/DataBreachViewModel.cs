@@ -373,7 +373,7 @@ public class DataBreachViewModel : ViewModelBase, IDataBreachViewModel,
     {
         await _messageBus.HandleAsync(new GetBreachesCommand());
         await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachEmailListViewModel));
-        await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Default) { IsSuccess = true, Message = Resources.Properties.Resources.EmailRemoved });
+        await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea) { IsSuccess = true, Message = Resources.Properties.Resources.EmailRemoved });
         await _busyStateService.ResetBusyStateAsync();
     }
 

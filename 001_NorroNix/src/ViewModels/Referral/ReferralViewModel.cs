@@ -198,7 +198,7 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
 
         // The publish is not awaited, so the notification is fire-and-forget and any failure in it
         // is not observed here.
-        _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.Generic)
+        _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.WindowArea)
         {
             Message = NorroNix.Resources.Properties.Resources.NotificationReferralLinkCopied,
             IsSuccess = true,

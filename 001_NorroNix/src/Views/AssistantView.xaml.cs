@@ -1,0 +1,12 @@
+namespace NorroNix.Views;
+
+public partial class AssistantView
+{
+    /// <summary>
+    /// Builds the view from its markup; no logic of its own.
+    /// </summary>
+    public AssistantView()
+    {
+        InitializeComponent();
+    }
+}
