@@ -617,9 +617,8 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
 
     private Task UpdateAllTrackersList(IReadOnlyCollection<Trackers> trackerList)
     {
-        // The sort compares the DateTime text that ToTrackerItemDto formats, not the timestamp.
-        // Changing that format changes the list order.
-        List<TrackerItemDto> sortedTrackers = trackerList.Select(ToTrackerItemDto).ToList().OrderByDescending(s => s.DateTime).ToList();
+        // Newest first, by the timestamp: the culture-formatted DateTime text does not sort by date.
+        List<TrackerItemDto> sortedTrackers = trackerList.OrderByDescending(s => s.LastSeen).Select(ToTrackerItemDto).ToList();
 
         AllTrackersList = new ObservableCollection<TrackerItemDto>(sortedTrackers);
 
