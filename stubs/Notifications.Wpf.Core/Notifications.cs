@@ -15,13 +15,11 @@ public enum NotificationType
 
 public class NotificationContent
 {
-    public string Title { get; set; }
-
     public string Message { get; set; }
 
     public NotificationType Type { get; set; }
 
-    public override string ToString() => string.IsNullOrEmpty(Title) ? Message : Title + "\n" + Message;
+    public override string ToString() => Message;
 }
 
 /// <summary>Shows the content it is handed; place it in a window under a Name.</summary>

@@ -9,7 +9,7 @@ namespace NorroNix.Extensions
         /// <summary>
         /// Seconds as "hh:mm:ss", for example 3725 gives "01:02:05".
         /// </summary>
-        public static string ToActiveTime(this int seconds) => TimeSpan.FromSeconds(seconds).ToString(@"hh\:mm\:ss");
+        public static string ToActiveTime(this int seconds) => $"{seconds / 3600:00}:{seconds / 60 % 60:00}:{seconds % 60:00}";
 
         /// <summary>
         /// How long a notice stays up: two seconds plus 300 ms (about 200 words a minute) per word.

@@ -18,32 +18,25 @@ namespace NorroNix.Navigation
             _serviceProvider = serviceProvider;
         }
 
-        /// <summary>
-        /// Starts the view model's Initialize on every hand-out, without waiting for it: nothing
-        /// else calls it.
-        /// </summary>
         public T GetViewModel<T>() where T : IViewModel
         {
-            var viewModel = _serviceProvider.GetRequiredService<T>();
-            _ = viewModel.Initialize();
-            return viewModel;
+            return _serviceProvider.GetRequiredService<T>();
         }
 
         public IViewModel GetViewModel(ViewModelEnum viewModelEnum)
         {
             return viewModelEnum switch
             {
-                ViewModelEnum.AssistantViewModel or ViewModelEnum.Assistant or ViewModelEnum.AssistantView
-                    or ViewModelEnum.AssistantMainViewModel => GetViewModel<IAssistantViewModel>(),
-                ViewModelEnum.DataBreachViewModel or ViewModelEnum.DataBreachDetails => GetViewModel<IDataBreachViewModel>(),
-                ViewModelEnum.DataBreachInfoViewModel or ViewModelEnum.DataBreachInfo => GetViewModel<IDataBreachInfoViewModel>(),
-                ViewModelEnum.DataBreachEmailListViewModel or ViewModelEnum.Home => GetViewModel<IDataBreachEmailsListViewModel>(),
-                ViewModelEnum.ProtectMyDevicesViewModel or ViewModelEnum.ProtectMyDevicesInfoViewModel => GetViewModel<IProtectMyDevicesViewModel>(),
+                ViewModelEnum.AssistantViewModel => GetViewModel<IAssistantViewModel>(),
+                ViewModelEnum.DataBreachViewModel => GetViewModel<IDataBreachViewModel>(),
+                ViewModelEnum.DataBreachInfoViewModel => GetViewModel<IDataBreachInfoViewModel>(),
+                ViewModelEnum.DataBreachEmailListViewModel => GetViewModel<IDataBreachEmailsListViewModel>(),
+                ViewModelEnum.ProtectMyDevicesViewModel => GetViewModel<IProtectMyDevicesViewModel>(),
                 ViewModelEnum.PremiumHomeViewModel => GetViewModel<IPremiumHomeViewModel>(),
                 ViewModelEnum.FreeHomeViewModel => GetViewModel<IFreeHomeViewModel>(),
-                ViewModelEnum.SettingsViewModel or ViewModelEnum.SettingsView => GetViewModel<ISettingsViewModel>(),
-                ViewModelEnum.ReferralViewModel or ViewModelEnum.ReferralView => GetViewModel<IReferralViewModel>(),
-                ViewModelEnum.AtlasShieldViewModel or ViewModelEnum.ShieldViewModel => GetViewModel<IAtlasShieldViewModel>(),
+                ViewModelEnum.SettingsViewModel => GetViewModel<ISettingsViewModel>(),
+                ViewModelEnum.ReferralViewModel => GetViewModel<IReferralViewModel>(),
+                ViewModelEnum.AtlasShieldViewModel => GetViewModel<IAtlasShieldViewModel>(),
                 _ => throw new ArgumentOutOfRangeException(nameof(viewModelEnum), viewModelEnum, null)
             };
         }

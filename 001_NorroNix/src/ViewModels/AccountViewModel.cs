@@ -249,7 +249,7 @@ public class AccountViewModel : ViewModelBase, IAccountViewModel,
 
     /// <summary>
     /// Null leaves every field as it was and returns false. Otherwise there are three cases: a
-    /// non-blank Guid means signed in; a blank Guid with the trial group keeps the e-mail and
+    /// non-blank Guid means signed in; a blank Guid with the premium group keeps the e-mail and
     /// expiry but signs out; anything else clears the e-mail and expiry.
     /// </summary>
     private async Task<bool> SetUserDetailsFromResponse(UserDetailsDto userDetails) {

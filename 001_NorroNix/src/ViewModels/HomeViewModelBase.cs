@@ -1150,7 +1150,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
     private async Task ConnectToCustomServer()
     {
         // The stored quick-connect server is used only for paying users whose quick-connect group
-        // is neither Premium nor Streaming. Everyone else gets the plain connect.
+        // is neither Fastest nor Streaming. Everyone else gets the plain connect.
         if (_settingsService.QuickConnectServerGroupType is not (CustomConnectionServerGroup.Fastest or CustomConnectionServerGroup.Streaming) 
             && await IsUserPremium())
         {

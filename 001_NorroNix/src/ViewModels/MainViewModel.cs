@@ -891,6 +891,7 @@ namespace NorroNix.ViewModels
             await _busyStateService.SetBusyStateAsync();
 
             IViewModel viewModel = _viewModelLocator.GetViewModel(message.ViewModel);
+            await viewModel.Initialize();
             await viewModel.LoadContentAsync();
 
             // The view model loads before it is shown, unlike GoToView, and is assigned on the UI
@@ -1275,6 +1276,7 @@ namespace NorroNix.ViewModels
             // Clearing LoginViewModel hides the login overlay before the new page is shown.
             if (LoginViewModel != null) LoginViewModel = null;
             CurrentPageViewModel = viewModel;
+            await viewModel.Initialize();
             // ConfigureAwait(false) means the rest of this method, the busy-state reset, may
             // continue off the UI thread.
             await viewModel.LoadContentAsync().ConfigureAwait(false);

@@ -216,8 +216,7 @@ namespace NorroNix.ViewModels
 
         private void SetPremiumServerQuickSearchResult(List<ServerItemDto> searchResult)
         {
-            // City and Other entries are sorted by descending enum value, so for a shared
-            // LocationId the entry with the higher GroupType value is the one kept.
+            // Premium entries only; for a shared LocationId the first one is kept.
             AllServersQuickSearchResult = new ObservableCollection<ServerItemDto>(searchResult
                 .Where(s => s.GroupType is GroupType.Premium)
                 .OrderByDescending(s => s.GroupType)

@@ -395,10 +395,9 @@ public class SettingsViewModel : ViewModelBase, ISettingsViewModel
         var groupType = group switch
         {
             CustomConnectionServerGroup.All => GroupType.Premium,
-            CustomConnectionServerGroup.Streaming => GroupType.Streaming,
             CustomConnectionServerGroup.SafeSwap => GroupType.SafeSwap,
             CustomConnectionServerGroup.MultiHop => GroupType.MultiHop,
-            // Fastest and nearest need no server.
+            // Fastest, nearest and streaming need no server: quick connect takes the plain connect.
             _ => GroupType.Unknown
         };
         return _servers.Where(s => s.Type == groupType).OrderBy(s => s.Name)

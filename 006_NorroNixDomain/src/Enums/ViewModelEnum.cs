@@ -23,27 +23,6 @@ namespace NorroNix.Domain.Enums
 
         ReferralViewModel,
 
-        AtlasShieldViewModel,
-
-        // Names the screens send for the values above.
-        Assistant,
-
-        AssistantView,
-
-        AssistantMainViewModel,
-
-        SettingsView,
-
-        ShieldViewModel,
-
-        ProtectMyDevicesInfoViewModel,
-
-        ReferralView,
-
-        DataBreachDetails,
-
-        DataBreachInfo,
-
-        Home
+        AtlasShieldViewModel
     }
 }

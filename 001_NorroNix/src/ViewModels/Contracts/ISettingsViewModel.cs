@@ -24,10 +24,6 @@ namespace NorroNix.ViewModels.Contracts
         IMessageHandler<VpnConnectedMessage>,
         IMessageHandler<AtlasShieldEnabledSettingChangedMessage>
     {
-        /// <summary>
-        /// The Base prefix is needed because this namespace declares its own IViewModel, which
-        /// would otherwise be picked up instead.
-        /// </summary>
         ICommand AnalyticsApprovalChanged { get; }
         /// <summary>
         /// Typed so the view passes the chosen ApiResolutionType directly as the command parameter.

@@ -106,6 +106,7 @@ namespace NorroNix.Resources.Properties
         public static string Feedback => ResourceManager.GetString(nameof(Feedback), Culture);
         public static string FeedbackContactConsent => ResourceManager.GetString(nameof(FeedbackContactConsent), Culture);
         public static string FeedbackEmpty => ResourceManager.GetString(nameof(FeedbackEmpty), Culture);
+        public static string FeedbackLabel => ResourceManager.GetString(nameof(FeedbackLabel), Culture);
         public static string FeedbackSent => ResourceManager.GetString(nameof(FeedbackSent), Culture);
         public static string FeedbackTooLong => ResourceManager.GetString(nameof(FeedbackTooLong), Culture);
         public static string FollowSystem => ResourceManager.GetString(nameof(FollowSystem), Culture);
@@ -215,6 +216,7 @@ namespace NorroNix.Resources.Properties
         public static string SignInCode => ResourceManager.GetString(nameof(SignInCode), Culture);
         public static string SignOut => ResourceManager.GetString(nameof(SignOut), Culture);
         public static string SignUp => ResourceManager.GetString(nameof(SignUp), Culture);
+        public static string SpecialDealBanner => ResourceManager.GetString(nameof(SpecialDealBanner), Culture);
         public static string StartChatWithSupport => ResourceManager.GetString(nameof(StartChatWithSupport), Culture);
         public static string StartChatWithSupportUpgradeDescription => ResourceManager.GetString(nameof(StartChatWithSupportUpgradeDescription), Culture);
         public static string StartWithWindows => ResourceManager.GetString(nameof(StartWithWindows), Culture);
