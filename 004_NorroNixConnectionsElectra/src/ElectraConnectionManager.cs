@@ -149,14 +149,17 @@ namespace NorroNix.Connections.Electra
             catch (Exception ex)
             {
                 // Any exception while connecting tears down whatever part of the tunnel was
-                // created and reports the failure.
+                // created and reports the failure, unless the user cancelled.
                 _logger.LogInformation("Failed to connect to WireGuard: " + ex.Message);
                 await DisconnectAsync();
-                await _messageBus.PublishAsync(new CantConnectVpn(CantConnectReason.ConnectError, ex.Message)
+                if (!_token.IsCancellationRequested)
                 {
-                    ProtocolName = NorroNixElectra,
-                    ServerName = connectionInfo?.ServerName
-                });
+                    await _messageBus.PublishAsync(new CantConnectVpn(CantConnectReason.ConnectError, ex.Message)
+                    {
+                        ProtocolName = NorroNixElectra,
+                        ServerName = connectionInfo?.ServerName
+                    });
+                }
             }
         }
 

@@ -277,22 +277,30 @@ public class ConnectionTests
     private sealed class Worker : IDisposable
     {
         private readonly CancellationTokenSource _stop = new();
+        private NamedPipeServerStream _listening;
 
         public Worker() => Task.Run(Serve);
 
         public Func<IpcRequest, IpcResponse> Answer { get; set; } = _ => new IpcResponse { IsSuccess = true };
         public List<IpcRequest> Requests { get; } = new();
 
-        public void Dispose() => _stop.Cancel();
+        /// <summary>
+        /// The listening instance is closed too, so no later client connects to a worker that no longer answers.
+        /// </summary>
+        public void Dispose()
+        {
+            _stop.Cancel();
+            _listening?.Dispose();
+        }
 
         private async Task Serve()
         {
-            var pipe = Listen();
+            var pipe = _listening = Listen();
             while (!_stop.IsCancellationRequested)
             {
                 await pipe.WaitForConnectionAsync(_stop.Token);
                 // The next instance listens before this one closes, so a quick next request still finds the pipe.
-                var next = Listen();
+                var next = _listening = Listen();
                 await using (pipe)
                 {
                     using var reader = new StreamReader(pipe);

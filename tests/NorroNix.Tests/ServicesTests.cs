@@ -288,8 +288,7 @@ public class ServicesTests
     }
 
     /// <summary>
-    /// The VPN adapter: until the connections part joins the tests, the connection manager is this
-    /// test-only one; the adapter's usage counter is set by the test.
+    /// The VPN adapter (the host) and a live connection on it, whose usage counter the test sets.
     /// </summary>
     private class FakeHost : IVpnConnectionManager, ILocalNetworkService
     {

@@ -76,7 +76,6 @@ namespace NorroNix.Domain.Extensions
             {
                 Directory.CreateDirectory(folder);
                 File.WriteAllBytes(keyPath, RandomNumberGenerator.GetBytes(32));
-                File.SetUnixFileMode(keyPath, UnixFileMode.UserRead | UnixFileMode.UserWrite);
             }
 
             return File.ReadAllBytes(keyPath);

@@ -25,7 +25,7 @@ namespace NorroNix.Domain.Messaging.Messages
         public string Title { get; set; }
 
         /// <summary>
-        /// Explicitly defaults to None, while every other property starts at its type's default.
+        /// Explicitly defaults to Unknown, while every other property starts at its type's default.
         /// </summary>
         public ChoiceToRememberType ChoiceToRememberType { get; set; } = ChoiceToRememberType.Unknown;
 

@@ -58,7 +58,7 @@ internal class DataCapService : IDataCapService
             return false;
         }
 
-        var limit = (await _remoteConfigurationService.GetConfigurationAsync())?.DataCapInfo?.UsageLimitMb ?? 0;
+        var limit = await GetLimitAsync();
         return limit > 0 && await GetUsedDataAsync() >= limit;
     }
 
@@ -100,7 +100,7 @@ internal class DataCapService : IDataCapService
             var usedData = await SendUsageAsync(HttpMethod.Post, newUsage);
             await _messageBus.PublishAsync(new UsedDataMessage { UsedData = usedData });
 
-            var limit = (await _remoteConfigurationService.GetConfigurationAsync())?.DataCapInfo?.UsageLimitMb ?? 0;
+            var limit = await GetLimitAsync();
             if (limit > 0 && usedData >= limit)
             {
                 await StopCountingAsync();
@@ -113,6 +113,11 @@ internal class DataCapService : IDataCapService
         {
             _logger.LogError(exception, "Failed to count the used data.");
         }
+    }
+
+    private async Task<int> GetLimitAsync()
+    {
+        return (await _remoteConfigurationService.GetConfigurationAsync())?.DataCapInfo?.UsageLimitMb ?? 0;
     }
 
     private async Task<long> SendUsageAsync(HttpMethod method, long? newUsage)

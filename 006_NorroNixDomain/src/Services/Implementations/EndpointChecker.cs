@@ -7,7 +7,12 @@ namespace NorroNix.Domain.Services.Implementations;
 /// </summary>
 public class EndpointChecker : IEndpointChecker
 {
-    private readonly IPingService _pingService = new PingService();
+    private readonly IPingService _pingService;
+
+    public EndpointChecker(IPingService pingService)
+    {
+        _pingService = pingService;
+    }
 
     public async Task<bool> IsPingSuccess(string ip, int timeOut = 5000)
     {

@@ -3,13 +3,13 @@ using System.Diagnostics;
 namespace NorroNix.Domain.Services.Implementations;
 
 /// <summary>
-/// Runs powershell.exe without a window and waits for it to exit.
+/// Runs powershell.exe with the given arguments, without a window, and waits for it to exit.
 /// </summary>
 internal class PowerShellService : IPowerShellService
 {
     public void Execute(string command)
     {
-        using var process = Process.Start(new ProcessStartInfo("powershell.exe", $"-NoProfile -NonInteractive -Command {command}")
+        using var process = Process.Start(new ProcessStartInfo("powershell.exe", command)
         {
             UseShellExecute = false,
             CreateNoWindow = true
