@@ -78,6 +78,18 @@ public class AccountTests
     }
 
     [Fact]
+    public async Task An_empty_email_ends_in_EmailSendingFailed_without_a_request()
+    {
+        using var app = App();
+        var failed = app.Record<EmailSendingFailed>();
+
+        await app.Bus().HandleAsync(new SendLinkingEmail { Email = "" });
+
+        // The stand-in would answer a sent request with "Invalid email.".
+        Assert.StartsWith("Email should not be null or empty", (await failed.First()).Error);
+    }
+
+    [Fact]
     public async Task A_restarted_app_keeps_the_session_and_renews_a_token_near_expiry()
     {
         var folder = TestApp.NewDataFolder();

@@ -50,7 +50,15 @@ namespace NorroNix.Domain.Messaging.CommandHandlers
         {
             // The result is reported on the bus either way, so the UI learns of failures as
             // EmailSendingFailed with the service's error.
-            var result = await _logInService.SendVerificationEmailAsync(command.Email, command.IsMarketingConsentGiven);
+            Result result;
+            try
+            {
+                result = await _logInService.SendVerificationEmailAsync(command.Email, command.IsMarketingConsentGiven);
+            }
+            catch (ArgumentException e)
+            {
+                result = Result.Failure(e.Message);
+            }
 
             if (result.IsSuccess)
             {
