@@ -125,6 +125,19 @@ public class ServicesTests
     }
 
     [Fact]
+    public async Task Deal_banner_shows_to_a_free_user_in_the_sale_window_and_none_to_premium()
+    {
+        var (app, backend, email) = await SignedIn(clock: new SaleClock());
+        var banners = app.Record<ShowBannerMessage>();
+        await app.Bus().HandleAsync(new VerifyBannerDisplayCommand());
+
+        backend.MakePremium(email);
+        await app.Get<IUserDetailsQueryService>().InvalidateCache();
+        await app.Bus().HandleAsync(new VerifyBannerDisplayCommand());
+        Assert.Equal([DiscountBanner.BlackFriday, DiscountBanner.None], banners.Messages.Select(m => m.ActiveBanner));
+    }
+
+    [Fact]
     public async Task Data_cap_counts_while_connected_and_blocks_at_the_limit()
     {
         var host = new FakeHost();
@@ -262,22 +275,43 @@ public class ServicesTests
         Assert.Equal(consent, AppCenterEvents.Events.Any(e => e.Properties?["ServerName"] == tracked));
     }
 
-    private static Action<IServiceCollection> Host(FakeHost host) => s => s
-        .AddSingleton<IVpnConnectionManager>(host)
-        .AddSingleton<ILocalNetworkService>(host);
+    private static Action<IServiceCollection> Host(FakeHost host, IDateTimeProvider? clock = null) => s =>
+    {
+        s.AddSingleton<IVpnConnectionManager>(host).AddSingleton<ILocalNetworkService>(host);
+        if (clock != null)
+        {
+            s.AddSingleton(clock);
+        }
+    };
 
     /// <summary>
     /// A fresh account on the stand-in, signed in through its JWT.
     /// </summary>
-    private static async Task<(ServiceProvider App, BackendStandIn Backend, string Email)> SignedIn(FakeHost? host = null)
+    private static async Task<(ServiceProvider App, BackendStandIn Backend, string Email)> SignedIn(FakeHost? host = null, IDateTimeProvider? clock = null)
     {
         var backend = BackendStandIn.Start();
-        var app = TestApp.Create(Host(host ?? new FakeHost()));
+        var app = TestApp.Create(Host(host ?? new FakeHost(), clock));
         var email = $"{Guid.NewGuid():N}@example.com";
         Assert.True((await app.Get<IAuthorizationService>().UpgradeJwtAsync(backend.IssueJwt(email))).IsSuccess);
         // The user details have a per-process static copy: drop the last test's account.
         await app.Get<IUserDetailsQueryService>().InvalidateCache();
         return (app, backend, email);
+    }
+
+    /// <summary>
+    /// Local time inside the deal handler's sale window; the other clock readings are real.
+    /// </summary>
+    private class SaleClock : IDateTimeProvider
+    {
+        public DateTime Now() => new(2023, 11, 1);
+
+        public bool IsFirstDayOfTheMonth() => false;
+
+        public DateTime UtcNow() => DateTime.UtcNow;
+
+        public long Timestamp() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        public DateTime UnixTimeStampToDateTime(long unixTimeStamp) => DateTimeOffset.FromUnixTimeSeconds(unixTimeStamp).LocalDateTime;
     }
 
     private class RunningVersion : IAppVersionProvider

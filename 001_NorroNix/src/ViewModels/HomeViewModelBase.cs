@@ -704,6 +704,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
                 _dataCapLimit = promotionData.DataCapInfo.UsageLimitMb;
             }
 
+            await _messageBus.HandleAsync(new VerifyBannerDisplayCommand());
             SendBannerEvent();
         }
 
