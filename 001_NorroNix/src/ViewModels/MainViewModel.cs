@@ -1140,7 +1140,17 @@ namespace NorroNix.ViewModels
             // is shown.
             var loggedIn = await GoToHomeAsync();
             if (loggedIn)
+            {
                 await InitializeServices();
+
+                // Auto-connect runs once the home page is up: to the stored server, or the fastest
+                // when none is stored (its Id is 0).
+                if (_settingsService.IsAutoConnectEnabled)
+                {
+                    var server = await _settingsService.GetCustomServer(CustomConnectionServerType.AutoConnect);
+                    await _messageBus.PublishAsync(new AutoConnectMessage(server.Id == 0 ? null : server));
+                }
+            }
 
             return true;
         }

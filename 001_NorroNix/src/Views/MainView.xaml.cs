@@ -173,6 +173,10 @@ namespace NorroNix.Views
 
 		private async void MainView_OnClosing(object? sender, CancelEventArgs e)
 		{
+			AppState.Default.Top = Top;
+			AppState.Default.Left = Left;
+			AppState.Default.Height = Height;
+			AppState.Default.Width = Width;
 			AppState.Default.Save();
 			// Closing is always cancelled; shutdown happens through QuitApplicationCommand, after
 			// the saved state is written.

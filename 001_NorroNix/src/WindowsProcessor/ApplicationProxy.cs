@@ -12,7 +12,7 @@ public class ApplicationProxy
 {
     /// <summary>
     /// Returns true only for the first instance. A second launch whose first argument is not an
-    /// absolute URI returns false and forwards nothing.
+    /// absolute URI returns false and only asks the running copy to come forward.
     /// </summary>
     public bool CreateOrInvoke(string[] args)
     {
@@ -23,6 +23,11 @@ public class ApplicationProxy
             args.Length == 0 || 
             !Uri.TryCreate(args[0], UriKind.Absolute, out _))
         {
+            if (!createdNew)
+            {
+                WinApi.PostMessage(WinApi.BroadcastHandle, WinApi.ShowFirstInstanceMessage, 0, 0);
+            }
+
             return createdNew;
         }
 
