@@ -14,8 +14,8 @@ namespace NorroNix.Connections;
 
 /// <summary>
 /// Routes every IVpnConnectionManager call to the handler matching the protocol in settings. Every
-/// method catches all exceptions, logs them and returns false, an empty string or nothing, so
-/// callers never see a failure.
+/// method catches all exceptions and logs them; ConnectAsync then rethrows, so the caller reports
+/// a failed connect, and the others return false, an empty string or nothing.
 /// </summary>
 internal class ConnectionsDecorator : IVpnConnectionManager
 {
@@ -113,6 +113,7 @@ internal class ConnectionsDecorator : IVpnConnectionManager
         catch (Exception ex)
         {
             _logger.LogError(ex, $"{nameof(ConnectAsync)}: Unexpected error occured.");
+            throw;
         }
     }
 

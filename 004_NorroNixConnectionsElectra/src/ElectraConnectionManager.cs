@@ -341,7 +341,7 @@ namespace NorroNix.Connections.Electra
                 // The values are copied before DisconnectAsync clears _connectedServerIp and
                 // _connectionInfo, since the failure message needs them.
                 var serverIp = _connectedServerIp;
-                var serverName = _connectionInfo.ServerName;
+                var serverName = _connectionInfo?.ServerName;
 
                 _logger.LogInformation("Lost connection with server.");
                 await DisconnectAsync();
@@ -354,8 +354,12 @@ namespace NorroNix.Connections.Electra
                 return;
             }
 
-
-            _connectionTimer.Start();
+            // A disconnect during the check has cleared the server IP and stopped the timer, so it
+            // is not started again.
+            if (!string.IsNullOrEmpty(_connectedServerIp))
+            {
+                _connectionTimer.Start();
+            }
         }
     }
 }

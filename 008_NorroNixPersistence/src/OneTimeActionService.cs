@@ -33,11 +33,16 @@ internal class OneTimeActionService : IOneTimeActionService
     }
 
     /// <summary>
-    /// Always inserts, so calling this twice for the same name leaves duplicate rows;
-    /// RemoveActionAsync removes only the first one.
+    /// Inserts only when no row has this name, so RemoveActionAsync, which removes the first one,
+    /// leaves the action not completed.
     /// </summary>
     public async Task SetActionCompletedAsync(string actionName)
     {
+        if (await GetIsActionCompletedAsync(actionName))
+        {
+            return;
+        }
+
         var action = new OneTimeAction
         {
             Name = actionName

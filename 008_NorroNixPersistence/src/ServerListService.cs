@@ -145,8 +145,11 @@ public class ServerListService : IServerListService
             await _serversRepository.CreateRangeAsync(serverDtoList);
             
             // Subscribers get the domain list as passed in, and only after the stored rows were
-            // replaced.
-            await _messageBus.PublishAsync(new ServersUpdated(servers));
+            // replaced; without a bus nothing is published.
+            if (_messageBus != null)
+            {
+                await _messageBus.PublishAsync(new ServersUpdated(servers));
+            }
         }
     }
 }

@@ -95,6 +95,11 @@ public class ConnectionTests
 
         Assert.Equal(1, c.Ras.HangUps);
         Assert.Equal("NorroNix IKEv2 Connection", (await disconnected.First()).EntryName);
+
+        // A live entry that this instance has not cached and that is still being dialed is hung up too.
+        (c.Ras.Handle, c.Ras.State) = (42, 0);
+        await c.App.Bus().HandleAsync(new DisconnectVpn());
+        Assert.Equal(2, c.Ras.HangUps);
     }
 
     [Fact]
@@ -204,6 +209,13 @@ public class ConnectionTests
 
         Assert.Equal(CantConnectReason.ConnectError, (await failed.First()).Reason);
         Assert.Empty(c.Registrations());
+
+        // tunnel.dll is there but fails to make the key pair: no all-zero key is registered.
+        using var noKeys = await Vpn.SignIn(keys: false);
+        failed = noKeys.App.Record<CantConnectVpn>();
+        await noKeys.Connect();
+        Assert.Equal(CantConnectReason.ConnectError, (await failed.First()).Reason);
+        Assert.Empty(noKeys.Registrations());
     }
 
     [Fact]
@@ -219,6 +231,8 @@ public class ConnectionTests
         Assert.Equal(CantConnectReason.ConnectError, message.Reason);
         Assert.Equal("RAS error 691", message.Message);
         Assert.Equal(1, c.Ras.HangUps);
+        // The RAS error also reaches the connect handler, which reports it with its code.
+        Assert.Contains(failed.Messages, m => m is { Reason: CantConnectReason.Ras, ErrorCode: 691 });
     }
 
     /// <summary>
@@ -237,7 +251,7 @@ public class ConnectionTests
         public Ras Ras { get; } = new();
         public Worker Worker { get; } = new();
 
-        public static async Task<Vpn> SignIn(VpnProtocolTypeEnum protocol = VpnProtocolTypeEnum.Auto, bool ping = true, bool tunnelDll = true)
+        public static async Task<Vpn> SignIn(VpnProtocolTypeEnum protocol = VpnProtocolTypeEnum.Auto, bool ping = true, bool tunnelDll = true, bool keys = true)
         {
             var vpn = new Vpn { _email = $"{Guid.NewGuid():N}@example.com" };
             var backend = BackendStandIn.Start();
@@ -245,7 +259,7 @@ public class ConnectionTests
             {
                 if (tunnelDll)
                 {
-                    s.AddTransient<IWireGuardApi, TunnelDll>();
+                    s.AddTransient<IWireGuardApi>(_ => new TunnelDll(keys));
                 }
 
                 s.AddSingleton<IEndpointChecker>(new Ping(vpn.Pinged, ping));
@@ -336,6 +350,7 @@ public class ConnectionTests
         public IntPtr Handle;
         public int HangUps;
         public string PhoneBook;
+        public RasConnectionState State = RasConnectionState.Connected;
 
         public int RasConnectionNotification(IntPtr rasConn, IntPtr eventHandle, RASCN flags)
         {
@@ -372,7 +387,7 @@ public class ConnectionTests
 
         public int RasGetConnectStatus(IntPtr rasConn, ref RasConnectionStatus status)
         {
-            status.RasConnState = RasConnectionState.Connected;
+            status.RasConnState = State;
             return rasConn == Handle && rasConn != IntPtr.Zero ? 0 : (int)RasStatusCode.InvalidHandle;
         }
 
@@ -409,15 +424,19 @@ public class ConnectionTests
         private void Signal() => new EventWaitHandle(false, EventResetMode.AutoReset) { SafeWaitHandle = new SafeWaitHandle(_event, false) }.Set();
     }
 
-    private class TunnelDll : IWireGuardApi
+    private class TunnelDll(bool keys) : IWireGuardApi
     {
         public bool Run(string configFile) => true;
 
         public bool WireGuardGenerateKeyPair(byte[] publicKey, byte[] privateKey)
         {
-            RandomNumberGenerator.Fill(publicKey);
-            RandomNumberGenerator.Fill(privateKey);
-            return true;
+            if (keys)
+            {
+                RandomNumberGenerator.Fill(publicKey);
+                RandomNumberGenerator.Fill(privateKey);
+            }
+
+            return keys;
         }
     }
 

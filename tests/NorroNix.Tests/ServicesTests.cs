@@ -1,3 +1,4 @@
+using System.Reflection;
 using Microsoft.Extensions.DependencyInjection;
 using NorroNix.Backend;
 using NorroNix.Domain.Dto;
@@ -203,9 +204,22 @@ public class ServicesTests
         var stored = app.Record<TrackersReceivedMessage>();
         await app.Bus().HandleAsync(new GetTrackersCommand());
         Assert.Contains(current.Messages.Single().Trackers, t => t.DomainName == domain && t.Count == 3 && t.IsBlocked);
-        host.Connected = false;
+        // Connected, with no new trackers from the session: the stored ones still go out.
+        await app.Get<ISettingsService>().SetTrackerStatsUrl(BackendStandIn.TrackerStatsUrl + "/none");
         await app.Bus().HandleAsync(new GetTrackersCommand());
         Assert.Contains(stored.Messages[1].Trackers, t => t.DomainName == domain && t.Count == 3);
+        host.Connected = false;
+        await app.Bus().HandleAsync(new GetTrackersCommand());
+        Assert.Contains(stored.Messages[2].Trackers, t => t.DomainName == domain && t.Count == 3);
+
+        // The checker started while connected stops even after the shield was turned off.
+        var checker = app.Get<IAtlasShieldTrackerChecker>();
+        bool Checking() => checker.GetType().GetField("_timer", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(checker) != null;
+        await app.Bus().HandleAsync(new StartAtlasShieldCheckerCommand());
+        Assert.True(Checking());
+        await app.Bus().HandleAsync(new ChangeAtlasShieldEnabledSettingCommand(false));
+        await app.Bus().HandleAsync(new StopAtlasShieldCheckerCommand());
+        Assert.False(Checking());
 
         var cleared = app.Record<TrackersClearedMessage>();
         await app.Bus().HandleAsync(new ClearTrackersCommand());
@@ -257,12 +271,13 @@ public class ServicesTests
     public async Task Analytics_reach_hermes_and_app_center_as_consent_allows(bool consent)
     {
         var (app, backend, _) = await SignedIn();
-        await app.Bus().HandleAsync(new FirstTimeActionCommand());
-        await app.Get<IConsentSettingsService>().SetAnalyticsConsentGivenAsync(consent);
         var (tracked, exempt) = (Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
         var analytics = app.Get<IAnalyticsService>();
-        await analytics.RecordEvent(new AnalyticsEvent("vpn_success", new KeyValuePair<string, string>("ServerName", tracked)));
+        // Before the first-run installation id, on a machine without the registry's device id.
         await analytics.RecordEvent(new AnalyticsEvent("app_open", new KeyValuePair<string, string>("ServerName", exempt)));
+        await app.Bus().HandleAsync(new FirstTimeActionCommand());
+        await app.Get<IConsentSettingsService>().SetAnalyticsConsentGivenAsync(consent);
+        await analytics.RecordEvent(new AnalyticsEvent("vpn_success", new KeyValuePair<string, string>("ServerName", tracked)));
 
         bool Sent(string value) => backend.HermesEvents().Any(e => (string?)e["event_params"]?["ServerName"] == value);
         for (var i = 0; i < 100 && !Sent(exempt); i++)
@@ -299,11 +314,11 @@ public class ServicesTests
     }
 
     /// <summary>
-    /// Local time inside the deal handler's sale window; the other clock readings are real.
+    /// Local time on the last day of the deal handler's sale window; the other clock readings are real.
     /// </summary>
     private class SaleClock : IDateTimeProvider
     {
-        public DateTime Now() => new(2023, 11, 1);
+        public DateTime Now() => new(2023, 11, 30, 12, 0, 0);
 
         public bool IsFirstDayOfTheMonth() => false;
 

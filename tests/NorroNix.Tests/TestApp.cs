@@ -1,5 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.AppCenter.Crashes;
 using NorroNix.Analytics;
+using NorroNix.Analytics.AppCenter.Services.Contracts;
 using NorroNix.Authorization;
 using NorroNix.Breaches;
 using NorroNix.Connections;
@@ -44,6 +46,7 @@ internal static class TestApp
         AuthorizationModule.AddAuthorization(services);
         ConnectionsModule.AddConnections(services);
         services.AddSingleton<IRegistryService, MemoryRegistry>();
+        services.AddSingleton<ILogRetrievalService, NoEventLog>();
         replace?.Invoke(services);
 
         var provider = services.BuildServiceProvider();
@@ -104,4 +107,14 @@ internal class MemoryRegistry : IRegistryService
     public object GetValue(string path, string name) => _values.GetValueOrDefault(path + name);
 
     public void SetValue(string path, string name, object value) => _values[path + name] = value;
+}
+
+/// <summary>
+/// The Windows event log is the host too: a crash report gets an empty application log and no events.
+/// </summary>
+internal class NoEventLog : ILogRetrievalService
+{
+    public Task<ErrorAttachmentLog> GetApplicationLogAsync() => Task.FromResult(ErrorAttachmentLog.AttachmentWithText(string.Empty, "log.txt"));
+
+    public ErrorAttachmentLog GetEventViewerLog() => null;
 }

@@ -15,13 +15,17 @@ namespace NorroNix.Connections.Electra.Services
 
         /// <summary>
         /// Both buffers are 32 bytes, the WireGuard key size, so each Base64 key is 44 characters
-        /// long.
+        /// long. A failed native call throws, so no all-zero key is ever used.
         /// </summary>
         public KeyPair Generate()
         {
             var rPublic = new byte[32];
             var rPrivate = new byte[32];
-            _wireGuardApi.WireGuardGenerateKeyPair(rPublic, rPrivate);
+            if (!_wireGuardApi.WireGuardGenerateKeyPair(rPublic, rPrivate))
+            {
+                throw new InvalidOperationException("Failed to generate the WireGuard key pair.");
+            }
+
             return new KeyPair(Convert.ToBase64String(rPublic), Convert.ToBase64String(rPrivate));
         }
     }

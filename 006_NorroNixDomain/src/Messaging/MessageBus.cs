@@ -70,7 +70,8 @@ internal class MessageBus : IMessageBus
         IList<object> messageHandlers;
 
         // Loops because another thread may add or remove the entry between TryAdd and TryGetValue.
-        // The inner List is locked while it changes.
+        // The inner List is locked while it changes, and a list that Unsubscribe dropped meanwhile
+        // is put back.
         while (!_registeredMessageHandlers.TryGetValue(typeof(T), out messageHandlers))
         {
             _registeredMessageHandlers.TryAdd(typeof(T), new List<object>());
@@ -79,6 +80,7 @@ internal class MessageBus : IMessageBus
         lock (messageHandlers)
         {
             messageHandlers.Add(messageHandler);
+            _registeredMessageHandlers.TryAdd(typeof(T), messageHandlers);
         }
     }
 
@@ -94,12 +96,12 @@ internal class MessageBus : IMessageBus
         {
             var handler = messageHandlers.FirstOrDefault(h => h == messageHandler);
             messageHandlers.Remove(handler);
-        }
 
-        // An emptied list is dropped so that publishing to that type returns early.
-        if (messageHandlers.Count == 0)
-        {
-            _registeredMessageHandlers.TryRemove(typeof(T), out _);
+            // An emptied list is dropped so that publishing to that type returns early.
+            if (messageHandlers.Count == 0)
+            {
+                _registeredMessageHandlers.TryRemove(KeyValuePair.Create(typeof(T), messageHandlers));
+            }
         }
     }
 }

@@ -33,8 +33,8 @@ public class AtlasShieldCommandHandler : ICommandHandler<GetTrackersCommand>
     }
 
     /// <summary>
-    /// Session trackers are queried only over an active non-IKEv2 connection; otherwise only stored
-    /// trackers are read.
+    /// Session trackers are queried only over an active non-IKEv2 connection; the stored trackers
+    /// are read in every case.
     /// </summary>
     public async Task HandleAsync(GetTrackersCommand message)
     {
@@ -42,14 +42,12 @@ public class AtlasShieldCommandHandler : ICommandHandler<GetTrackersCommand>
             && _settingsService.VpnProtocolType != VpnProtocolTypeEnum.IKEv2)
         {
             var currentSessionTrackers = await _atlasShieldService.GetTrackersAsync();
-            if (currentSessionTrackers is null || currentSessionTrackers.Count == 0)
+            // A session with no new trackers publishes no session message, but the stored
+            // trackers below still go out.
+            if (currentSessionTrackers is { Count: > 0 })
             {
-                // Returning here also skips the stored trackers, so an active session with no new
-                // trackers publishes nothing.
-                return;
+                await _messageBus.PublishAsync(new CurrentSessionTrackersReceivedMessage(currentSessionTrackers));
             }
-
-            await _messageBus.PublishAsync(new CurrentSessionTrackersReceivedMessage(currentSessionTrackers));
         }
 
         var storedTrackers = await _atlasShieldService.GetStoredTrackers();
@@ -83,13 +81,8 @@ public class AtlasShieldCommandHandler : ICommandHandler<GetTrackersCommand>
 
     public Task HandleAsync(StopAtlasShieldCheckerCommand message)
     {
-        // Stop uses the same gate as start, so disabling the shield first leaves a running checker
-        // untouched.
-        if (!IsAtlasShieldCheckingAvailable())
-        {
-            return Task.CompletedTask;
-        }
-
+        // Stop has no gate, so a checker started before the shield was disabled or the protocol
+        // switched to IKEv2 is still stopped.
         _atlasShieldTrackerChecker.StopChecking();
         return Task.CompletedTask;
     }

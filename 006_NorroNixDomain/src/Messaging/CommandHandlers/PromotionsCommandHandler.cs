@@ -27,8 +27,8 @@ public class PromotionsCommandHandler :
     private readonly IOneTimeActionService _oneTimeActionService;
     private readonly IUserDetailsQueryService _userDetailsQueryService;
     /// <summary>
-    /// DateTime.Parse uses the current culture, and these dates have no time part, so the end bound
-    /// is midnight at the start of the end day; Now() later that day falls outside the window.
+    /// DateTime.Parse uses the current culture, and these dates have no time part, so the end day
+    /// is compared with today's date; the whole end day falls inside the window.
     /// </summary>
     private readonly DateTime _blackFridaySaleStartDay = DateTime.Parse("2023-10-24");
     private readonly DateTime _blackFridaySaleEndDay = DateTime.Parse("2023-11-30");
@@ -108,6 +108,6 @@ public class PromotionsCommandHandler :
     private bool IsBlackFridaySaleDealActive()
     {
         return _dateTimeProvider.Now() >= _blackFridaySaleStartDay &&
-               _dateTimeProvider.Now() <= _blackFridaySaleEndDay;
+               _dateTimeProvider.Now().Date <= _blackFridaySaleEndDay;
     }
 }

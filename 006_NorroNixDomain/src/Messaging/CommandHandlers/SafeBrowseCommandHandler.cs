@@ -73,13 +73,8 @@ public class SafeBrowseCommandHandler : ICommandHandler<GetTrackersCommand>,
 
     public Task HandleAsync(StopSafeBrowseCheckerCommand message)
     {
-        // Stop uses the same gate, so it does nothing while IKEv2 is selected or safe browsing is
-        // off.
-        if (!IsSafeBrowseCheckingAvailable())
-        {
-            return Task.CompletedTask;
-        }
-
+        // Stop has no gate, so a checker started before safe browsing was turned off or the
+        // protocol switched to IKEv2 is still stopped.
         _safeBrowseTrackerChecker.StopChecking();
 
         return Task.CompletedTask;

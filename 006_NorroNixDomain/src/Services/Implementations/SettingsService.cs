@@ -119,8 +119,8 @@ internal class SettingsService : ISettingsService
     public string GetWindowsDeviceId()
     {
         // Reads the machine hive and strips the braces, for example "{ab-12}" becomes "ab-12". A
-        // missing value makes ToString throw on null.
-        return _registryService.GetLocalMachineValue(DeviceIdPath, DeviceIdValueName).ToString()!.RemoveUnwantedCharacters("{", "}");
+        // missing value gives an empty string.
+        return _registryService.GetLocalMachineValue(DeviceIdPath, DeviceIdValueName)?.ToString()?.RemoveUnwantedCharacters("{", "}") ?? string.Empty;
     }
 
     public bool IsDarkModeEnabled()

@@ -165,8 +165,13 @@ public class IKEv2ConnectionManager : IVpnConnectionManager
 	public async Task DisconnectAsync()
 	{
 		// With nothing cached, the live list is checked, so a tunnel dialed outside this instance
-		// can still be hung up.
-		if (_connection == null && !CheckForActiveConnection())
+		// can still be hung up, whatever state it is in.
+		if (_connection == null)
+		{
+			CheckForActiveConnection();
+		}
+
+		if (_connection == null)
 		{
 			return;
 		}
