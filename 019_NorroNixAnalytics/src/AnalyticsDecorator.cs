@@ -80,12 +80,15 @@ internal class AnalyticsDecorator : IAnalyticsService
             return Task.CompletedTask;
         }
 
+        var tasks = new Task[services.Count];
+        var i = 0;
         foreach (var service in services)
         {
-            service.RecordEvent(analyticsEvent);
+            tasks[i] = service.RecordEvent(analyticsEvent);
+            i++;
         }
 
-        return Task.CompletedTask;
+        return Task.WhenAll(tasks);
     }
 
     public Task RecordExceptionAsync(Exception exception)

@@ -164,7 +164,7 @@ internal class UserDetailsQueryService : IUserDetailsQueryService
         }
         else
         {
-            UpdateUserDetails(details, storedUserDetails);
+            await UpdateUserDetails(details, storedUserDetails);
         }
 
         _userDetails = details;
@@ -261,10 +261,9 @@ internal class UserDetailsQueryService : IUserDetailsQueryService
     }
 
     /// <summary>
-    /// async void: the update runs detached and its failure is not seen by
-    /// CreateOrUpdateStoredDetails.
+    /// Awaited by CreateOrUpdateStoredDetails, so the change is published after the write.
     /// </summary>
-    private async void UpdateUserDetails(UserDetailsDto detailsFromResponse, UserDetails storedUserDetails)
+    private async Task UpdateUserDetails(UserDetailsDto detailsFromResponse, UserDetails storedUserDetails)
     {
         storedUserDetails.GroupType = detailsFromResponse.GroupType;
         storedUserDetails.Guid = detailsFromResponse.Guid;

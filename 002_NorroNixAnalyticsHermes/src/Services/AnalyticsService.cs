@@ -137,7 +137,10 @@ namespace NorroNix.Analytics.Hermes.Services
             // On failure the event is queued for the next timer run instead of being lost.
             if (!await _hermesAnalyticsApi.SendEventsAsync(new List<HermesEvent> { eventInfo }))
             {
-                _hermesEvents.Add(eventInfo);
+                lock (_hermesEvents)
+                {
+                    _hermesEvents.Add(eventInfo);
+                }
             }
         }
 
@@ -242,10 +245,20 @@ namespace NorroNix.Analytics.Hermes.Services
                     return;
                 }
 
-                // The whole queue is sent as one batch and is cleared only if that batch succeeds.
-                if (await _hermesAnalyticsApi.SendEventsAsync(_hermesEvents))
+                // The whole queue is sent as one batch; only the events of a successful batch leave
+                // it, so one queued meanwhile waits for the next run.
+                List<HermesEvent> batch;
+                lock (_hermesEvents)
                 {
-                    _hermesEvents.Clear();
+                    batch = _hermesEvents.ToList();
+                }
+
+                if (await _hermesAnalyticsApi.SendEventsAsync(batch))
+                {
+                    lock (_hermesEvents)
+                    {
+                        batch.ForEach(sent => _hermesEvents.Remove(sent));
+                    }
                 }
             }
             finally

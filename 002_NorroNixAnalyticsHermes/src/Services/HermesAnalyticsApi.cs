@@ -67,14 +67,14 @@ namespace NorroNix.Analytics.Hermes.Services
                 }
 
                 var body = await response.Content.ReadAsStringAsync();
-                // The body is parsed before the status check, so a body that cannot be parsed goes
-                // to the catch and yields false even for a success status.
-                var deserializedErrorResponse = JsonConvert.DeserializeObject<AtlasHttpErrorResponse>(body);
 
                 if (response.IsSuccessStatusCode)
                 {
                     return true;
                 }
+
+                // Only a failed send's body is parsed, so any body of a success counts as sent.
+                var deserializedErrorResponse = JsonConvert.DeserializeObject<AtlasHttpErrorResponse>(body);
 
                 _logger.Log(LogLevel.Warning,
                     $"SendEventsAsync, failed with status code: {response.StatusCode}. Body: {deserializedErrorResponse.Error.Message}");

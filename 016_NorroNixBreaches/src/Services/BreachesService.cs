@@ -50,13 +50,12 @@ namespace NorroNix.Breaches.Services
                     return Result.Failure("Response returned null.");
 
                 var content = await response.Content.ReadAsStringAsync();
-                // The body is parsed before the status is checked. If a failing response has no
-                // error object, err.Error throws and the call ends as "Unexpected error." instead
-                // of the server's message.
+                // The body is parsed before the status is checked. A failing response without an
+                // error object gives its status code as the failure.
                 var err = JsonConvert.DeserializeObject<AtlasHttpErrorResponse>(content);
                 return response.IsSuccessStatusCode
                     ? Result.Success()
-                    : Result.Failure(err.Error.Message);
+                    : Result.Failure(err?.Error?.Message ?? response.StatusCode.ToString());
             }
             catch (System.Exception ex)
             {
@@ -119,11 +118,11 @@ namespace NorroNix.Breaches.Services
 
                 var content = await response.Content.ReadAsStringAsync();
                 // This has the same order as in DeleteEmailAsync, so a failing response without an
-                // error object ends in the catch.
+                // error object gives its status code.
                 var err = JsonConvert.DeserializeObject<AtlasHttpErrorResponse>(content);
                 return response.IsSuccessStatusCode
                     ? Result.Success()
-                    : Result.Failure(err.Error.Message);
+                    : Result.Failure(err?.Error?.Message ?? response.StatusCode.ToString());
             }
             catch (System.Exception ex)
             {
@@ -158,7 +157,7 @@ namespace NorroNix.Breaches.Services
                 var err = JsonConvert.DeserializeObject<AtlasHttpErrorResponse>(content);
                 return response.IsSuccessStatusCode
                     ? Result.Success()
-                    : Result.Failure(err.Error.Message);
+                    : Result.Failure(err?.Error?.Message ?? response.StatusCode.ToString());
 
             }
             catch (System.Exception ex)

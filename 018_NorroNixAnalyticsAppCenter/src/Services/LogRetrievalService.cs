@@ -72,7 +72,7 @@ namespace NorroNix.Analytics.AppCenter.Services
 
             try
             {
-                var eventLogReader = new EventLogReader(eventsQuery);
+                using var eventLogReader = new EventLogReader(eventsQuery);
 
                 var eventRecords = new System.Collections.Generic.List<EventRecord>();
 

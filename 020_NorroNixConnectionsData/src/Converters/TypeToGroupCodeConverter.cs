@@ -6,8 +6,7 @@ internal static class TypeToGroupCodeConverter
 {
     public static string CodeFromGroupType(this GroupType type)
     {
-        // TenGbps has no case and falls through to an empty string, so "10gbps" does not
-        // round-trip.
+        // Each code is the one GroupTypeFromCode reads back; Unknown gives an empty string.
         return type switch
         {
             GroupType.Free => "free",
@@ -16,6 +15,7 @@ internal static class TypeToGroupCodeConverter
             GroupType.Standard => "standard",
             GroupType.SafeSwap => "safeswap",
             GroupType.MultiHop => "multihop",
+            GroupType.TenGbPs => "10gbps",
             _ => string.Empty
         };
     }
