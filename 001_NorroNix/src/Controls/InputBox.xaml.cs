@@ -128,7 +128,7 @@ namespace NorroNix.Controls
                 // is exactly as long as the pasted text, in which case it goes through as a plain
                 // replace. With a limit of 6, text "1234" and pasted "5678", trimTo is 2 and "56"
                 // is appended.
-                if (MaxStringLength > 0 && InputText?.Length + pastedText.Length > MaxStringLength &&
+                if (MaxStringLength > 0 && (InputText?.Length ?? 0) + pastedText.Length > MaxStringLength &&
                     Input.SelectionLength != pastedText.Length)
                 {
                     e.CancelCommand();

@@ -117,11 +117,11 @@ namespace NorroNix.Controls
                 return;
             }
 
-            // Out-of-range input reverts to the last accepted value. With limits 0..59 and "57"
-            // shown, typing another 7 gives 577, so the box returns to "57".
+            // Out-of-range or unreadable input, such as an inner space that the space key lets
+            // through, reverts to the last accepted value. With limits 0..59 and "57" shown,
+            // typing another 7 gives 577, so the box returns to "57".
             var tempValue = _currentValue;
-            _currentValue = Convert.ToInt32(InputText);
-            if (_currentValue < MinValue || _currentValue > MaxValue)
+            if (!int.TryParse(InputText, out _currentValue) || _currentValue < MinValue || _currentValue > MaxValue)
             {
                 _currentValue = tempValue;
                 InputText = _currentValue.ToString();

@@ -88,6 +88,7 @@ namespace NorroNix.Controls
             {
                 LottieAnimationView.PauseAnimation();
                 LottieAnimationView.PerformanceTracker.FrameRendered -= PerformanceTrackerConnecting;
+                LottieAnimationView.PerformanceTracker.FrameRendered -= PerformanceTrackerDisconnectingToSpinner;
 
                 // A max frame below 240 means the spinner or the connect segment was active, so
                 // the view jumps to the final disconnected frame instead of leaving a paused
@@ -134,10 +135,12 @@ namespace NorroNix.Controls
 
         /// <summary>
         /// Resuming from the current frame with the max raised to 190 and no repeats lets the
-        /// spinner run on into the connected pose and stop there.
+        /// spinner run on into the connected pose and stop there. A disconnect segment still
+        /// playing no longer hands over to the spinner.
         /// </summary>
         private void ResumeAnimationToConnected()
         {
+            LottieAnimationView.PerformanceTracker.FrameRendered -= PerformanceTrackerDisconnectingToSpinner;
             LottieAnimationView.ResumeAnimation();
             LottieAnimationView.MaxFrame = 190;
             LottieAnimationView.RepeatCount = 0;

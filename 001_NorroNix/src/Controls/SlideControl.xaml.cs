@@ -25,6 +25,7 @@ namespace NorroNix.Controls
             InitializeComponent();
 
             Loaded += SlideControl_Loaded;
+            Unloaded += SlideControl_Unloaded;
         }
 
         /// <summary>
@@ -136,9 +137,10 @@ namespace NorroNix.Controls
             ActiveSlide = item.Id;
 
             // Stop then Start restarts the countdown, so the next automatic advance comes a full
-            // interval after the click.
+            // interval after the click; without auto-slide seconds it stays stopped.
             _timer.Stop();
-            _timer.Start();
+            if (AutoSlideInSeconds > 0)
+                _timer.Start();
         }
 
         private void OnElapsed(object sender, EventArgs e)
@@ -171,14 +173,23 @@ namespace NorroNix.Controls
         private void SlideControl_Loaded(object sender, RoutedEventArgs e)
         {
             // Loaded can fire again when the control re-enters the visual tree. This guard stops
-            // Tick being subscribed twice.
-            if (_timer.IsEnabled)
+            // Tick being subscribed twice, and without auto-slide seconds no timer runs.
+            if (_timer.IsEnabled || AutoSlideInSeconds <= 0)
                 return;
 
             // Converts seconds to milliseconds, e.g. 5 becomes 5000 ms.
             _timer.Interval = TimeSpan.FromMilliseconds(AutoSlideInSeconds * 1000);
             _timer.Tick += OnElapsed;
             _timer.Start();
+        }
+
+        /// <summary>
+        /// Leaving the visual tree stops the timer; Loaded starts it again.
+        /// </summary>
+        private void SlideControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            _timer.Stop();
+            _timer.Tick -= OnElapsed;
         }
 
         [AddINotifyPropertyChangedInterface]

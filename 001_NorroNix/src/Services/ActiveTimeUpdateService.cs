@@ -76,15 +76,16 @@ public class ActiveTimeUpdateService : IActiveTimeUpdateService
     
     private void PauseTimerElapsed(object sender, ElapsedEventArgs e)
     {
-        // Counts down once per tick until StopPauseActiveTimer is called.
+        // Counts down once per tick until StopPauseActiveTimer is called; a tick that lands after
+        // the server was cleared writes nothing.
         _pauseDuration--;
-        _connectedServer.PauseTime = _pauseDuration.ToActiveTime();
+        _connectedServer?.PauseTime = _pauseDuration.ToActiveTime();
     }
     
     private void TimerElapsed(object sender, ElapsedEventArgs e)
     {
         _connectedSeconds++;
-        _connectedServer.ActiveTime = _connectedSeconds.ToActiveTime();
+        _connectedServer?.ActiveTime = _connectedSeconds.ToActiveTime();
     }
 
 }

@@ -21,9 +21,10 @@ public class PauseTimerService : IPauseTimerService
 
     public Task Start(int pauseSeconds)
     {
-        // The previous timer is stopped so it cannot resume early. Example: 90 seconds gives an
-        // Interval of 90000 ms.
+        // The previous timer is stopped and released so it cannot resume early. Example: 90
+        // seconds gives an Interval of 90000 ms.
         _timer.Stop();
+        _timer.Dispose();
         _timer = new System.Timers.Timer { Interval = pauseSeconds * 1000 };
         _timer.Elapsed += TimerOnElapsed;
         _timer.Start();

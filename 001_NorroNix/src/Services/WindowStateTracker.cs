@@ -14,7 +14,7 @@ internal class WindowStateTracker
         // arrangement.
         Tracker.Configure<Window>()
             .Id(w => w.Name, SystemInformation.VirtualScreen.Size)
-            .Properties(w => new { w.Top, w.Width, w.Height, w.WindowState })
+            .Properties(w => new { w.Top, w.Left, w.Width, w.Height, w.WindowState })
             .PersistOn(nameof(Window.Closing))
             .StopTrackingOn(nameof(Window.Closing));
     }

@@ -229,7 +229,7 @@ namespace NorroNix.ViewModels
             {
                 IsDataBreachActivated = false;
                 IsDataBreachActionNeeded = false;
-                return Task.CompletedTask;
+                return LoadContentAsync();
             }
 
             // Monitoring counts as activated when any entry has a non-empty email. Action is
@@ -237,11 +237,13 @@ namespace NorroNix.ViewModels
             IsDataBreachActivated = message.Breaches.Any(s => !string.IsNullOrEmpty(s.Email));
             IsDataBreachActionNeeded = message.Breaches.Any(s => s.Breaches.Any(b => b.Resolved == false));
 
-            return Task.CompletedTask;
+            // The attention and protection flags are worked out again from the new state.
+            return LoadContentAsync();
         }
 
         /// <summary>
-        /// Null details are ignored, so the tier and availability flags keep their previous values.
+        /// Null details are ignored, so the tier and availability flags keep their previous values;
+        /// new details work out the attention and protection flags again.
         /// </summary>
         public Task HandleAsync(UserDetailsChanged message)
         {
@@ -254,7 +256,7 @@ namespace NorroNix.ViewModels
             IsDataBreachAvailable = message.UserDetails.IsDataBreachAvailable;
             IsAtlasShieldAvailable = message.UserDetails.IsAtlasShieldAvailable;
 
-            return Task.CompletedTask;
+            return LoadContentAsync();
         }
 
         public override async Task<bool> LoadContentAsync()
@@ -272,8 +274,8 @@ namespace NorroNix.ViewModels
             IsAtlasShieldBlockingEnabled = _settingsService.IsAtlasShieldBlockingEnabled;
 
             // Breach state comes only from GetBreachesSuccessMessage, so until one arrives both
-            // flags are false and attention is needed. The message handlers never recompute this
-            // value or IsDataProtected; those refresh only on the next LoadContentAsync call.
+            // flags are false and attention is needed. The breach and user details handlers run
+            // this method again, so this value and IsDataProtected follow them.
             IsAttentionNeeded = IsDataBreachActionNeeded || !IsDataBreachActivated;
 
             // The free tier overrides every feature setting and always shows as unprotected.

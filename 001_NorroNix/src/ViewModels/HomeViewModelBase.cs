@@ -853,10 +853,11 @@ public abstract class HomeViewModelBase : ViewModelBase,
         }
 
         // The same id can appear under several group types, so the type narrows the match. Unknown
-        // takes the first entry with that id.
+        // takes the first entry with that id; an id missing from the list, or no list yet, gives
+        // no active server.
         ActiveServer = ToServerItemDto(serverType == GroupType.Unknown
-            ? Servers.FirstOrDefault(s => s.Id == serverId)
-            : Servers.FirstOrDefault(s => s.Id == serverId && s.Type == serverType));
+            ? Servers?.FirstOrDefault(s => s.Id == serverId)
+            : Servers?.FirstOrDefault(s => s.Id == serverId && s.Type == serverType));
 
         if (ActiveServer is not null)
         {
@@ -965,6 +966,11 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
     protected ServerItemDto ToServerItemDto(Server server)
     {
+        if (server == null)
+        {
+            return null;
+        }
+
         return new ServerItemDto
         {
             Id = server.Id,
@@ -1270,6 +1276,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
         _ = Task.Run(() => _analyticsService.RecordEvent(new AnalyticsEvent("vpn_stop")));
 
         _isDisconnecting = true;
+        // A disconnect ends reconnect-on-network-return; the network-loss path arms it again
+        // right after.
+        _isReconnectNeeded = false;
         _logger.LogInformation("Disconnecting VPN connection.");
         MainButtonState = ButtonState.Disconnected;
         IsVpnConnected = false;
@@ -1671,11 +1680,19 @@ public abstract class HomeViewModelBase : ViewModelBase,
     }
 
     /// <summary>
-    /// Runs on a thread-pool thread. The restart waits for LoadContentAsync to finish.
+    /// Runs on a thread-pool thread. The restart waits for LoadContentAsync to finish, and a failed
+    /// refresh is logged and tried again at the next tick.
     /// </summary>
     private async void TimerElapsed(object sender, ElapsedEventArgs e)
     {
-        await LoadContentAsync();
+        try
+        {
+            await LoadContentAsync();
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Failed to refresh the home content.");
+        }
 
         _timer.Start();
     }
@@ -1743,21 +1760,18 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
     private async Task VerifyServerChanges(IList<Server> servers, IList<CountryItemDto> countryList, ICollection groupedCountries)
     {
-        if (countryList.Count > groupedCountries.Count)
+        for (var i = countryList.Count - 1; i >= 0; i--)
         {
-            for (var i = countryList.Count - 1; i >= 0; i--)
-            {
-                // True when no server in the new data has this country name, so that country entry
-                // is removed. The scan only runs when the list holds more countries than there are
-                // new groups.
-                var serverIsPresent = servers.All(s => s.CountryName != countryList[i].CountryName);
+            // True when no server in the new data has this country name, so that country entry
+            // is removed. The scan runs whatever the counts, since a removed country may be
+            // replaced by a new one.
+            var serverIsPresent = servers.All(s => s.CountryName != countryList[i].CountryName);
 
-                if (serverIsPresent)
-                {
-                    // Same backward removal as in UpdateServerList. Awaiting keeps the captured
-                    // `i` at the value meant for this iteration.
-                    await _dispatcher.InvokeAsync(() => countryList.RemoveAt(i));
-                }
+            if (serverIsPresent)
+            {
+                // Same backward removal as in UpdateServerList. Awaiting keeps the captured
+                // `i` at the value meant for this iteration.
+                await _dispatcher.InvokeAsync(() => countryList.RemoveAt(i));
             }
         }
     }

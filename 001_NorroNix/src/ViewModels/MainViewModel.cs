@@ -725,9 +725,9 @@ namespace NorroNix.ViewModels
         {
             if (message.ShowOnlyInAppStateMinimized)
             {
-                // Toasts marked minimized-only are suppressed while the window is in Normal state
-                // or the quick-connect popup is open. A Maximized window still gets them.
-                if (WindowState == WindowState.Normal || IsQuickConnectPopupOpen)
+                // Toasts marked minimized-only are suppressed unless the window is minimized, and
+                // while the quick-connect popup is open.
+                if (WindowState != WindowState.Minimized || IsQuickConnectPopupOpen)
                 {
                     return Task.CompletedTask;
                 }

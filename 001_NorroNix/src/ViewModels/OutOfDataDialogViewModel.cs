@@ -106,7 +106,7 @@ public class OutOfDataDialogViewModel : ViewModelBase, IOutOfDataDialogViewModel
 
         await _messageBus.HandleAsync(new GetDataCapLimitCommand());
 
-        // The result starts as true once loaded, and the action methods below flip it to false.
+        // The result starts as true once loaded, and the action methods below set it to false.
         DialogResult = true;
 
         return true;
@@ -114,12 +114,8 @@ public class OutOfDataDialogViewModel : ViewModelBase, IOutOfDataDialogViewModel
 
     private void Close()
     {
-        // Null stays null and true becomes false.
-        DialogResult = DialogResult switch
-        {
-            null => null,
-            _ => !DialogResult
-        };
+        // Closing always ends in false, also before the load has set the result.
+        DialogResult = false;
     }
 
     private void LoadDesignTimeDate()
@@ -133,11 +129,7 @@ public class OutOfDataDialogViewModel : ViewModelBase, IOutOfDataDialogViewModel
 
         _messageBus.PublishAsync(new ViewModelMessage(Domain.Enums.ViewModelEnum.ReferralViewModel));
 
-        DialogResult = DialogResult switch
-        {
-            null => null,
-            _ => !DialogResult
-        };
+        DialogResult = false;
     }
 
     private void OpenWebPage()

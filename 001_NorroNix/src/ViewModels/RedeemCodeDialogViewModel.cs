@@ -47,8 +47,9 @@ public class RedeemCodeDialogViewModel : ViewModelBase, IRedeemCodeDialogViewMod
             // clearing the failure flag lets a repeated failure show again.
             IsRedeemEnabled = IsRedeemFailed = false;
             await RedeemCode();
-            // Re-enabled even when the code was cleared on success.
-            IsRedeemEnabled = true;
+            // Re-enabled by the same rule as the PromoCode setter, so a code cleared on success
+            // leaves it disabled.
+            IsRedeemEnabled = !string.IsNullOrWhiteSpace(PromoCode);
         });
         BackCommand = new RelayCommand(GoBack);
 

@@ -119,10 +119,16 @@ namespace NorroNix.ViewModels
         private async Task SignOut()
         {
             // The busy state has to be set before SignOutUser is sent and cleared after it
-            // completes. If the handler throws, the reset never runs.
+            // completes, also when the handler throws.
             await _busyStateService.SetBusyStateAsync();
-            await _messageBus.HandleAsync(new SignOutUser());
-            await _busyStateService.ResetBusyStateAsync();
+            try
+            {
+                await _messageBus.HandleAsync(new SignOutUser());
+            }
+            finally
+            {
+                await _busyStateService.ResetBusyStateAsync();
+            }
             // We don't want to wait for analytics to be recorded.
             Task.Run(() => _analyticsService.RecordEvent(new AnalyticsEvent("account_sign_out")));
         }

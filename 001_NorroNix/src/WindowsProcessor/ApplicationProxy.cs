@@ -37,6 +37,12 @@ public class ApplicationProxy
         // process.
         var processToInvoke = Process.GetProcesses().FirstOrDefault(
                 x => (x.ProcessName == processName || x.ProcessName == proc.ProcessName) && x.Id != proc.Id);
+        // With no such process there is no window to hand the link to.
+        if (processToInvoke is null)
+        {
+            return false;
+        }
+
         // MainWindowHandle is 0 while the window is hidden in the tray; the running copy's window is
         // then found by its title, visible or not.
         var handle = processToInvoke.MainWindowHandle;

@@ -67,7 +67,7 @@ namespace NorroNix.WindowsProcessor
                 return;
             }
 
-            WinApi.PowerSettingUnregisterNotification(_handle);
+            WinApi.PowerUnregisterSuspendResumeNotification(_handle);
         }
 
         private int DeviceNotifyCallback(IntPtr context, PowerStates state, IntPtr setting)

@@ -50,7 +50,7 @@ public static class WinApi
     [DllImport("user32.dll")]
     public static extern uint GetWindowThreadProcessId(nint hWnd, out int processId);
 
-    [DllImport("User32.dll")]
+    [DllImport("User32.dll", SetLastError = true)]
     private static extern int SendMessage(nint hWnd, int Msg, nint wParam, ref COPYDATASTRUCT lParam);
     [DllImport("Powrprof.dll", SetLastError = true)]
     public static extern uint PowerRegisterSuspendResumeNotification(uint flags, ref DEVICE_NOTIFY_SUBSCRIBE_PARAMETERS receipient, ref nint registrationHandle);
@@ -58,6 +58,9 @@ public static class WinApi
 
     [DllImport("Powrprof.dll", SetLastError = true)]
     public static extern int PowerSettingUnregisterNotification(nint registrationHandle);
+
+    [DllImport("Powrprof.dll", SetLastError = true)]
+    public static extern uint PowerUnregisterSuspendResumeNotification(nint registrationHandle);
 
     private struct COPYDATASTRUCT
     {

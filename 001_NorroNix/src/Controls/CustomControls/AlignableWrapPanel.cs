@@ -48,14 +48,14 @@ namespace NorroNix.Controls.CustomControls
                         // the element is wider then the constraint - give it a separate line                    
                     {
                         //switch to next line which only contain one element
-                        ArrangeLine(accumulatedHeight, curSizeDesiredSize, arrangeBounds.Width, i, ++i);
+                        ArrangeLine(accumulatedHeight, curSizeDesiredSize, arrangeBounds.Width, i, i + 1);
 
                         // The oversized row's height is its single child's height.
                         accumulatedHeight += curSizeDesiredSize.Height;
                         currentLineSize = new Size();
                     }
 
-                    firstInLine = i;
+                    firstInLine = curSizeDesiredSize.Width > arrangeBounds.Width ? i + 1 : i;
                 }
                 else
                 {

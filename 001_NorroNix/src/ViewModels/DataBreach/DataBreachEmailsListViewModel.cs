@@ -339,14 +339,16 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
     {
         // Entries are ordered by address with the default string comparer.
         var updatedBreachEmailList = breaches.Select(ToBreachEmailDto).ToList().OrderBy(s => s.Email);
-        // Clearing first means removed addresses disappear. Each add is dispatched separately, so
-        // the view fills item by item.
-        await _dispatcher.InvokeAsync(() => { EmailList.Clear(); });
-
-        foreach (var item in updatedBreachEmailList)
+        // Clearing first means removed addresses disappear. The clear and the adds run in one
+        // dispatcher call, so two rebuilds close together cannot mix their entries.
+        await _dispatcher.InvokeAsync(() =>
         {
-            await _dispatcher.InvokeAsync(() => { emailList.Add(item); });
-        }
+            EmailList.Clear();
+            foreach (var item in updatedBreachEmailList)
+            {
+                emailList.Add(item);
+            }
+        });
     }
 
     #region PrivatesFields

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -194,7 +195,16 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
             return;
         }
 
-        Clipboard.SetText(ReferralLink);
+        // Another process holding the clipboard open makes the copy fail; nothing is copied and
+        // no notification is shown.
+        try
+        {
+            Clipboard.SetText(ReferralLink);
+        }
+        catch (ExternalException)
+        {
+            return;
+        }
 
         // The publish is not awaited, so the notification is fire-and-forget and any failure in it
         // is not observed here.
