@@ -42,8 +42,8 @@ namespace NorroNix.Domain.Messaging.CommandHandlers
         {
             // ParseQueryString decodes percent-escapes, and Get joins repeated token values with
             // commas.
-            var coll = HttpUtility.ParseQueryString(uri.Query);
-            return coll.Get("token");
+            var queryParameters = HttpUtility.ParseQueryString(uri.Query);
+            return queryParameters.Get("token");
         }
     }
 }

@@ -1,6 +1,3 @@
-using NorroNix.Domain.Messaging.Commands;
-using NorroNix.Domain.Messaging;
-
 namespace NorroNix.Domain.Messaging.Commands;
 
 /// <summary>
