@@ -311,7 +311,7 @@ namespace NorroNix.ViewModels
             await _busyStateService.ResetBusyStateAsync();
             await _messageBus.PublishAsync(new ShowNotificationMessage(NotificationArea.DialogWindowArea)
             {
-                Message = SetNotificationMessage(message),
+                Message = GetNotificationMessage(message),
                 IsSuccess = false
             });
         }
@@ -339,7 +339,7 @@ namespace NorroNix.ViewModels
             CurrentStep = CurrentLoginStep.Initial;
         }
 
-        private static string SetNotificationMessage(EmailSendingFailed message)
+        private static string GetNotificationMessage(EmailSendingFailed message)
         {
             // Server error texts are matched case-insensitively against the two known phrases. Any
             // other text falls back to the generic send-failed warning.
@@ -407,7 +407,7 @@ namespace NorroNix.ViewModels
 
         private async Task LogIn(bool resend = false)
         {
-            _ = Task.Run(() => _analyticsService.RecordEvent(new AnalyticsEvent(SetAnalyticsEvent(resend))));
+            _ = Task.Run(() => _analyticsService.RecordEvent(new AnalyticsEvent(GetAnalyticsEventName(resend))));
             await SendLoginEmail();
         }
 
@@ -441,7 +441,7 @@ namespace NorroNix.ViewModels
         /// <summary>
         /// Only the resend flag picks the event name. A first send is recorded as "link_send".
         /// </summary>
-        private string SetAnalyticsEvent(bool resend) => resend ? "link_resend" : "link_send";
+        private string GetAnalyticsEventName(bool resend) => resend ? "link_resend" : "link_send";
 
         /// <summary>
         /// True means an existing user logging in, and false means a new sign-up. Unlike the other
