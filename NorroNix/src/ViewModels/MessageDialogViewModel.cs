@@ -192,7 +192,7 @@ namespace NorroNix.ViewModels
 
         private void RememberUserChoice()
         {
-            // The choice is stored only when the box is ticked and a type other than None was set.
+            // The choice is stored only when the box is ticked and a type other than Unknown was set.
             // The command carries just the type, not DialogResult, so close, primary and secondary
             // all store the same thing.
             if (DontShowThisMessageAgainChecked && ChoiceToRememberType != ChoiceToRememberType.Unknown)

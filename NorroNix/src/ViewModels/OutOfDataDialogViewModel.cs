@@ -37,7 +37,7 @@ public class OutOfDataDialogViewModel : ViewModelBase, IOutOfDataDialogViewModel
     /// </summary>
     public OutOfDataDialogViewModel()
     {
-        LoadDesignTimeDate();
+        LoadDesignTimeData();
     }
 
     public OutOfDataDialogViewModel(
@@ -118,7 +118,7 @@ public class OutOfDataDialogViewModel : ViewModelBase, IOutOfDataDialogViewModel
         DialogResult = false;
     }
 
-    private void LoadDesignTimeDate()
+    private void LoadDesignTimeData()
     {
         DataCapLimit = 7;
     }

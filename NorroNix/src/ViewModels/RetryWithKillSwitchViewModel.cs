@@ -42,7 +42,7 @@ namespace NorroNix.ViewModels
         {
             // Yes is the secondary button with InvertedButtons set, so the callback runs only
             // after the user confirms disabling the kill switch.
-            var d = new InfoDialogRequested
+            var infoDialog = new InfoDialogRequested
             {
                 Message = Resources.DisableKillSwitchWarningMessage,
                 Title = Resources.DisableKillSwitch,
@@ -64,7 +64,7 @@ namespace NorroNix.ViewModels
 
             // ConfigureAwait(false) lets the rest of the method continue off the UI thread;
             // nothing after this await touches the UI.
-            await _messageBus.PublishAsync(d).ConfigureAwait(false);
+            await _messageBus.PublishAsync(infoDialog).ConfigureAwait(false);
         }
     }
 }
