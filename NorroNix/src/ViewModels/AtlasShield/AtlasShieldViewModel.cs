@@ -336,10 +336,8 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
         // This flag depends on the number of entries, not on the summed counts.
         IsTrackersExist = message.Trackers.Count > 0;
 
-        // Each Count is cast to int before summing. In the default unchecked context, totals
-        // beyond int.MaxValue wrap around instead of throwing.
-        AllTimeBlockedTrackers = message.Trackers.Where(s => s.IsBlocked).Sum(s => (int)s.Count);
-        DetectedTrackersCount = message.Trackers.Where(s => !s.IsBlocked).Sum(s => (int)s.Count);
+        AllTimeBlockedTrackers = message.Trackers.Where(s => s.IsBlocked).Sum(s => s.Count);
+        DetectedTrackersCount = message.Trackers.Where(s => !s.IsBlocked).Sum(s => s.Count);
 
         // UpdateAllTrackersList reads AllTimeBlockedTrackers to work out the daily average, so the
         // totals above must be set before this call.
@@ -373,7 +371,7 @@ public class AtlasShieldViewModel : ViewModelBase, IAtlasShieldViewModel,
     public Task HandleAsync(CurrentSessionTrackersReceivedMessage message)
     {
         // Only blocked trackers from the current session are counted here.
-        CurrentSessionBlockedTrackers = message.Trackers.Where(s => s.IsBlocked).Sum(s => (int)s.Count);
+        CurrentSessionBlockedTrackers = message.Trackers.Where(s => s.IsBlocked).Sum(s => s.Count);
         return Task.CompletedTask;
     }
 
