@@ -66,7 +66,7 @@ public class AddBreachesEmailDialogViewModel : ViewModelBase, IAddBreachesEmailD
     public ICommand AddEmailCommand { get; }
 
     /// <summary>
-    /// Gets go to home dialog.
+    /// Gets close dialog command.
     /// </summary>
     public ICommand CloseDialogCommand { get; }
 
@@ -133,7 +133,7 @@ public class AddBreachesEmailDialogViewModel : ViewModelBase, IAddBreachesEmailD
     {
         // The breach list is refreshed before the dialog result changes, so the list request is
         // issued while the dialog is still open.
-        await _messageBus.HandleAsync<GetBreachesCommand>(new GetBreachesCommand());
+        await _messageBus.HandleAsync(new GetBreachesCommand());
         await _busyStateService.ResetBusyStateAsync();
 
         // Analytics runs on a thread-pool task and is not awaited, so recording it never delays

@@ -53,7 +53,7 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
         GoToInfoViewCommand = new RelayCommand(OpenInfoDialog);
         // The handler runs on the thread pool and is not awaited. The command returns before the
         // view switch and the entry message are published.
-        OpenBreachesCommand = new RelayCommand<BreachEmailDto>(param => { Task.Run(() => OpenBreachesDialog(param)); });
+        OpenBreachesCommand = new RelayCommand<BreachEmailDto>(param => { Task.Run(() => OpenBreachesView(param)); });
         AddNewEmailCommand = new RelayCommand(async () => { await AddNewEmail(); });
         AdvancedInfoCommand = new RelayCommand(async () => { await EnableDisableAdvancedInfo(); });
         UpgradeCommand = new RelayCommand(async () => { await OpenUpgradeView(); });
@@ -274,7 +274,7 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
         ShowMessageDialog(_viewModelLocator.GetViewModel<IDataBreachInfoViewModel>());
     }
 
-    private async Task OpenBreachesDialog(BreachEmailDto breachEmailDto)
+    private async Task OpenBreachesView(BreachEmailDto breachEmailDto)
     {
         await _messageBus.PublishAsync(new ViewModelMessage(ViewModelEnum.DataBreachViewModel));
         // FirstOrDefault yields null when no breach entry matches the address, and the message
@@ -351,7 +351,7 @@ public class DataBreachEmailsListViewModel : ViewModelBase, IDataBreachEmailsLis
         });
     }
 
-    #region PrivatesFields
+    #region Private Fields
 
     private ICommand _advancedInfoCommand;
 

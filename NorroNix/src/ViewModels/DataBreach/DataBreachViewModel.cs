@@ -72,7 +72,7 @@ public class DataBreachViewModel : ViewModelBase, IDataBreachViewModel,
         _userDetailsQueryService = userDetailsQueryService;
 
         ShowResolvedBreachesCommand = new RelayCommand(ShowResolvedBreaches);
-        ShowUnResolvedBreachesCommand = new RelayCommand(ShowUnresolvedResolvedBreaches);
+        ShowUnResolvedBreachesCommand = new RelayCommand(ShowUnresolvedBreaches);
         // Task.Run makes the command return at once. The busy state and the ResolveBreach command
         // then run off the UI thread. The outcome comes back as BreachResolved or
         // FailedToResolveBreach.
@@ -577,7 +577,7 @@ public class DataBreachViewModel : ViewModelBase, IDataBreachViewModel,
         IsResolvedEnabled = true;
     }
 
-    private void ShowUnresolvedResolvedBreaches()
+    private void ShowUnresolvedBreaches()
     {
         IsResolvedEnabled = false;
     }
