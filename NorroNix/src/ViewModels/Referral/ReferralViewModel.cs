@@ -40,7 +40,7 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
         _browserService = browserService;
         // The constructor subscribes to the bus, so this instance keeps receiving messages for as
         // long as the bus holds the subscription.
-        this._userDetailsQueryService = userDetailsQueryService;
+        _userDetailsQueryService = userDetailsQueryService;
 
         OpenBrowserCommand = new RelayCommand(OpenBrowser);
         CopyLinkCommand = new RelayCommand(CopyLinkToClipboard);
@@ -57,7 +57,7 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
     {
         // The parameterless constructor has no services, so only the commands' null-free paths are
         // usable; calling OpenBrowser or copying would reach null fields.
-        LoadDesignTimeDate();
+        LoadDesignTimeData();
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
         // days forces a fresh user-details fetch, while equal or fewer days skip it.
         if (message.ReferralStats.ReferringUsersDays > PremiumDays)
         {
-            await this._userDetailsQueryService.ForceGetUserDetailsAsync(CancellationToken.None);
+            await _userDetailsQueryService.ForceGetUserDetailsAsync(CancellationToken.None);
         }
 
         PremiumDays = message.ReferralStats.ReferringUsersDays;
@@ -162,15 +162,15 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
     {
         // The stats and link requests are reissued after sign-in because both depend on the
         // signed-in account.
-        await _messageBus.HandleAsync<GetReferralStatsCommand>(new GetReferralStatsCommand());
-        await _messageBus.HandleAsync<GetReferralShortLinkCommand>(new GetReferralShortLinkCommand());
+        await _messageBus.HandleAsync(new GetReferralStatsCommand());
+        await _messageBus.HandleAsync(new GetReferralShortLinkCommand());
     }
 
     /// <inheritdoc />
     public override async Task<bool> Initialize()
     {
-        await _messageBus.HandleAsync<GetReferralStatsCommand>(new GetReferralStatsCommand());
-        await _messageBus.HandleAsync<GetReferralShortLinkCommand>(new GetReferralShortLinkCommand());
+        await _messageBus.HandleAsync(new GetReferralStatsCommand());
+        await _messageBus.HandleAsync(new GetReferralShortLinkCommand());
         return true;
     }
 
@@ -181,7 +181,7 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
         // received is not requested on every load.
         if (string.IsNullOrEmpty(ReferralLink))
         {
-            await _messageBus.HandleAsync<GetReferralShortLinkCommand>(new GetReferralShortLinkCommand());
+            await _messageBus.HandleAsync(new GetReferralShortLinkCommand());
         }
 
         return true;
@@ -215,7 +215,7 @@ public class ReferralViewModel : ViewModelBase, IReferralViewModel,
         });
     }
 
-    private void LoadDesignTimeDate()
+    private void LoadDesignTimeData()
     {
         FriendsInvited = 5;
         PremiumDays = 15;
