@@ -67,7 +67,7 @@ public class SafeBrowseViewModel : ViewModelBase, IMessageHandler<UserDetailsCha
 
     private bool _isTrackersCleared;
 
-    private bool _isTrackersExisting;
+    private bool _isTrackersExist;
     private bool _isVpnConnected;
 
     public SafeBrowseViewModel(IMessageBus messageBus, IUserDetailsQueryService userDetailsQueryService,
@@ -273,15 +273,15 @@ public class SafeBrowseViewModel : ViewModelBase, IMessageHandler<UserDetailsCha
 
     public bool IsTrackersExist
     {
-        get => _isTrackersExisting;
+        get => _isTrackersExist;
         set
         {
-            if (_isTrackersExisting == value)
+            if (_isTrackersExist == value)
             {
                 return;
             }
 
-            _isTrackersExisting = value;
+            _isTrackersExist = value;
             RaisePropertyChanged(nameof(IsTrackersExist));
         }
     }

@@ -369,18 +369,18 @@ public class TrackerBlockerViewModel : ViewModelBase, IMessageHandler<UserDetail
     /// Returns a completed Task only so it can share the command pattern. The popup flag is set
     /// synchronously.
     /// </summary>
-    private Task OpenTrackerBlockerOptions(bool value = true)
+    private Task OpenTrackerBlockerOptions(bool isOpen = true)
     {
-        return Task.FromResult(IsPopupOpen = value);
+        return Task.FromResult(IsPopupOpen = isOpen);
     }
 
     private async Task OpenTrackersDialog(TrackerItemDto trackerDto)
     {
-        var traceBlockerModal = _viewModelLocator.GetViewModel<IDetectedTrackersDialogViewModel>();
-        traceBlockerModal.IsTrackerBlocked = trackerDto.IsBlocked;
-        traceBlockerModal.Date = trackerDto.DateTime.ToString(CultureInfo.InvariantCulture);
-        traceBlockerModal.HostnameText = trackerDto.DomainName;
-        await ShowDialog(traceBlockerModal);
+        var trackerDialog = _viewModelLocator.GetViewModel<IDetectedTrackersDialogViewModel>();
+        trackerDialog.IsTrackerBlocked = trackerDto.IsBlocked;
+        trackerDialog.Date = trackerDto.DateTime.ToString(CultureInfo.InvariantCulture);
+        trackerDialog.HostnameText = trackerDto.DomainName;
+        await ShowDialog(trackerDialog);
     }
 
     /// <summary>
@@ -390,8 +390,7 @@ public class TrackerBlockerViewModel : ViewModelBase, IMessageHandler<UserDetail
     private async Task ReconnectVpn()
     {
         await _busyStateService.SetBusyStateAsync();
-        var reconnectCommand = new ReconnectVpnCommand();
-        await _messageBus.HandleAsync(reconnectCommand);
+        await _messageBus.HandleAsync(new ReconnectVpnCommand());
         await _busyStateService.ResetBusyStateAsync();
     }
 
