@@ -18,11 +18,11 @@ internal class RasDialer :
 	RasComponentBase,
 	IRasDialer
 {
-	private readonly IRasDial _radDial;
+	private readonly IRasDial _rasDial;
 
 	public RasDialer(IRasDial rasDial)
 	{
-		_radDial = rasDial;
+		_rasDial = rasDial;
 	}
 
 	public event EventHandler<StateChangedEventArgs> StateChanged;
@@ -32,7 +32,7 @@ internal class RasDialer :
 	{
 		get
 		{
-			return _radDial.IsBusy;
+			return _rasDial.IsBusy;
 		}
 	}
 
@@ -40,7 +40,7 @@ internal class RasDialer :
 		CancellationToken cancellationToken)
 	{
 		RasEntryShouldNotBeNull(rasEntry);
-		CredentialShouldNotBetNull(credential);
+		CredentialShouldNotBeNull(credential);
 		GuardMustNotBeDisposed();
 
 		// The callback sends each state change during the dial through RaiseStateChangedEvent, so
@@ -55,7 +55,7 @@ internal class RasDialer :
 			OnStateChangedCallback = RaiseStateChangedEvent
 		};
 
-		return _radDial.DialAsync(context);
+		return _rasDial.DialAsync(context);
 	}
 
 	/// <summary>
@@ -65,7 +65,7 @@ internal class RasDialer :
 	{
 		if (disposing)
 		{
-			_radDial.Dispose();
+			_rasDial.Dispose();
 		}
 
 		base.Dispose(disposing);
@@ -86,11 +86,11 @@ internal class RasDialer :
 		}
 		catch (Exception ex)
 		{
-			RaiseErrorEvent(new System.IO.ErrorEventArgs(ex));
+			RaiseErrorEvent(new ErrorEventArgs(ex));
 		}
 	}
 
-	private void CredentialShouldNotBetNull(NetworkCredential credential)
+	private void CredentialShouldNotBeNull(NetworkCredential credential)
 	{
 		if (credential == null)
 		{

@@ -97,19 +97,19 @@ internal abstract class BasePhoneBookService :
 	{
 		RasEntryName[] entries;
 		// Starts with room for one entry. On BufferTooSmall it allocates again using the count the
-		// call left in bufferSize and retries. Any other error throws.
-		int bufferSize = 1;
+		// call left in entryCount and retries. Any other error throws.
+		int entryCount = 1;
 		bool bufferTooSmall;
 
 		do
 		{
 			bufferTooSmall = false;
-			entries = _structFactory.CreateArray<RasEntryName>(bufferSize, out var entrySize);
+			entries = _structFactory.CreateArray<RasEntryName>(entryCount, out var bufferSize);
 			var result = (RasStatusCode)_rasApi32.RasEnumEntries(
 				GetPhoneBookPath(phoneBookType),
 				entries,
-				ref entrySize,
-				ref bufferSize);
+				ref bufferSize,
+				ref entryCount);
 
 			if (result == RasStatusCode.BufferTooSmall)
 			{

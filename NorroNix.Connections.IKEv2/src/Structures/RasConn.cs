@@ -27,7 +27,7 @@ internal struct RasConn
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 129)]
     public string DeviceName;
 
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MaxPath)]
     public string PhoneBook;
 
     public int SubEntry;

@@ -60,13 +60,13 @@ internal struct RasEntry
     /// </summary>
     public RasFramingProtocol FramingProtocol;
 
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MaxPath)]
     public string Script;
 
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MaxPath)]
     public string AutoDialDll;
 
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MaxPath)]
     public string AutoDialFunc;
 
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
@@ -121,7 +121,7 @@ internal struct RasEntry
 
     public Guid Id;
 
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MaxPath)]
     public string CustomDialDll;
 
     public RasVpnStrategy VpnStrategy;
@@ -130,12 +130,12 @@ internal struct RasEntry
 
     public int Options3;
 
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MaxDnsSuffix)]
     public string DnsSuffix;
 
     public int TcpWindowSize;
 
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MaxPath)]
     public string PrerequisitePhoneBook;
 
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 257)]
