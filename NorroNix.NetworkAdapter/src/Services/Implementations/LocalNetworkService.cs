@@ -48,30 +48,30 @@ namespace NorroNix.NetworkAdapter.Services.Implementations
         {
             NetworkNameShouldNotBeNullOrEmpty(networkInterfaceName);
 
-            NetworkInterface[] listOfNetwork = null;
+            NetworkInterface[] networkInterfaces = null;
             // Five tries with a 2-second sleep after each miss, since a freshly created adapter
             // may not be listed yet.
             for (var i = 0; i < 5; i++)
             {
-                listOfNetwork = _networkInterface.GetAllNetworkInterfaces();
-                if(listOfNetwork?.FirstOrDefault(a => a.Name == networkInterfaceName) != null)
+                networkInterfaces = _networkInterface.GetAllNetworkInterfaces();
+                if(networkInterfaces?.FirstOrDefault(a => a.Name == networkInterfaceName) != null)
                 {
                     break;
                 }
 
-                System.Threading.Thread.Sleep(2000);
+                Thread.Sleep(2000);
             }
 
-            var network = listOfNetwork?.FirstOrDefault(a => a.Name == networkInterfaceName);
-            var result = network?.GetIPProperties().UnicastAddresses;
+            var network = networkInterfaces?.FirstOrDefault(a => a.Name == networkInterfaceName);
+            var unicastAddresses = network?.GetIPProperties().UnicastAddresses;
 
-            if (result != null)
+            if (unicastAddresses != null)
             {
                 return new LocalIpDto
                 {
-                    Ipv4Address = result
+                    Ipv4Address = unicastAddresses
                         .FirstOrDefault(s => s.Address.AddressFamily == AddressFamily.InterNetwork)?.Address,
-                    Ipv6Address = result
+                    Ipv6Address = unicastAddresses
                         .FirstOrDefault(s => s.Address.AddressFamily == AddressFamily.InterNetworkV6)?.Address
                 };
             }
@@ -92,14 +92,14 @@ namespace NorroNix.NetworkAdapter.Services.Implementations
                 }
 
                 // Statistics are read twice, so sent and received come from separate snapshots.
-                var outputNetwork = network.GetIPv4Statistics().BytesSent;
-                var inputNetwork = network.GetIPv4Statistics().BytesReceived;
+                var bytesSent = network.GetIPv4Statistics().BytesSent;
+                var bytesReceived = network.GetIPv4Statistics().BytesReceived;
 
-                var totalBytes = outputNetwork + inputNetwork;
+                var totalBytes = bytesSent + bytesReceived;
 
-                // Despite the name, the helper returns megabytes rounded to one decimal, e.g.
+                // The helper returns megabytes rounded to one decimal, e.g.
                 // 1,572,864 bytes gives 1.5.
-                return BytesToGigabytes(totalBytes);
+                return BytesToRoundedMegabytes(totalBytes);
 
             }
 
@@ -123,7 +123,7 @@ namespace NorroNix.NetworkAdapter.Services.Implementations
             {
                 if (ip.AddressFamily == AddressFamily.InterNetwork)
                 {
-                    return IsIpInNonRfcRange(ip.ToString());
+                    return IsIpInRfc1918Range(ip.ToString());
                 }
             }
             _logger.LogError("No network adapters with an IPv4 address in the system!");
@@ -150,7 +150,7 @@ namespace NorroNix.NetworkAdapter.Services.Implementations
             {
                 // Baseline received bytes, compared after a short wait to see whether the adapter
                 // is carrying traffic.
-                var currentSent = adapter.GetIPv4Statistics().BytesReceived;
+                var receivedBefore = adapter.GetIPv4Statistics().BytesReceived;
 
                 if (!_atlasAdapterNames.Contains(adapter.Name) && adapter.OperationalStatus == OperationalStatus.Up)
                 {
@@ -160,10 +160,10 @@ namespace NorroNix.NetworkAdapter.Services.Implementations
                         // candidates add up.
                         Task.Delay(200).GetAwaiter().GetResult();
 
-                        var newResults = adapter.GetIPv4Statistics().BytesReceived;
+                        var receivedAfter = adapter.GetIPv4Statistics().BytesReceived;
                         // Only an adapter whose received count grew during the wait counts as
                         // another active VPN; an idle one is ignored.
-                        if (currentSent < newResults)
+                        if (receivedBefore < receivedAfter)
                         {
                             return (true, adapter.Description);
                         }
@@ -192,12 +192,12 @@ namespace NorroNix.NetworkAdapter.Services.Implementations
             }
         }
 
-        private double BytesToGigabytes(long bytesReceived)
+        private double BytesToRoundedMegabytes(long bytes)
         {
-            return Math.Round(DoubleExtensions.BytesToMegabytes(bytesReceived), 1);
+            return Math.Round(DoubleExtensions.BytesToMegabytes(bytes), 1);
         }
 
-        private bool IsIpInNonRfcRange(string ipAddress)
+        private bool IsIpInRfc1918Range(string ipAddress)
         {
             // Assumes dotted IPv4 text; int.Parse throws on anything else.
             var numbers = ipAddress.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
