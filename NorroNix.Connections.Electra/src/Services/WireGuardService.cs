@@ -98,7 +98,7 @@ namespace NorroNix.Connections.Electra.Services
             {
                 _wireGuardApi.Run(configFile);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 _logger.LogWarning("Failed run wire guard service'" + ex.Message + "'");
 
