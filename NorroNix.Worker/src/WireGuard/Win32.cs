@@ -60,9 +60,9 @@ internal partial class Win32 : IWireGuard32Api
     public virtual IntPtr CreateService(IntPtr hSCManager, string lpServiceName, string lpDisplayName,
         ServiceAccessRights dwDesiredAccess, ServiceType dwServiceType, ServiceStartType dwStartType,
         ServiceError dwErrorControl, string lpBinaryPathName, string lpLoadOrderGroup, IntPtr lpdwTagId,
-        string lpDependencies, string lp, string lpPassword) =>
+        string lpDependencies, string lpServiceStartName, string lpPassword) =>
         NativeMethods.CreateServiceW(hSCManager, lpServiceName, lpDisplayName, dwDesiredAccess, dwServiceType,
-            dwStartType, dwErrorControl, lpBinaryPathName, lpLoadOrderGroup, lpdwTagId, lpDependencies, lp, lpPassword);
+            dwStartType, dwErrorControl, lpBinaryPathName, lpLoadOrderGroup, lpdwTagId, lpDependencies, lpServiceStartName, lpPassword);
 
     public virtual bool DeleteService(IntPtr hService) => NativeMethods.DeleteService(hService);
 

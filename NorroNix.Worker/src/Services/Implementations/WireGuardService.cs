@@ -82,7 +82,7 @@ internal class WireGuardService : IWireGuardService
             // for Nsi and TcpIp before starting.
             service = Win32.CreateService(scmHandle, ShortName, ShortName, Win32.ServiceAccessRights.AllAccess,
                 Win32.ServiceType.Win32OwnProcess, Win32.ServiceStartType.Demand, Win32.ServiceError.Normal,
-                binaryPathName, null, 0, "Nsi\0TcpIp", null, null);
+                binaryPathName, null, IntPtr.Zero, "Nsi\0TcpIp", null, null);
             if (service == IntPtr.Zero)
             {
                 throw new Win32Exception(Marshal.GetLastWin32Error());
@@ -198,7 +198,7 @@ internal class WireGuardService : IWireGuardService
         _logger.Log(LogLevel.Information, "Deactivated wire guard.");
     }
 
-    private static string CheckIpAddressFamily(string[] ips)
+    private static string FormatInterfaceAddresses(string[] ips)
     {
         var stringBuilder = new StringBuilder();
         var items = new List<string>();
@@ -291,7 +291,7 @@ internal class WireGuardService : IWireGuardService
         var configurationString = new StringBuilder();
         configurationString.AppendLine("[Interface]");
         configurationString.AppendLine($"PrivateKey = {config.PrivateKey}");
-        configurationString.AppendLine($"Address = {CheckIpAddressFamily(config.AllowedIps)}");
+        configurationString.AppendLine($"Address = {FormatInterfaceAddresses(config.AllowedIps)}");
         configurationString.AppendLine($"DNS = {string.Join(',', config.Dns)}");
         configurationString.AppendLine();
         configurationString.AppendLine("[Peer]");
@@ -332,9 +332,8 @@ internal class WireGuardService : IWireGuardService
             return string.Empty;
         }
 
-        var path =
+        return
             $"\"{currentProcess.MainModule?.FileName}\" {serviceName} \"{configFile}\" {currentProcess.Id}";
-        return path;
     }
 
     private void DeleteConfigurationFile()
@@ -351,8 +350,8 @@ internal class WireGuardService : IWireGuardService
     /// </summary>
     private Process? GetCurrentProcess()
     {
-        Process[] remoteByName = Process.GetProcessesByName(NorroNix);
-        foreach (var process in remoteByName)
+        Process[] processes = Process.GetProcessesByName(NorroNix);
+        foreach (var process in processes)
         {
             if (_verificationService.VerifyFileSignature(process.MainModule?.FileName))
             {

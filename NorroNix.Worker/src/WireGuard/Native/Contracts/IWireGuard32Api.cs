@@ -50,7 +50,7 @@ internal interface IWireGuard32Api
         string lpLoadOrderGroup,
         IntPtr lpdwTagId,
         string lpDependencies,
-        string lp,
+        string lpServiceStartName,
         string lpPassword);
 
     bool DeleteService(IntPtr hService);
