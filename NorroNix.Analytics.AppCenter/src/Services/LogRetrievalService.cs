@@ -74,7 +74,7 @@ namespace NorroNix.Analytics.AppCenter.Services
             {
                 using var eventLogReader = new EventLogReader(eventsQuery);
 
-                var eventRecords = new System.Collections.Generic.List<EventRecord>();
+                var eventRecords = new List<EventRecord>();
 
                 var eventInstance = eventLogReader.ReadEvent();
                 while (eventInstance is not null)

@@ -43,7 +43,7 @@ namespace NorroNix.Analytics.Hermes.Services
         /// <summary>
         /// These events are sent even when analytics consent has not been given.
         /// </summary>
-        private readonly string[] _exceptionEvents = new[]
+        private readonly string[] _consentExemptEvents = new[]
         {
             "email_focus", "signin_code_focus", "login_start", "signin_start", "link_send",
             "signin_code_use", "link_resend", "code_resend", "verify_back", "code_submit",
@@ -122,7 +122,7 @@ namespace NorroNix.Analytics.Hermes.Services
             }
 
             // Exempt names pass regardless of consent; all other events need consent.
-            if (!_exceptionEvents.Contains(analyticsEvent.EventName) && !_analyticsConsentGiven)
+            if (!_consentExemptEvents.Contains(analyticsEvent.EventName) && !_analyticsConsentGiven)
             {
                 return;
             }

@@ -32,12 +32,12 @@ namespace NorroNix.Analytics.Hermes.Services
             _dateTimeProvider = dateTimeProvider;
         }
 
-        public async Task<bool> SendEventsAsync(IList<HermesEvent> requestEvent)
+        public async Task<bool> SendEventsAsync(IList<HermesEvent> events)
         {
             try
             {
                 // Returning false for an empty batch means callers treat it as unsent.
-                if (requestEvent == null || requestEvent.Count == 0)
+                if (events == null || events.Count == 0)
                 {
                     return false;
                 }
@@ -45,7 +45,7 @@ namespace NorroNix.Analytics.Hermes.Services
                 var eventDto = new HermesEventDto
                 {
                     BundleTimestamp = _dateTimeProvider.Timestamp(),
-                    Events = requestEvent
+                    Events = events
                 };
 
                 // Property names are written in snake case, so the UserUuid property is sent as

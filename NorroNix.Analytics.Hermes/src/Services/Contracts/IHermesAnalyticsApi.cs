@@ -9,6 +9,6 @@ namespace NorroNix.Analytics.Hermes.Services.Contracts
     /// </summary>
     internal interface IHermesAnalyticsApi
     {
-        Task<bool> SendEventsAsync(IList<HermesEvent> requestEvent);
+        Task<bool> SendEventsAsync(IList<HermesEvent> events);
     }
 }
