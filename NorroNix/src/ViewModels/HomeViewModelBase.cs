@@ -876,9 +876,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
         await VerifyServerChanges(servers, countryList, groupedCountries);
 
-        foreach (var server in groupedCountries)
+        foreach (var countryServers in groupedCountries)
         {
-            await UpdateServerList(countryList, server);
+            await UpdateServerList(countryList, countryServers);
         }
     }
 
@@ -891,9 +891,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
         await VerifyServerChanges(servers, SafeSwapServerList, groupedCountries);
 
-        foreach (var server in groupedCountries)
+        foreach (var countryServers in groupedCountries)
         {
-            await UpdateServerList(SafeSwapServerList, server);
+            await UpdateServerList(SafeSwapServerList, countryServers);
         }
     }
 
@@ -906,9 +906,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
         await VerifyServerChanges(servers, MultiHopServerList, groupedCountries);
 
-        foreach (var server in groupedCountries)
+        foreach (var countryServers in groupedCountries)
         {
-            await UpdateServerList(MultiHopServerList, server);
+            await UpdateServerList(MultiHopServerList, countryServers);
         }
     }
 
@@ -938,8 +938,8 @@ public abstract class HomeViewModelBase : ViewModelBase,
         for (var i = previousServers.Count - 1; i >= 0; i--)
         {
             // A recent entry survives only if a current server matches both id and group type.
-            var serverFromHosts = Servers.Any(s => s.Id == previousServers[i].Id && s.Type == previousServers[i].Type);
-            if (!serverFromHosts)
+            var isServerListed = Servers.Any(s => s.Id == previousServers[i].Id && s.Type == previousServers[i].Type);
+            if (!isServerListed)
             {
                 await _previousConnectionsService.DeletePreviousServerAsync(previousServers[i]);
                 previousServers.RemoveAt(i);
@@ -958,9 +958,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
 
         await VerifyServerChanges(servers, StreamingServerList, groupedCountries);
 
-        foreach (var server in groupedCountries)
+        foreach (var countryServers in groupedCountries)
         {
-            await UpdateServerList(StreamingServerList, server);
+            await UpdateServerList(StreamingServerList, countryServers);
         }
     }
 
@@ -1161,22 +1161,22 @@ public abstract class HomeViewModelBase : ViewModelBase,
         if (_settingsService.QuickConnectServerGroupType is not (CustomConnectionServerGroup.Fastest or CustomConnectionServerGroup.Streaming) 
             && await IsUserPremium())
         {
-            var quickConnectServerGroupType = await _settingsService.GetCustomServer(CustomConnectionServerType.QuickConnect);
+            var quickConnectServer = await _settingsService.GetCustomServer(CustomConnectionServerType.QuickConnect);
             // An id of 0 falls through to the plain connect below.
-            if (quickConnectServerGroupType?.Id != 0)
+            if (quickConnectServer?.Id != 0)
             {
-                if (quickConnectServerGroupType?.IsAvailable == false)
+                if (quickConnectServer?.IsAvailable == false)
                 {
                     await ShowQuickConnectServerUnderMaintenanceDialog();
 
                     return;
                 }
 
-                _selectedServerGroupType = quickConnectServerGroupType?.Type ?? GroupType.Unknown;
+                _selectedServerGroupType = quickConnectServer?.Type ?? GroupType.Unknown;
                 
-                _logger.LogInformation($"Connecting to custom server in location: {quickConnectServerGroupType?.Name}-{quickConnectServerGroupType?.LocationId}-{quickConnectServerGroupType?.Type}");
+                _logger.LogInformation($"Connecting to custom server in location: {quickConnectServer?.Name}-{quickConnectServer?.LocationId}-{quickConnectServer?.Type}");
                 
-                await ConnectVpn(quickConnectServerGroupType);
+                await ConnectVpn(quickConnectServer);
 
                 return;
             }
@@ -1498,7 +1498,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
         // and is true only when the flag actually changes. For example, `_isConnecting` false and
         // `state` true gives false == false, which is true. Setting the same value twice raises no
         // CanExecuteChanged.
-        var shouldRiseEvent = _isConnecting == state is false;
+        var shouldRaiseEvent = _isConnecting == state is false;
         _isConnecting = state;
 
         // Starting a connection first clears the previously connected entry, then marks the chosen
@@ -1521,7 +1521,7 @@ public abstract class HomeViewModelBase : ViewModelBase,
         }
 
 
-        if (shouldRiseEvent)
+        if (shouldRaiseEvent)
         {
             // CanExecuteChanged listeners touch the UI, so the event is raised on the dispatcher.
             await _dispatcher.InvokeAsync(() => ConnectServer.RaiseCanExecuteChanged());
@@ -1546,13 +1546,13 @@ public abstract class HomeViewModelBase : ViewModelBase,
     /// </summary>
     private string SetServerCountryCodeName(Server server)
     {
-        var nameBasedOnNormalOrStreaming = Servers
+        var countryHasSeveralCities = Servers
             .DistinctBy(s => s.CityName)
             .GroupBy(s => s.CountryName)
             .Where(s => s.Count() > 1)
             .Any(s => s.Key == server.CountryName);
 
-        if (nameBasedOnNormalOrStreaming)
+        if (countryHasSeveralCities)
         {
             return SetServerCountryName(server);
         }
@@ -1717,9 +1717,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
         return Task.CompletedTask;
     }
 
-    private async Task UpdateServerList(ObservableCollection<CountryItemDto> uiCountryList, IEnumerable<Server> server)
+    private async Task UpdateServerList(ObservableCollection<CountryItemDto> uiCountryList, IEnumerable<Server> countryServers)
     {
-        var updatedServerList = server.Select(ToServerItemDto).ToList();
+        var updatedServerList = countryServers.Select(ToServerItemDto).ToList();
 
         // An updated country is removed and re-added, so it moves to the end of the collection
         // rather than keeping its place.
@@ -1765,9 +1765,9 @@ public abstract class HomeViewModelBase : ViewModelBase,
             // True when no server in the new data has this country name, so that country entry
             // is removed. The scan runs whatever the counts, since a removed country may be
             // replaced by a new one.
-            var serverIsPresent = servers.All(s => s.CountryName != countryList[i].CountryName);
+            var isCountryMissing = servers.All(s => s.CountryName != countryList[i].CountryName);
 
-            if (serverIsPresent)
+            if (isCountryMissing)
             {
                 // Same backward removal as in UpdateServerList. Awaiting keeps the captured
                 // `i` at the value meant for this iteration.
