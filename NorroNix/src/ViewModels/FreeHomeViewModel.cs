@@ -277,10 +277,10 @@ namespace NorroNix.ViewModels
             // This collects the ids of multi-exit servers in a city that also has a free server.
             // For example, with a free Paris server and multi-exit servers in Paris and Lyon, only
             // the Paris multi-exit id is collected, so Lyon stays and Paris is removed.
-            var union = multiexitServerNames
+            var multiExitIdsInFreeCities = multiexitServerNames
                 .Where(p => freeServerNames.Any(p2 => p2.CityName == p.CityName)).Select(s => s.Id);
             return grouplist
-                .SelectMany(group => group.Where(s => !union.Contains(s.Id)))
+                .SelectMany(group => group.Where(s => !multiExitIdsInFreeCities.Contains(s.Id)))
                 .ToList();
         }
 
@@ -374,7 +374,7 @@ namespace NorroNix.ViewModels
         /// </summary>
         private IEnumerable<Server> SetValidStreamingServers(IList<Server> servers)
         {
-            var grouplist = servers.Where(s => s.Type == GroupType.Streaming)
+            var streamingServers = servers.Where(s => s.Type == GroupType.Streaming)
                 .OrderBy(s => s.Type)
                 .ThenBy(s => s.CountryName);
 
@@ -384,11 +384,11 @@ namespace NorroNix.ViewModels
             var multiexitServerNames = servers.Where(s => s.Type == GroupType.SafeSwap)
                 .Select(s => new { s.Id, s.CityName });
 
-            var result = multiexitServerNames
+            var multiExitIdsInFreeCities = multiexitServerNames
                 .Where(p => freeServerNames.Any(p2 => p2.CityName == p.CityName))
                 .Select(s => s.Id);
 
-            return grouplist.Where(s => !result.Contains(s.Id));
+            return streamingServers.Where(s => !multiExitIdsInFreeCities.Contains(s.Id));
         }
     }
 }

@@ -195,7 +195,7 @@ namespace NorroNix.ViewModels
         }
         
         /// <summary>
-        /// Keeps only City and Other servers on the given continent. The type-then-country sort
+        /// Keeps only Premium servers on the given continent. The type-then-country sort
         /// fixes the order in which country groups first appear, and GroupBy keeps that order.
         /// Within each country, available servers are sorted first, so DistinctBy keeps the
         /// available one when two entries share a GroupId and CityName. For example, an unavailable
