@@ -436,7 +436,7 @@ namespace NorroNix.ViewModels
             // Analytics is fire-and-forget on the thread pool so it never delays the UI response.
             _ = Task.Run(() => _analyticsService.RecordEvent(new AnalyticsEvent("cant_connect_vpn",
                 new KeyValuePair<string, string>("Reason",
-                    NorroNix.Domain.Extensions.EnumExtensions.GetName(message.Reason)),
+                    EnumExtensions.GetName(message.Reason)),
                 new KeyValuePair<string, string>("Protocol", message.ProtocolName),
                 new KeyValuePair<string, string>("ServerName", message.ServerName))));
 
@@ -901,24 +901,24 @@ namespace NorroNix.ViewModels
             await _busyStateService.ResetBusyStateAsync();
         }
 
-        public async Task HandleAsync(ShowConfirmationDialog viewModel)
+        public async Task HandleAsync(ShowConfirmationDialog message)
         {
             IConfirmationDialogViewModel dialog =
                 _viewModelLocator.GetViewModel<IConfirmationDialogViewModel>();
-            dialog.Title = viewModel.DialogTitle;
-            dialog.ConfirmationButtonContent = viewModel.ConfirmationButtonContent;
-            dialog.CancelButtonContent = viewModel.CancelButtonContent;
-            dialog.Description = viewModel.Description;
-            dialog.DialogImage = viewModel.DialogImage;
-            dialog.InvertedButtons = viewModel.InvertedButtons;
+            dialog.Title = message.DialogTitle;
+            dialog.ConfirmationButtonContent = message.ConfirmationButtonContent;
+            dialog.CancelButtonContent = message.CancelButtonContent;
+            dialog.Description = message.Description;
+            dialog.DialogImage = message.DialogImage;
+            dialog.InvertedButtons = message.InvertedButtons;
 
             if (await ShowDialog(dialog))
             {
-                await ExecuteButtonCallback(viewModel.PrimaryButtonCallback, viewModel.DoNotShowBusyState);
+                await ExecuteButtonCallback(message.PrimaryButtonCallback, message.DoNotShowBusyState);
             }
             else
             {
-                await ExecuteButtonCallback(viewModel.SecondaryButtonCallback, viewModel.DoNotShowBusyState);
+                await ExecuteButtonCallback(message.SecondaryButtonCallback, message.DoNotShowBusyState);
             }
         }
 
@@ -1021,7 +1021,7 @@ namespace NorroNix.ViewModels
                 case VpnStatus.Disconnected:
                     await _messageBus.PublishAsync(new ShowTaskBarNotificationMessage
                     {
-                        Title = Resources.Properties.Resources.ToastVpnDisonnectedTitle,
+                        Title = Resources.Properties.Resources.ToastVpnDisconnectedTitle,
                         Message = Resources.Properties.Resources.ToastVpnDisconnectedMessage,
                         ShowOnlyInAppStateMinimized = true
                     });

@@ -235,7 +235,7 @@ namespace NorroNix.Resources.Properties
         public static string ToastVpnConnectedMessageIntro => ResourceManager.GetString(nameof(ToastVpnConnectedMessageIntro), Culture);
         public static string ToastVpnConnectedTitle => ResourceManager.GetString(nameof(ToastVpnConnectedTitle), Culture);
         public static string ToastVpnDisconnectedMessage => ResourceManager.GetString(nameof(ToastVpnDisconnectedMessage), Culture);
-        public static string ToastVpnDisonnectedTitle => ResourceManager.GetString(nameof(ToastVpnDisonnectedTitle), Culture);
+        public static string ToastVpnDisconnectedTitle => ResourceManager.GetString(nameof(ToastVpnDisconnectedTitle), Culture);
         public static string ToProceedWithAtlasPressContinue => ResourceManager.GetString(nameof(ToProceedWithAtlasPressContinue), Culture);
         public static string TrackerBlockerConfirmationDescription => ResourceManager.GetString(nameof(TrackerBlockerConfirmationDescription), Culture);
         public static string TrackerBlocking => ResourceManager.GetString(nameof(TrackerBlocking), Culture);
