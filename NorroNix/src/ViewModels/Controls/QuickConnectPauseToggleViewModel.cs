@@ -19,7 +19,7 @@ public class QuickConnectPauseToggleViewModel : ViewModelBase, IQuickConnectPaus
 {
     private bool _isPauseOptionsOpen;
     private ICommand _selectTimeCommand;
-    private ICommand _selectTimeInAppCommand;
+    private ICommand _setTimeInAppCommand;
     private readonly IAnalyticsService _analyticsService;
     private readonly IMessageBus _messageBus;
 
@@ -73,13 +73,13 @@ public class QuickConnectPauseToggleViewModel : ViewModelBase, IQuickConnectPaus
 
     public ICommand SetTimeInAppCommand
     {
-        get => _selectTimeInAppCommand;
+        get => _setTimeInAppCommand;
         set
         {
-            if (Equals(_selectTimeInAppCommand, value))
+            if (Equals(_setTimeInAppCommand, value))
                 return;
 
-            _selectTimeInAppCommand = value;
+            _setTimeInAppCommand = value;
             RaisePropertyChanged();
         }
     }
