@@ -57,8 +57,8 @@ internal class SettingsService : ISettingsService
         IsAtlasShieldBlockingEnabled = _customDataService.GetAsync<bool>(CustomDataName.IsTrackerBlockingEnabled).GetAwaiter().GetResult();
         IsAtlasShieldEnabled = _customDataService.GetAsync<bool>(CustomDataName.IsAtlasShieldEnabled).GetAwaiter().GetResult();
         Language = _customDataService.GetAsync<Languages>(CustomDataName.Language).GetAwaiter().GetResult();
-        ApplicationAppearance = _customDataService.GetAsync<AppAppearance>(CustomDataName.ApplicationAppearance).GetAwaiter().GetResult(); ;
-        ApiResolutionType = _customDataService.GetAsync<ApiResolutionType>(CustomDataName.ApiResolution).GetAwaiter().GetResult(); ;
+        ApplicationAppearance = _customDataService.GetAsync<AppAppearance>(CustomDataName.ApplicationAppearance).GetAwaiter().GetResult();
+        ApiResolutionType = _customDataService.GetAsync<ApiResolutionType>(CustomDataName.ApiResolution).GetAwaiter().GetResult();
         ApiResolutionHostname = _customDataService.GetAsync<string>(CustomDataName.ApiResolutionHostname).GetAwaiter().GetResult();
         TrackerStatsUrl = _customDataService.GetAsync<string>(CustomDataName.TrackerStatsUrl).GetAwaiter().GetResult() ?? DefaultTrackerStatsUrl;
         // Must come after the kill switch is loaded, because the result depends on
