@@ -16,7 +16,7 @@ namespace NorroNix.Http
             var os = $"{Environment.OSVersion.Platform}/{Environment.OSVersion.Version}";
             var userAgent = "norronix-windows/" + version + " " + os;
 
-            services.AddSingleton<ICertificatePiningService, CertificatePiningService>();
+            services.AddSingleton<ICertificatePinningService, CertificatePiningService>();
 
             services.AddHttpClient("default", client =>
             {
@@ -27,7 +27,7 @@ namespace NorroNix.Http
             .SetHandlerLifetime(TimeSpan.FromSeconds(2))
             .ConfigurePrimaryHttpMessageHandler(serviceProvider =>
             {
-                var certificatePinningService = serviceProvider.GetRequiredService<ICertificatePiningService>();
+                var certificatePinningService = serviceProvider.GetRequiredService<ICertificatePinningService>();
 
                 return new HttpClientHandler
                 {

@@ -240,7 +240,7 @@ public class AccountTests
     public async Task The_stand_in_is_trusted_and_pinning_takes_its_certificate_only_for_its_names()
     {
         using var app = App();
-        var pinning = app.Get<ICertificatePiningService>();
+        var pinning = app.Get<ICertificatePinningService>();
         var errors = SslPolicyErrors.RemoteCertificateNotAvailable;
         bool foreign = true, ours = false;
         using var tcp = new TcpClient(BackendStandIn.Address, BackendStandIn.HttpsPort);

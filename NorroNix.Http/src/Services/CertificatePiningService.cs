@@ -10,7 +10,7 @@ using Microsoft.Extensions.Logging;
 
 namespace NorroNix.Http.Services
 {
-    internal class CertificatePiningService : ICertificatePiningService
+    internal class CertificatePiningService : ICertificatePinningService
     {
         private const string SubjectAlternativeNameOid = "2.5.29.17";
 

@@ -7,7 +7,7 @@ namespace NorroNix.Domain.Services
     /// <summary>
     /// Certificate pinning for backend connections.
     /// </summary>
-    public interface ICertificatePiningService
+    public interface ICertificatePinningService
     {
         /// <summary>
         /// Turns pinning off for later checks.
