@@ -34,10 +34,9 @@ namespace NorroNix.Controls
             new FrameworkPropertyMetadata(null));
 
         /// <summary>
-        /// Registered under the name IsButtonDisabled, the name bindings must use; the field name
-        /// differs.
+        /// Registered under the name IsButtonDisabled, the name bindings must use.
         /// </summary>
-        public static readonly DependencyProperty IsButtonEnabledProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty IsButtonDisabledProperty = DependencyProperty.Register(
             "IsButtonDisabled", typeof(bool), typeof(LogInCodeVerifyStep),
             new FrameworkPropertyMetadata(null));
 
@@ -76,8 +75,8 @@ namespace NorroNix.Controls
 
         public bool IsButtonDisabled
         {
-            get => (bool)GetValue(IsButtonEnabledProperty);
-            set => SetValue(IsButtonEnabledProperty, value);
+            get => (bool)GetValue(IsButtonDisabledProperty);
+            set => SetValue(IsButtonDisabledProperty, value);
         }
 
         public int CountdownTimer

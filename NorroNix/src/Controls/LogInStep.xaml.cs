@@ -31,7 +31,7 @@ namespace NorroNix.Controls
         /// <summary>
         /// Registered under the name IsButtonDisabled, which bindings must use.
         /// </summary>
-        public static readonly DependencyProperty IsButtonEnabledProperty =
+        public static readonly DependencyProperty IsButtonDisabledProperty =
             DependencyProperty.Register("IsButtonDisabled", typeof(bool), typeof(LogInStep),
                 new FrameworkPropertyMetadata(null));
 
@@ -86,8 +86,8 @@ namespace NorroNix.Controls
 
         public bool IsButtonDisabled
         {
-            get => (bool)GetValue(IsButtonEnabledProperty);
-            set => SetValue(IsButtonEnabledProperty, value);
+            get => (bool)GetValue(IsButtonDisabledProperty);
+            set => SetValue(IsButtonDisabledProperty, value);
         }
 
         public bool IsLogInOperation

@@ -23,7 +23,7 @@ namespace NorroNix.Controls
         /// <summary>
         /// Registered under the name IsButtonDisabled, which bindings must use.
         /// </summary>
-        public static readonly DependencyProperty IsButtonEnabledProperty =
+        public static readonly DependencyProperty IsButtonDisabledProperty =
             DependencyProperty.Register("IsButtonDisabled", typeof(bool), typeof(LogInVerifyStep),
                 new FrameworkPropertyMetadata(null));
 
@@ -59,8 +59,8 @@ namespace NorroNix.Controls
 
         public bool IsButtonDisabled
         {
-            get => (bool)GetValue(IsButtonEnabledProperty);
-            set => SetValue(IsButtonEnabledProperty, value);
+            get => (bool)GetValue(IsButtonDisabledProperty);
+            set => SetValue(IsButtonDisabledProperty, value);
         }
 
         public ICommand VerifyCodeCommand

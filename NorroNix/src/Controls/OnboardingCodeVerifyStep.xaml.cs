@@ -67,7 +67,7 @@ namespace NorroNix.Controls
     /// Registered as "IsButtonDisabled" to match the wrapper below; bindings use this string, not
     /// the field name.
     /// </summary>
-    public static readonly DependencyProperty IsButtonEnabledProperty = DependencyProperty.Register(
+    public static readonly DependencyProperty IsButtonDisabledProperty = DependencyProperty.Register(
       "IsButtonDisabled", typeof(bool), typeof(OnboardingCodeVerifyStep), new FrameworkPropertyMetadata(null));   
     
     /// <summary>
@@ -78,8 +78,8 @@ namespace NorroNix.Controls
     
     public bool IsButtonDisabled
     {
-      get => (bool)GetValue(IsButtonEnabledProperty);
-      set => SetValue(IsButtonEnabledProperty, value);
+      get => (bool)GetValue(IsButtonDisabledProperty);
+      set => SetValue(IsButtonDisabledProperty, value);
     }
 
     public int CountdownTimer

@@ -54,7 +54,7 @@ namespace NorroNix.Controls
     /// name does not decide the binding path. Renaming the string breaks every binding to
     /// IsButtonDisabled.
     /// </summary>
-    public static readonly DependencyProperty IsButtonEnabledProperty = DependencyProperty.Register(
+    public static readonly DependencyProperty IsButtonDisabledProperty = DependencyProperty.Register(
       "IsButtonDisabled", typeof(bool), typeof(OnboardingLogInStep), new FrameworkPropertyMetadata(null));
 
     /// <summary>
@@ -101,8 +101,8 @@ namespace NorroNix.Controls
     
     public bool IsButtonDisabled
     {
-      get => (bool) GetValue(IsButtonEnabledProperty);
-      set => SetValue(IsButtonEnabledProperty,value);
+      get => (bool) GetValue(IsButtonDisabledProperty);
+      set => SetValue(IsButtonDisabledProperty,value);
     }
     
     public bool IsMarketingConsentGiven

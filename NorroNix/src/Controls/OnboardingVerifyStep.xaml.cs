@@ -34,9 +34,9 @@ namespace NorroNix.Controls
 
     /// <summary>
     /// Registered as "IsButtonDisabled", the name bindings and the wrapper use; the field name
-    /// differs and plays no part in binding.
+    /// plays no part in binding.
     /// </summary>
-    public static readonly DependencyProperty IsButtonEnabledProperty = DependencyProperty.Register(
+    public static readonly DependencyProperty IsButtonDisabledProperty = DependencyProperty.Register(
       "IsButtonDisabled", typeof(bool), typeof(OnboardingVerifyStep), new FrameworkPropertyMetadata(null));
 
     public static readonly DependencyProperty VerifyCodeCommandProperty = DependencyProperty.Register(
@@ -65,8 +65,8 @@ namespace NorroNix.Controls
 
     public bool IsButtonDisabled
     {
-      get => (bool) GetValue(IsButtonEnabledProperty);
-      set => SetValue(IsButtonEnabledProperty,value);
+      get => (bool) GetValue(IsButtonDisabledProperty);
+      set => SetValue(IsButtonDisabledProperty,value);
     }
 
     public ICommand VerifyCodeCommand
