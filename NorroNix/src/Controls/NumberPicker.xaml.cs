@@ -120,10 +120,10 @@ namespace NorroNix.Controls
             // Out-of-range or unreadable input, such as an inner space that the space key lets
             // through, reverts to the last accepted value. With limits 0..59 and "57" shown,
             // typing another 7 gives 577, so the box returns to "57".
-            var tempValue = _currentValue;
+            var previousValue = _currentValue;
             if (!int.TryParse(InputText, out _currentValue) || _currentValue < MinValue || _currentValue > MaxValue)
             {
-                _currentValue = tempValue;
+                _currentValue = previousValue;
                 InputText = _currentValue.ToString();
             }
 

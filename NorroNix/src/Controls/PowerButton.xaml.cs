@@ -144,7 +144,6 @@ namespace NorroNix.Controls
             LottieAnimationView.ResumeAnimation();
             LottieAnimationView.MaxFrame = 190;
             LottieAnimationView.RepeatCount = 0;
-            return;
         }
 
         #endregion

@@ -32,36 +32,36 @@ namespace NorroNix.Controls.CustomControls
             var children = InternalChildren;
             for (var i = 0; i < children.Count; i++)
             {
-                var curSizeDesiredSize = children[i].DesiredSize;
+                var childSize = children[i].DesiredSize;
                 // A child that would overflow the current row closes it and starts a new row at
                 // the accumulated height.
-                if (currentLineSize.Width + curSizeDesiredSize.Width > arrangeBounds.Width)
+                if (currentLineSize.Width + childSize.Width > arrangeBounds.Width)
                 {
                     //need to switch to another line
                     ArrangeLine(accumulatedHeight, currentLineSize, arrangeBounds.Width, firstInLine, i);
 
                     accumulatedHeight += currentLineSize.Height;
-                    currentLineSize = curSizeDesiredSize;
+                    currentLineSize = childSize;
                     // A child wider than the bounds gets its own row, and the following children
                     // start a fresh, empty row.
-                    if (curSizeDesiredSize.Width > arrangeBounds.Width)
+                    if (childSize.Width > arrangeBounds.Width)
                         // the element is wider then the constraint - give it a separate line                    
                     {
                         //switch to next line which only contain one element
-                        ArrangeLine(accumulatedHeight, curSizeDesiredSize, arrangeBounds.Width, i, i + 1);
+                        ArrangeLine(accumulatedHeight, childSize, arrangeBounds.Width, i, i + 1);
 
                         // The oversized row's height is its single child's height.
-                        accumulatedHeight += curSizeDesiredSize.Height;
+                        accumulatedHeight += childSize.Height;
                         currentLineSize = new Size();
                     }
 
-                    firstInLine = curSizeDesiredSize.Width > arrangeBounds.Width ? i + 1 : i;
+                    firstInLine = childSize.Width > arrangeBounds.Width ? i + 1 : i;
                 }
                 else
                 {
                     //continue to accumulate a line
-                    currentLineSize.Width += curSizeDesiredSize.Width;
-                    currentLineSize.Height = System.Math.Max(curSizeDesiredSize.Height, currentLineSize.Height);
+                    currentLineSize.Width += childSize.Width;
+                    currentLineSize.Height = System.Math.Max(childSize.Height, currentLineSize.Height);
                 }
             }
 
