@@ -13,8 +13,6 @@ public class ProgressBackgroundConverter : IValueConverter
 {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        var val = value;
-
         var brushConverter = new BrushConverter();
 
         var settingService = App.ServiceProvider.GetRequiredService<ISettingsService>();
@@ -27,7 +25,7 @@ public class ProgressBackgroundConverter : IValueConverter
 
         // Arms are checked top-down: 4 or more gives the first brush, 0.1 up to 4 the second,
         // anything lower (or NaN) white. Non-double values also get white.
-        if (val is double progress)
+        if (value is double progress)
         {
             return progress switch
             {

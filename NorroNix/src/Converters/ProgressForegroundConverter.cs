@@ -13,15 +13,13 @@ public class ProgressForegroundConverter : IValueConverter
     /// </summary>
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        var val = value;
-
         var brushConverter = new BrushConverter();
 
         var settingService = App.ServiceProvider.GetRequiredService<ISettingsService>();
 
         if (settingService.IsDarkModeEnabled())
         {
-            if (val is double progressDark)
+            if (value is double progressDark)
             {
                 // Same thresholds as the background converter, so 5.0 picks the first arm and 0.05
                 // the default.
@@ -37,7 +35,7 @@ public class ProgressForegroundConverter : IValueConverter
         }
 
         // A non-double bound value, including null, falls through to the default brush.
-        if (val is double progress)
+        if (value is double progress)
         {
             return progress switch
             {
