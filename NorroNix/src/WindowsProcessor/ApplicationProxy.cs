@@ -31,12 +31,12 @@ public class ApplicationProxy
             return createdNew;
         }
 
-        var proc = Process.GetCurrentProcess();
+        var currentProcess = Process.GetCurrentProcess();
         var processName = "MainView";
         // Matches the running copy by its process name, or by "MainView", and skips the current
         // process.
         var processToInvoke = Process.GetProcesses().FirstOrDefault(
-                x => (x.ProcessName == processName || x.ProcessName == proc.ProcessName) && x.Id != proc.Id);
+                x => (x.ProcessName == processName || x.ProcessName == currentProcess.ProcessName) && x.Id != currentProcess.Id);
         // With no such process there is no window to hand the link to.
         if (processToInvoke is null)
         {

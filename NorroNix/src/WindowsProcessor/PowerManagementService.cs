@@ -96,7 +96,7 @@ namespace NorroNix.WindowsProcessor
                     {
                         // Runs without waiting so the callback returns to the system at once;
                         // ReconnectVpn catches its own errors.
-                        var t = ReconnectVpn(); // no await required
+                        _ = ReconnectVpn(); // no await required
                         break;
                     }
 

@@ -53,7 +53,7 @@ public static class WinApi
     [DllImport("User32.dll", SetLastError = true)]
     private static extern int SendMessage(nint hWnd, int Msg, nint wParam, ref COPYDATASTRUCT lParam);
     [DllImport("Powrprof.dll", SetLastError = true)]
-    public static extern uint PowerRegisterSuspendResumeNotification(uint flags, ref DEVICE_NOTIFY_SUBSCRIBE_PARAMETERS receipient, ref nint registrationHandle);
+    public static extern uint PowerRegisterSuspendResumeNotification(uint flags, ref DEVICE_NOTIFY_SUBSCRIBE_PARAMETERS recipient, ref nint registrationHandle);
 
 
     [DllImport("Powrprof.dll", SetLastError = true)]
@@ -100,13 +100,13 @@ public static class WinApi
     public static void SendMessage(nint hwnd, string message)
     {
         var messageBytes = Encoding.Unicode.GetBytes(message);
-        var stru = new COPYDATASTRUCT
+        var copyData = new COPYDATASTRUCT
         {
             dwData = IntPtr.Zero,
             lpData = message,
             cbData = messageBytes.Length + 2
         };
-        if (SendMessage(hwnd, WM_COPYDATA, IntPtr.Zero, ref stru) != 0)
+        if (SendMessage(hwnd, WM_COPYDATA, IntPtr.Zero, ref copyData) != 0)
             throw new Win32Exception(Marshal.GetLastWin32Error());
     }
 }
