@@ -16,7 +16,7 @@ public partial class AppSettings
     /// </summary>
     private void Selector_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        ((FindResource("Languages") as System.Windows.Data.ObjectDataProvider))?.Refresh();
-        ((FindResource("AppAppearance") as System.Windows.Data.ObjectDataProvider))?.Refresh();
+        (FindResource("Languages") as System.Windows.Data.ObjectDataProvider)?.Refresh();
+        (FindResource("AppAppearance") as System.Windows.Data.ObjectDataProvider)?.Refresh();
     }
 }
