@@ -1,5 +1,5 @@
 using NorroNix.Persistence.Resources;
-using NorroNix.Persistence.SqlLite;
+using NorroNix.Persistence.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Design;
 

@@ -15,16 +15,16 @@ internal class OneTimeActionService : IOneTimeActionService
 
     public async Task<bool> GetIsActionCompletedAsync(string actionName)
     {
-        var consent = await _repository.GetAsync();
+        var actions = await _repository.GetAsync();
 
         // An action counts as completed simply when a row with its name exists.
-        return consent?.Any(s => s.Name == actionName) ?? false;
+        return actions?.Any(s => s.Name == actionName) ?? false;
     }
 
     public async Task RemoveActionAsync(string actionName)
     {
-        var consent = await _repository.GetAsync();
-        var action = consent?.FirstOrDefault(s => s.Name == actionName);
+        var actions = await _repository.GetAsync();
+        var action = actions?.FirstOrDefault(s => s.Name == actionName);
 
         if (action is not null)
         {

@@ -3,7 +3,7 @@ using NorroNix.Domain.Persistence;
 using NorroNix.Domain.Services;
 using NorroNix.Persistence.Dto;
 using NorroNix.Persistence.Resources;
-using NorroNix.Persistence.SqlLite;
+using NorroNix.Persistence.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 

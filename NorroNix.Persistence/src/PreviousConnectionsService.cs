@@ -108,11 +108,11 @@ internal class PreviousConnectionsService : IPreviousConnectionsService
                                          p.GroupType == lastConnectedServer.Type))
         {
             // Update existing connection dateTime
-            var exitingConnection = previousConnections.FirstOrDefault(c => c.ServerId == lastConnectedServer.Id &&
-                                                                            c.GroupType == lastConnectedServer.Type)!;
-            exitingConnection.ConnectedDateTime = _dateTimeProvider.Now();
-            exitingConnection.CityName = lastConnectedServer.CityName;
-            await _previousConnectionRepository.UpdateAsync(exitingConnection);
+            var existingConnection = previousConnections.FirstOrDefault(c => c.ServerId == lastConnectedServer.Id &&
+                                                                             c.GroupType == lastConnectedServer.Type)!;
+            existingConnection.ConnectedDateTime = _dateTimeProvider.Now();
+            existingConnection.CityName = lastConnectedServer.CityName;
+            await _previousConnectionRepository.UpdateAsync(existingConnection);
         }
         else
         {

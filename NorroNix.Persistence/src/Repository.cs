@@ -1,5 +1,5 @@
 using NorroNix.Domain.Persistence;
-using NorroNix.Persistence.SqlLite;
+using NorroNix.Persistence.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 

@@ -1,4 +1,4 @@
-using NorroNix.Persistence.SqlLite;
+using NorroNix.Persistence.Sqlite;
 using Microsoft.EntityFrameworkCore;
 
 namespace NorroNix.Persistence.Resources;

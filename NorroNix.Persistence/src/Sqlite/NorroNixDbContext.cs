@@ -2,7 +2,7 @@ using NorroNix.Domain.Dto;
 using NorroNix.Persistence.Dto;
 using Microsoft.EntityFrameworkCore;
 
-namespace NorroNix.Persistence.SqlLite;
+namespace NorroNix.Persistence.Sqlite;
 
 /// <summary>
 /// Holds one DbSet per stored table. The repository reaches them through Set&lt;T&gt;().
