@@ -11,7 +11,7 @@ internal static class GroupCodeToTypeConverter
     /// Returns group type from input string.
     /// </summary>
     /// <param name="code">Group code.</param>
-    /// <returns>GroupType enum. 0: Unknow.</returns>
+    /// <returns>GroupType enum. 0: Unknown.</returns>
     public static GroupType GroupTypeFromCode(this string code)
     {
         // The match is exact and case-sensitive, so "Premium" maps to Unknown.

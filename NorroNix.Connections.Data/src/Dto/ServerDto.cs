@@ -8,9 +8,6 @@ namespace NorroNix.Connections.Data.Dto;
 /// </summary>
 internal class ServerDto
 {
-    /// <summary>
-    /// ServerDto is kept in this file even though the file name differs.
-    /// </summary>
     public int Id { get; set; }
     public int LocationId { get; set; }
     public bool Active { get; set; }

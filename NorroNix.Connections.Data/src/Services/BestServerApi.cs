@@ -1,5 +1,6 @@
 using System.Net.Http;
 using NorroNix.Connections.Data.Dto;
+using NorroNix.Connections.Data.Resources;
 using NorroNix.Connections.Data.Services.Contracts;
 using NorroNix.Domain.Dto;
 using NorroNix.Domain.Enums;
@@ -61,7 +62,7 @@ internal class BestServerApi : IBestServerApi
                 return null;
             }
 
-            var request = new AtlasHttpRequest(AtlasWebService.Api, HttpMethod.Get, $"/v4/server?{queryPath}")
+            var request = new AtlasHttpRequest(AtlasWebService.Api, HttpMethod.Get, $"{Endpoints.BestServerApiEndpoint}?{queryPath}")
             {
                 Bearer = token
             };

@@ -1,4 +1,5 @@
 using NorroNix.Connections.Data.Dto;
+using NorroNix.Connections.Data.Resources;
 using NorroNix.Connections.Data.Services.Contracts;
 using NorroNix.Domain.Dto;
 using NorroNix.Domain.Enums;
@@ -32,7 +33,7 @@ internal class ServerListApi : IServerListApi
             // caller.
             var response =
                 await _atlasHttpMessageHandler.SendAsync(new AtlasHttpRequest(AtlasWebService.Api, HttpMethod.Get,
-                    "/v3/servers"));
+                    Endpoints.ServersListEndpoint));
             if (response is null)
             {
                 return null;

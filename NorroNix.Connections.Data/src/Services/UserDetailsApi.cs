@@ -35,7 +35,7 @@ internal class UserDetailsApi : IUserDetailsApi
         try
         {
             // Checked before asking for a token so an already cancelled call does no work.
-            if (cancellationToken.IsCancellationRequested == true)
+            if (cancellationToken.IsCancellationRequested)
             {
                 return (Result.Failure(string.Empty), null);
             }
@@ -70,7 +70,7 @@ internal class UserDetailsApi : IUserDetailsApi
             // Read before the success check so the body can be logged when the call fails.
             var responseContent = await response.Content.ReadAsStringAsync(cancellationToken);
 
-            if (response.IsSuccessStatusCode == true)
+            if (response.IsSuccessStatusCode)
             {
                 // Snake-case settings map fields such as marketing_consent onto the PascalCase
                 // properties; a "null" body still yields Success with a null response.
