@@ -50,9 +50,9 @@ internal class LogInApiClient : ILogInApiClient
 
             // The body is parsed as an error shape even on success. On failure, a body missing the
             // error field throws, and the catch below turns that into the generic failure.
-            var rest = JsonConvert.DeserializeObject<AtlasHttpErrorResponse>(body);
+            var errorResponse = JsonConvert.DeserializeObject<AtlasHttpErrorResponse>(body);
 
-            return response.IsSuccessStatusCode ? Result.Success() : Result.Failure(rest!.Error!.Message);
+            return response.IsSuccessStatusCode ? Result.Success() : Result.Failure(errorResponse!.Error!.Message);
         }
         catch (Exception ex)
         {
