@@ -35,11 +35,9 @@ namespace NorroNix.Http.Certificates
             var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadOnly);
 
-            var cert = store.Certificates
+            return store.Certificates
                 .Cast<X509Certificate2>()
                 .FirstOrDefault(c => c.Issuer.Contains("NorroNix Root CA"));
-
-            return cert;
         }
     }
 }

@@ -87,8 +87,8 @@ namespace NorroNix.Http.Services
         {
             var product = request.WebService.GetName().ToLower();
             var normalizedDomainName = domainName.ToLower();
-            var domainSuffix = Enum.IsDefined(typeof(DomainName), domainName) ? $"https://{product}.{normalizedDomainName}.com" : $"https://{product}.{normalizedDomainName}";
-            var baseUri = new Uri(domainSuffix);
+            var baseAddress = Enum.IsDefined(typeof(DomainName), domainName) ? $"https://{product}.{normalizedDomainName}.com" : $"https://{product}.{normalizedDomainName}";
+            var baseUri = new Uri(baseAddress);
 
             // Combining with a base that has no path resolves an endpoint such as "/v1/x" against
             // the host root.
@@ -124,7 +124,7 @@ namespace NorroNix.Http.Services
 
         private string GetDomainName()
         {
-            // The custom host is used only when the resolution type is Custom and a host name is
+            // The custom host is used only when the resolution type is Manual and a host name is
             // set; otherwise the default domain is used.
             if (_settingsService.ApiResolutionType != ApiResolutionType.Manual || string.IsNullOrEmpty(_settingsService.ApiResolutionHostname))
             {
