@@ -16,7 +16,7 @@ namespace NorroNix.Http
             var os = $"{Environment.OSVersion.Platform}/{Environment.OSVersion.Version}";
             var userAgent = "norronix-windows/" + version + " " + os;
 
-            services.AddSingleton<ICertificatePinningService, CertificatePiningService>();
+            services.AddSingleton<ICertificatePinningService, CertificatePinningService>();
 
             services.AddHttpClient("default", client =>
             {

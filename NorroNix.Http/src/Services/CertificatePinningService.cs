@@ -10,18 +10,18 @@ using Microsoft.Extensions.Logging;
 
 namespace NorroNix.Http.Services
 {
-    internal class CertificatePiningService : ICertificatePinningService
+    internal class CertificatePinningService : ICertificatePinningService
     {
         private const string SubjectAlternativeNameOid = "2.5.29.17";
 
         private readonly X509Certificate2 _norroNixRoot;
         private readonly X509Certificate2 _cloudflareRoot;
-        private readonly ILogger<CertificatePiningService> _logger;
+        private readonly ILogger<CertificatePinningService> _logger;
 
         private bool _bypassCertificatePinning;
 
 #pragma warning disable SYSLIB0014
-        public CertificatePiningService(ILogger<CertificatePiningService> logger)
+        public CertificatePinningService(ILogger<CertificatePinningService> logger)
         {
             _logger = logger;
             _cloudflareRoot = Certificate.GetCloudflareRootCertificate();
