@@ -9,6 +9,6 @@ namespace NorroNix.Breaches.Resources
         /// Ids go straight into the path, so 42 gives "/v1/email/42".
         /// </summary>
         public static string CreateDeleteEmailEndpoint(int emailId) => $"/v1/email/{emailId}";
-        public static string CreateResolveEmailEndpoint(int breachId) => $"/v1/breach/resolve/{breachId}";
+        public static string CreateResolveBreachEndpoint(int breachId) => $"/v1/breach/resolve/{breachId}";
     }
 }

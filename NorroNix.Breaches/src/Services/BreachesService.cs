@@ -57,7 +57,7 @@ namespace NorroNix.Breaches.Services
                     ? Result.Success()
                     : Result.Failure(err?.Error?.Message ?? response.StatusCode.ToString());
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 // Any failure, including one in the token fetch, is logged and reduced to a
                 // generic message.
@@ -93,10 +93,10 @@ namespace NorroNix.Breaches.Services
                 _logger.LogInformation($"GetBreachesAsync: failed with status code {response.StatusCode}.");
                 return null;
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 _logger.LogError(ex, "GetBreachesAsync: Unexpected error occured.");
-                return null; ;
+                return null;
             }
         }
 
@@ -108,7 +108,7 @@ namespace NorroNix.Breaches.Services
                 if (string.IsNullOrWhiteSpace(token))
                     return Result.Failure("Not signed in.");
 
-                var request = new AtlasHttpRequest(AtlasWebService.Traps, HttpMethod.Put, EndPoints.CreateResolveEmailEndpoint(breachId))
+                var request = new AtlasHttpRequest(AtlasWebService.Traps, HttpMethod.Put, EndPoints.CreateResolveBreachEndpoint(breachId))
                 {
                     Bearer = token
                 };
@@ -124,7 +124,7 @@ namespace NorroNix.Breaches.Services
                     ? Result.Success()
                     : Result.Failure(err?.Error?.Message ?? response.StatusCode.ToString());
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 _logger.LogError(ex, "ResolveBreaches: Unexpected error occured.");
                 return Result.Failure("Unexpected error.");
@@ -160,7 +160,7 @@ namespace NorroNix.Breaches.Services
                     : Result.Failure(err?.Error?.Message ?? response.StatusCode.ToString());
 
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 _logger.LogError(ex, "SetEmailAsync: Unexpected error occured.");
                 return Result.Failure("Unexpected error.");
