@@ -16,15 +16,15 @@ internal class PremiumPriceService : IPremiumPriceService {
     }
 
     public async Task<BestOffer> GetBestOfferAsync() {
-        var pricesList = await _premiumPriceApi.GetPremiumPriceAsync();
+        var prices = await _premiumPriceApi.GetPremiumPriceAsync();
         // Null means the fetch already failed and was logged, so an empty offer is returned.
-        if (pricesList == null) {
+        if (prices == null) {
             return new BestOffer();
         }
 
         // On a tie for the largest discount, the first such plan in list order wins.
-        var bestOfferPrice = pricesList.Plans.FirstOrDefault(p =>
-            p.Discount == pricesList.Plans.Max(s => s.Discount));
+        var bestOfferPrice = prices.Plans.FirstOrDefault(p =>
+            p.Discount == prices.Plans.Max(s => s.Discount));
 
         // Reached when Plans is empty, because FirstOrDefault then never runs the predicate, so
         // Max is never called.

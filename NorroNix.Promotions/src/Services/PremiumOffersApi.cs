@@ -31,7 +31,7 @@ namespace NorroNix.Promotions.Services
             {
                 // The query fixes store, currency and target, so prices are always Stripe USD
                 // figures for the Windows target, whatever device runs this.
-                var atlasHttpRequest = new AtlasHttpRequest(AtlasWebService.V4Api, System.Net.Http.HttpMethod.Get, "v4/plans?tmp_view=1&store=stripe&currency=USD&target=Windows");
+                var atlasHttpRequest = new AtlasHttpRequest(AtlasWebService.V4Api, HttpMethod.Get, "v4/plans?tmp_view=1&store=stripe&currency=USD&target=Windows");
 
                 var response = await _atlasHttpMessageHandler.SendAsync(atlasHttpRequest);
                 // A null response is treated as failure rather than dereferenced.
@@ -46,8 +46,7 @@ namespace NorroNix.Promotions.Services
                 {
                     // The snake-case settings map JSON keys such as price_per_month onto the
                     // PascalCase properties.
-                    var info = JsonConvert.DeserializeObject<PremiumPlanOffers>(content, JsonSerializerSettingsProvider.SnakeCaseSerializer);
-                    return info;
+                    return JsonConvert.DeserializeObject<PremiumPlanOffers>(content, JsonSerializerSettingsProvider.SnakeCaseSerializer);
                 }
                 else
                 {

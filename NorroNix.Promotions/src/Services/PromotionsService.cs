@@ -21,7 +21,7 @@ namespace NorroNix.Promotions.Services
     internal class PromotionsService : IPromotionsService
     {
         private const string AndroidMinPackageVersionCode = "61";
-        private const string FireBaseApiKey = "YOUR_FIREBASE_API_KEY";
+        private const string FirebaseApiKey = "YOUR_FIREBASE_API_KEY";
         private const string IosAppStoreId = "YOUR_APP_STORE_ID";
         private const string ReferralLinkEndpoint = "https://firebasedynamiclinks.googleapis.com/v1/shortLinks?key=";
         private const string ReferralOffer = "initial";
@@ -85,7 +85,7 @@ namespace NorroNix.Promotions.Services
 
                 // The API key travels in the query string, appended directly after key=.
                 var requestMessage =
-                    new HttpRequestMessage(HttpMethod.Post, ReferralLinkEndpoint + FireBaseApiKey);
+                    new HttpRequestMessage(HttpMethod.Post, ReferralLinkEndpoint + FirebaseApiKey);
                 requestMessage.Content = new StringContent(body, Encoding.UTF8, "application/json");
 
                 // A non-success response is not thrown; the status code is checked below.
@@ -216,7 +216,7 @@ namespace NorroNix.Promotions.Services
         /// </summary>
         private static DynamicLinkInfo CreateDynamicLinkInfo(string uuid, string offer)
         {
-            var dynamicLinkInfo = new DynamicLinkInfo
+            return new DynamicLinkInfo
             {
                 DomainUriPrefix = "https://go.vendor.example",
                 Link = $"https://account.vendor.example/signup?invitedby={uuid}&offer={offer}",
@@ -239,7 +239,6 @@ namespace NorroNix.Promotions.Services
                         "https://www.vendor.example/assets/meta.png"
                 }
             };
-            return dynamicLinkInfo;
         }
     }
 }
